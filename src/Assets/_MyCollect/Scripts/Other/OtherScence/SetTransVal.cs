@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class SetTransVal : MonoBehaviour 
+{
+	MeshFilter meshFilter;
+
+    float ceof;
+    int t = 1;
+	// Use this for initialization
+	void Start () 
+	{
+		meshFilter = gameObject.GetComponent<MeshFilter>();
+		if(meshFilter == null)
+		{
+			Destroy(this);
+		}
+
+        ceof = 0;
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+        ceof += Time.deltaTime * t;  
+        if (ceof > 1)
+        {
+            ceof = 1;
+            t = -1;
+        }
+        else if(ceof < 0)
+        {
+            ceof = 0;
+            t = 1;
+        }
+			meshFilter.renderer.material.SetFloat("_TransVal", Mathf.Lerp(0.1f, 0.4f, ceof));
+	}
+}
