@@ -14,7 +14,7 @@ public class OperationCamMov : MonoBehaviour
         BattlefiledHospital,
         CTRoom,
         Normal,
-        Elevator
+        Elevator, SmallCase, TencentHospital
     }
 
     public GameObject ambulanceCar;//救护车门的动画

@@ -32,6 +32,9 @@ public class DiseaseMgr : MonoBehaviour {
 		LegRight_Amputation,
 		ForeignBody,
 		Dachang_ForeignBody,
+		Pelvis_Left_Change, Pelvis_Right_Change, Eyeball_Right_Change, Eyeball_Left_Change, Ovary_Left_Excise, Ovary_Right_Excise,
+		Rug_Washing, Bladder_Cut, Hysterectomy, Gynecology_OutLine, Duodenum_Reconstruct, Stomach_Full_Excise,
+		Kidney_Left_Excise = KidneyLeft_Excise, Kidney_Right_Excise = KidneyRight_Excise, Kidney_Change_Left = KidneyLeft_Change, Kidney_Change_Right = KidneyRight_Change,
 	}
 	
 	public static DiseaseMgr Instance;

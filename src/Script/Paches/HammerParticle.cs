@@ -1,0 +1,59 @@
+using UnityEngine;
+
+// On the hammer's hit point (Hammer.operatPos), disabled there: Hammer copies it at each blow, sets isHittingBone
+// and enables the copy, which shows the bone effect (bone chips) or the flesh effect (blood) and goes after lifeTime.
+public class HammerParticle : MonoBehaviour
+{
+    public bool isHittingBone;
+    //children "Bone" and "Flesh" when not set
+    public GameObject boneEffect;
+    public GameObject fleshEffect;
+    public float lifeTime = 1f;
+
+    private float startTime;
+
+    void OnEnable()
+    {
+        if (boneEffect == null)
+        {
+            boneEffect = FindChild("Bone");
+        }
+        if (fleshEffect == null)
+        {
+            fleshEffect = FindChild("Flesh");
+        }
+
+        ShowEffect(boneEffect, isHittingBone);
+        ShowEffect(fleshEffect, !isHittingBone);
+
+        startTime = Time.time;
+    }
+
+    GameObject FindChild(string childName)
+    {
+        Transform child = transform.Find(childName);
+        return child != null ? child.gameObject : null;
+    }
+
+    static void ShowEffect(GameObject effect, bool show)
+    {
+        if (effect == null)
+        {
+            return;
+        }
+        effect.SetActive(show);
+        ParticleSystem ps = effect.GetComponent<ParticleSystem>();
+        if (ps != null)
+        {
+            ps.enableEmission = show;
+        }
+    }
+
+    void Update()
+    {
+        if (Time.time - startTime > lifeTime)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// Base of every test: a fresh engine and an empty PlayerPrefs store of the tests' own, before and after each test.
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "surgery-game-tests");
+        Host.Reset();
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+    }
+
+    // What the player would see once the next frames have run.
+    protected static void Frames(int count = 1)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Host.Step();
+        }
+    }
+}
