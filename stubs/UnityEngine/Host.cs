@@ -348,6 +348,7 @@ namespace UnityEngine
             loadedLevelName = "";
             loadedLevel = -1;
             quitRequested = false;
+            Application.lastOpenedURL = null;
             s_FixedAccumulator = 0f;
             s_InFrame = false;
             Resources.Reset();
