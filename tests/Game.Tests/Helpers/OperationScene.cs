@@ -9,9 +9,6 @@ using UnityEngine;
 // add colliders to the patient prefab, Resources "PatientPrefab/patient<N>") after Register, then Enter a scene.
 public static class OperationScene
 {
-    public static readonly string[] SceneList =
-        { "FirstFakeLoading", "MainUI", "Loading", "OperationScence", "CTRoom", "ElevatorScence", "Ambulance", "BattleFieldHospital" };
-
     // The tool-box order of J28 (index 12 and 13 hold Saw and ChuChan, 7 holds Tweezers).
     public static readonly string[] ToolBox =
         { "Bandage", "Hammer", "jiguang", "Knife", "Retractor", "zhen", "zhuanlun1", "Tweezers", "Drill", "Syrine",
@@ -22,30 +19,21 @@ public static class OperationScene
     public static readonly Vector3 RigEuler = new Vector3(70f, 180f, 0f);
     public static readonly Vector3 PatientPos = RigPos + Quaternion.Euler(RigEuler) * Vector3.forward * 10f;
 
-    // Builds the managers' object (as MainUI holds it) when none has survived; the example's builder replaces it.
+    // The managers' object as MainUI holds it (the example's builder), when none has survived a scene load.
     public static GameObject Managers()
     {
-        if (UIManager.Instance != null)
-            return UIManager.Instance.gameObject;
-        GameObject go = null;
-        Host.Deferred(() =>
+        if (UIManager.Instance == null)
         {
-            go = new GameObject("Managers");
-            go.AddComponent<DataManager>();
-            go.AddComponent<AudioManager>();
-            go.AddComponent<AchievementMgr>();
-            go.AddComponent<DiseaseMgr>();
-            go.AddComponent<UIManager>().scenceNames = SceneList;
-        });
-        Host.Step();
-        return go;
+            Host.Deferred(() => Scenes.PlaceManagers());
+            Host.Step();
+        }
+        return UIManager.Instance.gameObject;
     }
 
-    // The scene list, the Loading scene, the five gameplay scenes and their Resources.
+    // The example's scenes (scene list, MainUI, Loading), the five gameplay scenes and their Resources.
     public static void Register()
     {
-        Host.SetScenes(SceneList);
-        Host.Place("Loading", PlaceLoading);
+        Scenes.Install();
         Host.Place("OperationScence", () => Place(OperationCamMov.ScenceName.Normal));
         Host.Place("CTRoom", () => Place(OperationCamMov.ScenceName.CTRoom));
         Host.Place("ElevatorScence", () => Place(OperationCamMov.ScenceName.Elevator));
@@ -202,21 +190,10 @@ public static class OperationScene
         return item;
     }
 
-    // The UI root with its camera and the Playing panel (UIPlaying and the widgets of its inspector).
+    // The example's UI root (camera, UIDisable) with the Playing panel (UIPlaying and the widgets of its inspector).
     static void PlaceUI()
     {
-        GameObject root = Child(null, "UI Root");
-        UIRoot uiRoot = root.AddComponent<UIRoot>();
-        uiRoot.scalingStyle = UIRoot.Scaling.FixedSize;
-        uiRoot.manualHeight = 800;
-        GameObject uiCam = Child(root, "Camera");
-        Camera cam = uiCam.AddComponent<Camera>();
-        cam.orthographic = true;
-        cam.orthographicSize = 1f;
-        cam.depth = 2f;
-        uiCam.AddComponent<UICamera>();
-
-        GameObject go = Child(root, "Playing");
+        GameObject go = Child(Scenes.PlaceUIRoot(), "Playing");
         go.AddComponent<UIPanel>();
         UIPlaying p = go.AddComponent<UIPlaying>();
         p.curPanelType = UIManager.UIPanelType.Playing;
@@ -334,17 +311,6 @@ public static class OperationScene
         ct.gallbladder = Widget<UISprite>(go, "Gallbladder");
         ct.pancreas = Widget<UISprite>(go, "Pancreas");
         ct.spleen = Widget<UISprite>(go, "Spleen");
-    }
-
-    // The Loading scene: Loading on its fill bar.
-    static void PlaceLoading()
-    {
-        GameObject panel = Child(null, "LoadingPanel");
-        GameObject bar = Child(panel, "Bar");
-        bar.AddComponent<UISprite>();
-        Loading loading = bar.AddComponent<Loading>();
-        loading.panel = panel;
-        loading.heartTween = Tween<TweenScale>(Child(panel, "Heart"));
     }
 
     // ---- Resources ----
