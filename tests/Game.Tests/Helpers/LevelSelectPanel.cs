@@ -57,7 +57,7 @@ public static class LevelSelectPanel
         level.btnBoxCollider = Scenes.Button(go, "Btn").GetComponent<BoxCollider>();
         level.stars = new UISprite[3];
         for (int i = 0; i < 3; i++) level.stars[i] = Scenes.Child(go, "Star" + i).AddComponent<UISprite>();
-        level.lockSprite = Scenes.Child(go, "Lock").AddComponent<UISprite>();
+        level.lockSprite = Scenes.Child(level.btnBoxCollider.gameObject, "Lock").AddComponent<UISprite>();   // on the button: the tutorial hides it
         Scenes.Child(level.lockSprite.gameObject, "StarNum").AddComponent<UILabel>();
         level.levelIndexLabel = Scenes.Child(go, "Index").AddComponent<UILabel>();
         return level;

@@ -1,0 +1,47 @@
+using UnityEngine;
+using Xunit;
+using Step = UITutorial.TutorialStep;
+
+// The tutorials (J58–J68): each from its start to its last step, the player doing what each step asks.
+public class TutorialTests : GameTest
+{
+    static UITutorial Tut { get { return UITutorial.Instance; } }
+
+    // The nurse's "next": a tap on the tutorial's full-screen back button, then the label's tweens run out.
+    static void Next()
+    {
+        NGUIHost.Tap(Tut.backBtn);
+        Host.Run(1f);
+    }
+
+    static bool Highlighted(GameObject button) { return button.transform.parent == Tut.transform; }
+
+    [Fact]
+    public void J58_WelcomeTutorial_LeadsFromTheMainTableIntoEx1()
+    {
+        LevelSelectPanel.Put();
+        MainMenu.StubLevelScene("OperationScence");
+        UIMainTable table = MainUIScene.Boot();
+        Assert.StartsWith("Good day doctor", Tut.tutorialText.text);
+
+        Next();
+        Assert.StartsWith("Let's check the patient lists", Tut.tutorialText.text);
+        Assert.Equal(Step.ShowSelect, Tut.curTutorialStep);
+        Assert.True(Highlighted(table.patientProfileBtn));
+
+        NGUIHost.Tap(table.patientProfileBtn);
+        Host.Run(0.6f);
+        Assert.Equal(Step.SelectLevel, Tut.curTutorialStep);
+        Assert.Same(table.transform, table.patientProfileBtn.transform.parent);
+        Assert.Equal(UIManager.UIPanelType.LevelSelect, UIManager.Instance.TopPanelType);
+        SingleLevel ex1 = LevelSelectPanel.Shown(-4);
+        Assert.True(Highlighted(ex1.btnBoxCollider.gameObject));
+        Assert.False(ex1.btnBoxCollider.transform.Find("Lock").gameObject.activeSelf);
+
+        NGUIHost.Tap(ex1.btnBoxCollider.gameObject);
+        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "OperationScence", 5f));
+        Assert.Equal(-4, DataManager.Instance.curLevelIndex);
+        Assert.Equal(DiseaseMgr.DiseaseType.Heart_Change, DiseaseMgr.Instance.curDiseaseType);
+        Assert.True(PlayerPrefs.HasKey("IsFirstPlay"));   // the welcome does not come back
+    }
+}
