@@ -23,7 +23,7 @@ public class LevelJobTests : GameTest
         Frames();
     }
 
-    static void Swipe(UILevelSelect select, float dx)
+    internal static void Swipe(UILevelSelect select, float dx)
     {
         Host.SetTouches(new Touch(new Vector2(240f, 400f), TouchPhase.Began));
         Frames();

@@ -44,4 +44,25 @@ public class TutorialTests : GameTest
         Assert.Equal(DiseaseMgr.DiseaseType.Heart_Change, DiseaseMgr.Instance.curDiseaseType);
         Assert.True(PlayerPrefs.HasKey("IsFirstPlay"));   // the welcome does not come back
     }
+
+    [Fact]
+    public void J68_PageSwipeHint_ShowsTheFingerOnPageZeroWhileALaterLevelIsOpen()
+    {
+        MainMenu.ReturningPlayer();
+        PlayerPrefs.SetInt("Unlock0", 0);
+        PlayerPrefs.SetInt("Unlock5", 0);
+        UILevelSelect select = MainMenu.OpenLevelSelect(MainMenu.Open());
+        GameObject finger = select.firstPageFinger.gameObject;
+        Assert.Equal(-1, select.CurIndex);
+        Assert.False(finger.activeSelf);
+
+        LevelJobTests.Swipe(select, -100f);
+        Assert.Equal(0, select.CurIndex);
+        Assert.True(finger.activeSelf);
+        Assert.True(PlayerPrefs.HasKey("HasShowChangePageTutorial"));
+
+        LevelJobTests.Swipe(select, 100f);
+        Assert.Equal(-1, select.CurIndex);
+        Assert.False(finger.activeSelf);
+    }
 }
