@@ -6,11 +6,13 @@ using Xunit;
 // achievements, the patient chosen and the tool stock.
 public class LevelJobTests : GameTest
 {
-    // A returning player whose level select opens on page 0 (level 0 unlocked, never played).
-    static UIMainTable OnPageZero()
+    // A returning player whose level select opens on the page of `level`, unlocked and never played (level 0 too).
+    static UIMainTable OpenAt(int level)
     {
         MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("Unlock0", 0);
+        PlayerPrefs.SetInt("Unlock" + level, 0);
+        if (level > 0) PlayerPrefs.SetInt("FirstPlay0", 0);
         PlayerPrefs.SetInt("LevelCurIndex", 0);
         UIMainTable table = MainMenu.Open();
         MainMenu.OpenLevelSelect(table);
@@ -94,8 +96,7 @@ public class LevelJobTests : GameTest
     public void J07_PatientAndDisease_ChosenForTheLevelAndKeptIntoItsScene()
     {
         MainMenu.StubLevelScene("BattleFieldHospital");
-        PlayerPrefs.SetInt("Unlock3", 0);
-        OnPageZero();
+        OpenAt(3);
         Tap(LevelSelectPanel.Shown(3));
         Assert.True(Host.RunUntil(() => Application.loadedLevelName == "BattleFieldHospital", 5f));
 
@@ -144,6 +145,36 @@ public class LevelJobTests : GameTest
     }
 
     [Fact]
+    public void J09_ToolStock_AnEquippedToolWithoutStockFallsBackToItsLowVersion()
+    {
+        OperationScene.Register();
+        PlayerPrefs.SetInt("EquippedTool", (1 << 1) | (1 << 5) | (1 << 7) | (1 << 8) | (1 << 9));
+        PlayerPrefs.SetInt("ShopToolType5", 2);
+        OpenAt(8);
+        Tap(LevelSelectPanel.Shown(8));
+        UIWarning warning = Object.FindObjectOfType(typeof(UIWarning)) as UIWarning;
+        Assert.Equal(ShopCell.GetSpriteName(DataManager.ShopToolType.Knife), warning.unavailableSprite[0].spriteName);
+        Assert.False(warning.unavailableSprite[1].gameObject.activeSelf);
+
+        NGUIHost.Tap(warning.continueBtn);
+        Assert.True(Host.RunUntil(() => SelectTool.Instance != null && SelectTool.Instance.generateList != null
+            && SelectTool.Instance.generateList.Count > 0, 5f));
+        Host.Run(0.2f);
+        DataManager data = DataManager.Instance;
+        Assert.True(data.IsToolEquipped(DataManager.ShopToolType.LowKnife));
+        Assert.False(data.IsToolEquipped(DataManager.ShopToolType.Knife));
+        Assert.True(data.IsToolEquipped(DataManager.ShopToolType.Bandage));
+        SelectTool box = SelectTool.Instance;
+        Transform knife = box.generateList[box.toolMap[0]].transform;
+        Assert.True(knife.Find("shoushudao_bai").gameObject.activeSelf);
+        Assert.False(knife.Find("shoushudao_jin").gameObject.activeSelf);
+        Assert.True(box.generateList[box.toolMap[4]].transform.Find("blue").gameObject.activeSelf);
+        Assert.False(box.generateList[box.toolMap[6]].IsEnabled);
+        Assert.False(box.generateList[box.toolMap[5]].IsEnabled);
+        Assert.True(box.generateList[box.toolMap[0]].IsEnabled);
+    }
+
+    [Fact]
     public void J11_LevelSelect_SwipesFromTheTutorialPageToLockedAndUnlockedLevels()
     {
         MainMenu.ReturningPlayer();
@@ -182,7 +213,7 @@ public class LevelJobTests : GameTest
     public void J12_StartLevel_GoesThroughLoadingToItsSceneAndSpendsEnergy()
     {
         MainMenu.StubLevelScene("OperationScence");
-        OnPageZero();
+        OpenAt(0);
         SingleLevel level = LevelSelectPanel.Shown(0);
         Assert.False(LevelSelectPanel.Locked(level));
         Tap(level);
@@ -200,7 +231,7 @@ public class LevelJobTests : GameTest
     public void StartLevel_WithoutEnergy_OpensTheEnergyPanelAndStays()
     {
         PlayerPrefs.SetInt("EnergyNum", 0);
-        OnPageZero();
+        OpenAt(0);
         Tap(LevelSelectPanel.Shown(0));
         Host.Run(0.5f);
         Assert.Equal("MainUI", Application.loadedLevelName);
@@ -213,7 +244,7 @@ public class LevelJobTests : GameTest
     {
         PlayerPrefs.SetInt("LevelStar-4", 3);
         PlayerPrefs.SetInt("CashNum", 1000);
-        OnPageZero();
+        OpenAt(0);
         SingleLevel level = LevelSelectPanel.Shown(2);
         Assert.True(LevelSelectPanel.Locked(level));
         Tap(level);
@@ -242,7 +273,7 @@ public class LevelJobTests : GameTest
     {
         MainMenu.StubLevelScene("CTRoom");
         PlayerPrefs.SetInt("EquippedTool", (1 << 1) | (1 << 7) | (1 << 8) | (1 << 9) | (1 << 10));
-        OnPageZero();
+        OpenAt(0);
         Tap(LevelSelectPanel.Shown(0));
         UIWarning warning = Object.FindObjectOfType(typeof(UIWarning)) as UIWarning;
         Assert.Equal(UIManager.UIPanelType.Warning, UIManager.Instance.TopPanelType);
