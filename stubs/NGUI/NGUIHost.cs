@@ -21,10 +21,14 @@ public static class NGUIHost
         Click(go);
     }
 
-    // As UICamera.Notify: only an active object gets events; the UI camera is current while they are delivered.
+    // As UICamera.Notify: only an active object gets events, and a touch does not reach an object whose collider
+    // is disabled (UICamera's raycast misses it; the release still goes to the pressed object); the UI camera is
+    // current while they are delivered.
     static void Notify(GameObject go, string message, object arg)
     {
         if (go == null || !go.activeInHierarchy) return;
+        Collider col = go.GetComponent<Collider>();
+        if (col != null && !col.enabled && !(message == "OnPress" && false.Equals(arg))) return;
         UICamera cam = UICamera.eventHandler;
         if (cam != null) UICamera.currentCamera = cam.cachedCamera;
         go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
