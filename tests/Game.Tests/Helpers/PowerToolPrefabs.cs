@@ -1,0 +1,204 @@
+using UnityEngine;
+
+// The prefabs of the hammer, laser, organs, drill, saws and adrenaline (Resources "Tools/<toolName>", the organ
+// tool-box items "Tools/Organ/<Organ>"), as they hold them: a ToolFunMgr switched off with its type, the tool script
+// with its inspector fields, the children it uses, the tip (operatePos, operatPos, bonePiece) at the root's zero.
+// Also the player's hands in an operation scene: picking a tool from the tool box, touching the screen.
+public static class PowerToolPrefabs
+{
+    public static void Put()
+    {
+        Host.PutResource("Tools/Hammer", Hammer());
+        Host.PutResource("Tools/jiguang", Laser());
+        Host.PutResource("Tools/ZZHeart", Heart());
+        Host.PutResource("Tools/Organ/Heart", OrganItem("Heart", "ZZHeart"));
+        Host.PutResource("Tools/Drill", Drill());
+        Host.PutResource("Tools/Saw", Saw());
+        Host.PutResource("Tools/zhuanlun1", ElecSaw());
+        Host.PutResource("Tools/Adrenaline", Adrenaline());
+    }
+
+    static GameObject Tool<T>(string name, ToolFunMgr.ToolType type, out T script) where T : ToolInterface
+    {
+        GameObject root = Host.NewPrefab(name);
+        ToolFunMgr mgr = root.AddComponent<ToolFunMgr>();
+        mgr.curType = type;
+        mgr.enabled = false;
+        script = root.AddComponent<T>();
+        return root;
+    }
+
+    static GameObject Model(GameObject parent, string name)
+    {
+        GameObject go = OperationScene.Child(parent, name);
+        go.AddComponent<MeshRenderer>();
+        return go;
+    }
+
+    static GameObject Particle(GameObject parent, string name)
+    {
+        GameObject go = OperationScene.Child(parent, name);
+        go.AddComponent<ParticleSystem>().enableEmission = false;
+        return go;
+    }
+
+    // The swing clip calls OnHammerHit.OnHammerHitSth as the head comes down.
+    static GameObject Hammer()
+    {
+        Hammer hammer;
+        GameObject root = Tool("Hammer", ToolFunMgr.ToolType.Hammer, out hammer);
+        hammer.hammerGO = Model(root, "HammerModel");
+        Animation swing = hammer.hammerGO.AddComponent<Animation>();
+        swing.playAutomatically = false;
+        swing.AddClip("Swing", 0.5f);
+        swing.AddEvent("Swing", 0.3f, "OnHammerHitSth");
+        hammer.hammerGO.AddComponent<OnHammerHit>().hammerScript = hammer;
+        hammer.operatPos = OperationScene.Child(root, "OperatPos");
+        hammer.operatPos.AddComponent<HammerParticle>().enabled = false;
+        OperationScene.Child(hammer.operatPos, "Bone").SetActive(false);
+        OperationScene.Child(hammer.operatPos, "Flesh").SetActive(false);
+        return root;
+    }
+
+    static GameObject Laser()
+    {
+        LazerFunc laser;
+        GameObject root = Tool("jiguang", ToolFunMgr.ToolType.Lazer, out laser);
+        Model(root, "LaserModel");
+        laser.tail = OperationScene.Child(root, "Tail");
+        laser.lazerLine = Model(root, "LazerLine");
+        laser.lazerLine1 = Model(laser.lazerLine, "LazerLine1");
+        laser.smoke = Particle(root, "Smoke");
+        laser.blackLineMat = new Material((Shader)null);
+        laser.lazerEffect = Host.NewPrefab("LazerEffect");
+        laser.lazerEffect.AddComponent<ParticleSystem>();
+        laser.lazerEffect.AddComponent<DestroyLazerByTime>();
+        return root;
+    }
+
+    // The new organ, a Rigidbody held without gravity until it is dropped.
+    static GameObject Heart()
+    {
+        HeartTool tool;
+        GameObject root = Tool("ZZHeart", ToolFunMgr.ToolType.Heart, out tool);
+        tool.heartGO = Model(root, "NewHeart");
+        tool.heartGO.AddComponent<Rigidbody>().useGravity = false;
+        return root;
+    }
+
+    // The organ's item in the tool box, which PrepareDisease adds.
+    static GameObject OrganItem(string name, string toolName)
+    {
+        GameObject item = Host.NewPrefab(name);
+        GenerateToolByName gen = item.AddComponent<GenerateToolByName>();
+        gen.toolName = toolName;
+        gen.renderGos = new[] { item.AddComponent<MeshRenderer>() };
+        return item;
+    }
+
+    // child(0) is the drill model that ToolBegin poses; bonePiece, the bit's tip, throws the chips.
+    static GameObject Drill()
+    {
+        Drill drill;
+        GameObject root = Tool("Drill", ToolFunMgr.ToolType.TweezersCutton, out drill);
+        Model(root, "DrillModel");
+        drill.bonePiece = Particle(root, "BonePiece");
+        drill.bloodParticle = Particle(root, "Blood");
+        return root;
+    }
+
+    // The hand saw lies on the skin itself (no ToolMove): "SawGo" slides, its child(0) plays the sawing.
+    static GameObject Saw()
+    {
+        Saw saw;
+        GameObject root = Tool("Saw", ToolFunMgr.ToolType.TweezersCutton, out saw);
+        Particle(root, "Blood");
+        GameObject sawGo = OperationScene.Child(root, "SawGo");
+        Model(sawGo, "SawModel").AddComponent<Animation>().AddClip("Sawing", 0.4f);
+        return root;
+    }
+
+    // child(0) is the saw model, whose blade spins (TurnAround, off until ToolBegin).
+    static GameObject ElecSaw()
+    {
+        ElecSaw saw;
+        GameObject root = Tool("zhuanlun1", ToolFunMgr.ToolType.TweezersCutton, out saw);
+        saw.saw = Model(root, "SawModel");
+        saw.turnScript = Model(saw.saw, "Blade").AddComponent<TurnAround>();
+        saw.turnScript.enabled = false;
+        saw.operatePos = OperationScene.Child(root, "OperatePos");
+        saw.particle = Particle(root, "BonePiece");
+        saw.bloodParticle = Particle(root, "Blood");
+        return root;
+    }
+
+    // The syringe: the plunger (tuijinGo) pushes the medicine out.
+    static GameObject Adrenaline()
+    {
+        Adrenaline adrenaline;
+        GameObject root = Tool("Adrenaline", ToolFunMgr.ToolType.Syringe, out adrenaline);
+        adrenaline.operatePos = OperationScene.Child(root, "OperatePos");
+        GameObject syringe = Model(root, "Syringe");
+        adrenaline.medicine = Model(syringe, "Medicine");
+        adrenaline.tuijinGo = Model(syringe, "Tuijin");
+        return root;
+    }
+
+    // ---- the player's hands ----
+
+    // Taps the tool's button in the tool box; the picked tool is up and begun after the next frames.
+    public static GameObject Pick(string toolName)
+    {
+        int index = SelectTool.Instance.toolList.FindIndex(t => t.GetComponent<GenerateToolByName>().toolName == toolName);
+        Transform grid = UIPlaying.Instance.toolGrid.transform;
+        for (int i = 1; i < grid.childCount; i++)
+        {
+            ButtonBase btn = grid.GetChild(i).GetComponent<ButtonBase>();
+            if (btn != null && btn.index == index)
+                NGUIHost.Tap(btn.gameObject);
+        }
+        Host.Step();
+        Host.Step();
+        return SelectTool.Instance.curTool;
+    }
+
+    // The use-area held down (or let go) under the other thumb.
+    public static void HoldUseArea(bool held)
+    {
+        NGUIHost.Press(UIPlaying.Instance.toolUsedBtn, held);
+    }
+
+    // One finger for `seconds`: it goes down, stays (moving to `to` when given) and, when `lift`, comes up.
+    public static void Touch(Vector2 at, float seconds, bool lift = true)
+    {
+        Host.SetTouches(new Touch(at, TouchPhase.Began));
+        Host.Step();
+        for (float t = 0f; t < seconds; t += 1f / 30f)
+        {
+            Host.SetTouches(new Touch(at, TouchPhase.Stationary));
+            Host.Step();
+        }
+        if (lift)
+        {
+            Host.SetTouches(new Touch(at, TouchPhase.Ended));
+            Host.Step();
+            Host.Step();
+        }
+    }
+
+    // The screen point where the main camera sees a world point.
+    public static Vector2 ScreenOf(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        return new Vector2(p.x, p.y);
+    }
+
+    // The camera goes into the body as the camera button sends it once the wound is opened.
+    public static void GoInside()
+    {
+        Transform rig = OperationCamMov.Instance.transform;
+        Vector3 tar = rig.position + rig.forward * 6f;
+        OperationCamMov.Instance.OnMovInStart(rig.position, tar, (rig.position + tar) / 2f + Vector3.up);
+        Host.RunUntil(() => OperationCamMov.Instance.isIn, 5f);
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class PowerToolTests : GameTest
+{
+    // The operation room with the power tools' prefabs; `patient` adds what the job hits to the patient prefab.
+    static void Enter(int level, DiseaseMgr.DiseaseType disease, Action<GameObject> patient = null)
+    {
+        OperationScene.Register();
+        OperationScene.Managers();
+        PowerToolPrefabs.Put();
+        if (patient != null)
+            patient((GameObject)Resources.Load("PatientPrefab/patient1"));
+        OperationScene.Enter("OperationScence", level, disease);
+        // as the inspector holds it: Unity gives a public list an empty one
+        if (UIPlaying.Instance.toolAdviceList == null)
+            UIPlaying.Instance.toolAdviceList = new System.Collections.Generic.List<ToolFunMgr.ToolType>();
+        UIPlaying.Instance.OnProfileCrossBtnClick();
+        Host.Step();
+    }
+
+    static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
+    {
+        GameObject go = OperationScene.Child(parent, name, localPos);
+        go.layer = layer;
+        go.AddComponent<BoxCollider>().size = size;
+        go.AddComponent<MeshRenderer>();
+        return go;
+    }
+
+    static Transform PatientPart(string name)
+    {
+        return SelectTool.Instance.patientBody.transform.Find(name);
+    }
+
+    [Fact]
+    public void J49_Hammer_BreaksRibOffAndBruisesSkin()
+    {
+        Enter(5, DiseaseMgr.DiseaseType.Heart_Change, p =>
+        {
+            BoneConnect joint = Part(p, "Rib", 20, new Vector3(0f, 0.7f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<BoneConnect>();
+            joint.connectedBones = new System.Collections.Generic.List<GameObject> { Part(p, "RibEnd", 20, new Vector3(-1.2f, 0.7f, 0f), Vector3.one) };
+        });
+        GameObject rib = PatientPart("Rib").gameObject, ribEnd = PatientPart("RibEnd").gameObject;
+        PowerToolPrefabs.Pick("Hammer");
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(rib.transform.position), 0.6f);
+        foreach (GameObject bone in new[] { rib, ribEnd })
+        {
+            Assert.Equal(28, bone.layer);
+            Assert.Same(SelectTool.Instance.throwContainer.transform, bone.transform.parent);
+            Assert.NotNull(bone.GetComponent<Rigidbody>());
+        }
+        Transform effect = GameObject.Find("OperatPos(Clone)").transform;
+        Assert.True(effect.Find("Bone").gameObject.activeSelf);
+        Assert.False(effect.Find("Flesh").gameObject.activeSelf);
+        Assert.Equal(4000f, UIPlaying.Instance.CurHalth);
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position + new Vector3(1.5f, 0.5f, 2f)), 1.2f);
+        Assert.NotNull(GameObject.Find("HammerWoundCenter(Clone)"));
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3700f, 3800f);
+    }
+}
