@@ -65,4 +65,57 @@ public class TutorialTests : GameTest
         Assert.Equal(-1, select.CurIndex);
         Assert.False(finger.activeSelf);
     }
+
+    // An operation level as the level select starts it, with the tutorial panels and the power tools' prefabs.
+    static UIPlaying Level(string scene, int level, DiseaseMgr.DiseaseType disease)
+    {
+        OperationScene.Register();
+        OperationScene.Managers();
+        PowerToolPrefabs.Put();
+        SBTutorialPanel.Put();
+        OperationScene.Enter(scene, level, disease);
+        return UIPlaying.Instance;
+    }
+
+    static void SBNext()
+    {
+        NGUIHost.Tap(SBTutorialPanel.Find("BackBtn"));
+        Host.Run(0.8f);
+    }
+
+    [Fact]
+    public void J66_NurseAdvice_Level0_ReadsTheCaseThenPointsAtEachTool()
+    {
+        UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change);
+        Host.Run(0.5f);
+        Assert.True(p.profile.activeSelf);
+        Assert.Equal("As a doctor, you must learn to read patient profile.", SBTutorialPanel.Text);
+        SBNext();
+        Assert.StartsWith("The red part in the CT image", SBTutorialPanel.Text);
+        Assert.True(SBTutorialPanel.Find("RedArea").activeSelf);
+        SBNext();
+        Assert.StartsWith("The pathologist", SBTutorialPanel.Text);
+        SBNext();
+        Assert.Equal("Now let's begin.", SBTutorialPanel.Text);
+
+        NGUIHost.Tap(SBTutorialPanel.Find("ProfileCrossBtn"));
+        Host.Run(0.8f);
+        Assert.False(p.profile.activeSelf);
+        Assert.StartsWith("As the patient has a heart problem", SBTutorialPanel.Text);
+        Assert.True(SBTutorialPanel.Find("Finger").activeSelf);
+        Host.SetTouches(new Touch(new Vector2(200f, 400f), TouchPhase.Ended));   // the two-finger pinch, let go
+        Frames();
+        Assert.False(SBTutorialPanel.Find("Finger").activeSelf);
+        Assert.True(SBTutorialPanel.Find("OneFinger").activeSelf);
+        Host.SetTouches(new Touch(new Vector2(200f, 400f), TouchPhase.Began));   // one finger drags the view
+        Host.Run(0.5f);
+        Assert.False(SBTutorialPanel.Find("OneFinger").activeSelf);
+        Assert.False(UISBTutorial.Instance.isShown);
+
+        NGUIHost.Tap(p.arrowScript.gameObject);   // the tool box opens on the first step: the forceps alone
+        Host.Run(0.5f);
+        Assert.StartsWith("Never forget the first step, select the forceps", SBTutorialPanel.Text);
+        for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
+            Assert.Equal(SelectTool.Instance.generateList[i].toolName == "TweezersCutton", SelectTool.Instance.generateList[i].IsEnabled);
+    }
 }

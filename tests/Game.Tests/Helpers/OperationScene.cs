@@ -265,6 +265,7 @@ public static class OperationScene
         p.ctBlack = Widget<UISprite>(profile, "CTBlack");
         p.ctBody = Widget<UISprite>(profile, "CTBody");
         PlaceCTResult(Child(p.ctBody.gameObject, "CTResult"));
+        profile.SetActive(false);   // closed until the case button opens it
 
         // popups and bars
         p.completePercentGo = Child(go, "CompletePercent");
