@@ -3,11 +3,12 @@ using System.IO;
 using UnityEngine;
 
 // Base of every test: a fresh engine and an empty PlayerPrefs store of the tests' own, before and after each test.
+// The store is the test process's own, so that runs side by side (other checkouts) do not share it.
 public abstract class GameTest : IDisposable
 {
     protected GameTest()
     {
-        Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "surgery-game-tests");
+        Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "surgery-game-tests-" + Environment.ProcessId);
         Host.Reset();
     }
 

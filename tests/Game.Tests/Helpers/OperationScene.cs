@@ -30,10 +30,11 @@ public static class OperationScene
         return UIManager.Instance.gameObject;
     }
 
-    // The example's scenes (scene list, MainUI, Loading), the five gameplay scenes and their Resources.
+    // The example's scenes (scene list, MainUI, Loading), the five gameplay scenes, their panels and Resources.
     public static void Register()
     {
         Scenes.Install();
+        PlayingPanels.Install();
         Host.Place("OperationScence", () => Place(OperationCamMov.ScenceName.Normal));
         Host.Place("CTRoom", () => Place(OperationCamMov.ScenceName.CTRoom));
         Host.Place("ElevatorScence", () => Place(OperationCamMov.ScenceName.Elevator));
@@ -44,7 +45,8 @@ public static class OperationScene
 
     // Starts level `level` in `scene` as the level select does, through UIManager.LoadScence and the Loading scene,
     // and runs until the Playing panel and the tool box are ready.
-    public static void Enter(string scene, int level, DiseaseMgr.DiseaseType disease = DiseaseMgr.DiseaseType.Appendix_Excise, int patient = 1)
+    // The disease is the heart replacement of the first levels (as the level select picks it) unless given.
+    public static void Enter(string scene, int level, DiseaseMgr.DiseaseType? disease = null, int patient = 1)
     {
         if (UIManager.Instance == null)
         {
@@ -60,7 +62,7 @@ public static class OperationScene
         dm.patientSex = "Female";
         dm.descriptionStr = "Pain in the lower right #.";
         dm.operationStr = "Cut open and remove the sick organ.";
-        DiseaseMgr.Instance.curDiseaseType = disease;
+        DiseaseMgr.Instance.curDiseaseType = disease ?? (level <= 0 ? DiseaseMgr.DiseaseType.Heart_Change : DiseaseMgr.DiseaseType.Appendix_Excise);
         DiseaseMgr.Instance.patientIndex = patient;
         UIManager.Instance.LoadScence(scene);
         if (!Host.RunUntil(() => UIPlaying.Instance != null && SelectTool.Instance != null
@@ -265,6 +267,7 @@ public static class OperationScene
         p.ctBlack = Widget<UISprite>(profile, "CTBlack");
         p.ctBody = Widget<UISprite>(profile, "CTBody");
         PlaceCTResult(Child(p.ctBody.gameObject, "CTResult"));
+        profile.SetActive(false);
 
         // popups and bars
         p.completePercentGo = Child(go, "CompletePercent");
@@ -352,6 +355,14 @@ public static class OperationScene
         Host.PutResource("LowEffectLazer", lazer);
         Host.PutResource("HammerWoundCenter", Host.NewPrefab("HammerWoundCenter"));
         Host.PutResource("ForeignBody/ring", Host.NewPrefab("ring"));
+        foreach (string organ in new[] { "Heart", "KidneyLeft", "KidneyRight", "Brain", "Liver", "Stomach" })
+        {
+            GameObject prefab = Host.NewPrefab(organ);
+            GenerateToolByName gen = prefab.AddComponent<GenerateToolByName>();
+            gen.toolName = organ == "Heart" ? "ZZHeart" : organ;
+            gen.renderGos = new[] { prefab.AddComponent<MeshRenderer>() };
+            Host.PutResource("Tools/Organ/" + organ, prefab);
+        }
     }
 
     // A patient prefab: SetPatientPos with its positions (all scenes lay the patient at PatientPos), the head it
