@@ -72,14 +72,17 @@ public class TutorialTests : GameTest
         OperationScene.Register();
         OperationScene.Managers();
         PowerToolPrefabs.Put();
-        SBTutorialPanel.Put();
         OperationScene.Enter(scene, level, disease);
         return UIPlaying.Instance;
     }
 
+    static GameObject SB(string child) { return UISBTutorial.Instance.transform.Find(child).gameObject; }
+
+    static string SBText { get { return SB("Sprite").transform.GetChild(0).GetComponent<UILabel>().text; } }
+
     static void SBNext()
     {
-        NGUIHost.Tap(SBTutorialPanel.Find("BackBtn"));
+        NGUIHost.Tap(SB("BackBtn"));
         Host.Run(0.8f);
     }
 
@@ -89,32 +92,32 @@ public class TutorialTests : GameTest
         UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change);
         Host.Run(0.5f);
         Assert.True(p.profile.activeSelf);
-        Assert.Equal("As a doctor, you must learn to read patient profile.", SBTutorialPanel.Text);
+        Assert.Equal("As a doctor, you must learn to read patient profile.", SBText);
         SBNext();
-        Assert.StartsWith("The red part in the CT image", SBTutorialPanel.Text);
-        Assert.True(SBTutorialPanel.Find("RedArea").activeSelf);
+        Assert.StartsWith("The red part in the CT image", SBText);
+        Assert.True(SB("RedArea").activeSelf);
         SBNext();
-        Assert.StartsWith("The pathologist", SBTutorialPanel.Text);
+        Assert.StartsWith("The pathologist", SBText);
         SBNext();
-        Assert.Equal("Now let's begin.", SBTutorialPanel.Text);
+        Assert.Equal("Now let's begin.", SBText);
 
-        NGUIHost.Tap(SBTutorialPanel.Find("ProfileCrossBtn"));
+        NGUIHost.Tap(SB("ProfileCrossBtn"));
         Host.Run(0.8f);
         Assert.False(p.profile.activeSelf);
-        Assert.StartsWith("As the patient has a heart problem", SBTutorialPanel.Text);
-        Assert.True(SBTutorialPanel.Find("Finger").activeSelf);
+        Assert.StartsWith("As the patient has a heart problem", SBText);
+        Assert.True(SB("Finger").activeSelf);
         Host.SetTouches(new Touch(new Vector2(200f, 400f), TouchPhase.Ended));   // the two-finger pinch, let go
         Frames();
-        Assert.False(SBTutorialPanel.Find("Finger").activeSelf);
-        Assert.True(SBTutorialPanel.Find("OneFinger").activeSelf);
+        Assert.False(SB("Finger").activeSelf);
+        Assert.True(SB("OneFinger").activeSelf);
         Host.SetTouches(new Touch(new Vector2(200f, 400f), TouchPhase.Began));   // one finger drags the view
         Host.Run(0.5f);
-        Assert.False(SBTutorialPanel.Find("OneFinger").activeSelf);
+        Assert.False(SB("OneFinger").activeSelf);
         Assert.False(UISBTutorial.Instance.isShown);
 
         NGUIHost.Tap(p.arrowScript.gameObject);   // the tool box opens on the first step: the forceps alone
         Host.Run(0.5f);
-        Assert.StartsWith("Never forget the first step, select the forceps", SBTutorialPanel.Text);
+        Assert.StartsWith("Never forget the first step, select the forceps", SBText);
         for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
             Assert.Equal(SelectTool.Instance.generateList[i].toolName == "TweezersCutton", SelectTool.Instance.generateList[i].IsEnabled);
     }
