@@ -21,10 +21,13 @@ public static class NGUIHost
         Click(go);
     }
 
-    // As UICamera.Notify: only an active object gets events; the UI camera is current while they are delivered.
+    // As UICamera.Notify: only an active object gets events, and none through a disabled collider (UICamera's
+    // raycast misses it); the UI camera is current while they are delivered.
     static void Notify(GameObject go, string message, object arg)
     {
         if (go == null || !go.activeInHierarchy) return;
+        Collider collider = go.GetComponent<Collider>();
+        if (collider != null && !collider.enabled) return;
         UICamera cam = UICamera.eventHandler;
         if (cam != null) UICamera.currentCamera = cam.cachedCamera;
         go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);

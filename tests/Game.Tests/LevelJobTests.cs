@@ -210,6 +210,18 @@ public class LevelJobTests : GameTest
     }
 
     [Fact]
+    public void LockedCells_IgnoreTapsUntilLevelZeroIsUnlocked()
+    {
+        MainMenu.ReturningPlayer();
+        MainMenu.OpenLevelSelect(MainMenu.Open());
+        SingleLevel ex2 = LevelSelectPanel.Shown(-3);
+        Assert.True(LevelSelectPanel.Locked(ex2));
+        Assert.Equal("3", LevelSelectPanel.StarsNeeded(ex2));
+        Tap(ex2);
+        Assert.Equal(UIManager.UIPanelType.LevelSelect, UIManager.Instance.TopPanelType);
+    }
+
+    [Fact]
     public void J12_StartLevel_GoesThroughLoadingToItsSceneAndSpendsEnergy()
     {
         MainMenu.StubLevelScene("OperationScence");
