@@ -9,7 +9,6 @@ public class LevelJobTests : GameTest
     // A returning player whose level select opens on the page of `level`, unlocked and never played (level 0 too).
     static UIMainTable OpenAt(int level)
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("Unlock0", 0);
         PlayerPrefs.SetInt("Unlock" + level, 0);
         if (level > 0) PlayerPrefs.SetInt("FirstPlay0", 0);
@@ -41,7 +40,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J04_Energy_RegeneratesOnTheMainTableUpToTen()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("EnergyNum", 5);
         PlayerPrefs.SetString("LastGiveEnergyTime", (DataManager.TimeSec.LocalTime - 1300).ToString());
         UIMainTable table = MainMenu.Open();
@@ -62,7 +60,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J05_Achievements_CountProgressAndResetDailyOnesOnANewDay()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetString("AchieveStartDay", DataManager.TimeSec.Today.ToString());
         PlayerPrefs.SetInt("TodayCompleteNum", 1);
         PlayerPrefs.SetInt("TodayBattleField", 0);
@@ -116,7 +113,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J08_Stars_UnlockLevelsAndRaiseTheMedal()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("Unlock0", 0);
         PlayerPrefs.SetInt("LevelCurIndex", 0);
         for (int i = -4; i <= 4; i++)
@@ -177,7 +173,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J11_LevelSelect_SwipesFromTheTutorialPageToLockedAndUnlockedLevels()
     {
-        MainMenu.ReturningPlayer();
         foreach (int i in new[] { -4, -3, -2 }) PlayerPrefs.SetInt("LevelStar" + i, 3);
         PlayerPrefs.SetInt("Unlock-3", 0);
         PlayerPrefs.SetInt("Unlock0", 0);
@@ -212,7 +207,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void LockedCells_IgnoreTapsUntilLevelZeroIsUnlocked()
     {
-        MainMenu.ReturningPlayer();
         MainMenu.OpenLevelSelect(MainMenu.Open());
         SingleLevel ex2 = LevelSelectPanel.Shown(-3);
         Assert.True(LevelSelectPanel.Locked(ex2));

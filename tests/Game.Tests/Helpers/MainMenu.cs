@@ -1,23 +1,14 @@
 using UnityEngine;
 
-// MainUI as the example places it (MainUIScene), with the panels the level jobs open, and stubs of the level scenes.
+// MainUI for a returning player with every menu panel (MenuPanels) and the panels of the level jobs; level scenes as stubs.
 public static class MainMenu
 {
-    // A player back on another day: past the welcome tutorial and today's bonus taken, so nothing pops up.
-    public static void ReturningPlayer()
-    {
-        PlayerPrefs.SetInt("IsFirstBackMainTable", 0);
-        PlayerPrefs.SetString("LastGetBonusDay", DataManager.TimeSec.Today.ToString());
-    }
-
     public static UIMainTable Open()
     {
         LevelSelectPanel.Put();
         NoticePanel.Put();
         WarningPanel.Put();
-        MainUIScene.PutBarePanels(UIManager.UIPanelType.Energy, UIManager.UIPanelType.Cash,
-            UIManager.UIPanelType.PlayerProfile, UIManager.UIPanelType.Shop);
-        return MainUIScene.Boot(true);
+        return MenuPanels.Boot();
     }
 
     // Taps the patient-profile button and runs until the level select has laid out its pages.
