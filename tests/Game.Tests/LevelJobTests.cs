@@ -50,7 +50,7 @@ public class LevelJobTests : GameTest
         Assert.Matches("^08:(20|19|18)$", table.energyTimeLabel.text);
         Assert.True(table.energyTimeLabel.enabled);
 
-        DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - 3000;
+        DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - 3000;   // the clock runs on 50 min
         Host.Run(2.2f);
         Assert.Equal(DataManager.MaxEnergyNum, DataManager.Instance.EnergyNum);
         Assert.Equal("10/10", table.energyNumLabel.text);
@@ -70,7 +70,7 @@ public class LevelJobTests : GameTest
         UIMainTable table = MainMenu.Open();
         Assert.True(table.ganTanHao.activeSelf);
 
-        Host.Focus(false);
+        Host.Focus(false);   // back the next day
         PlayerPrefs.SetString("AchieveStartDay", (DataManager.TimeSec.Today - 1).ToString());
         PlayerPrefs.SetInt("RewardReceived", chief | goodStart);
         Host.Focus(true);
@@ -78,7 +78,7 @@ public class LevelJobTests : GameTest
         Assert.False(AchievementMgr.Instance.IsReceived(AchievementMgr.AchievementType.GoodStart));
         Assert.True(AchievementMgr.Instance.IsReceived(AchievementMgr.AchievementType.Chief));
 
-        DataManager.Instance.OperationCompletenum += 1;
+        DataManager.Instance.OperationCompletenum += 1;   // a win, as the finish panel counts it
         NGUIHost.Tap(table.playerProfileBtn);
         Frames();
         AchievementMgr.AchievementInfo good = AchievementMgr.Instance.infoList[(int)AchievementMgr.AchievementType.GoodStart - 1];
