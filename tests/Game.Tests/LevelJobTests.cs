@@ -9,7 +9,6 @@ public class LevelJobTests : GameTest
     // A returning player whose level select opens on the page of `level`, unlocked and never played (level 0 too).
     static UIMainTable OpenAt(int level)
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("Unlock0", 0);
         PlayerPrefs.SetInt("Unlock" + level, 0);
         if (level > 0) PlayerPrefs.SetInt("FirstPlay0", 0);
@@ -41,7 +40,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J04_Energy_RegeneratesOnTheMainTableUpToTen()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("EnergyNum", 5);
         PlayerPrefs.SetString("LastGiveEnergyTime", (DataManager.TimeSec.LocalTime - 1300).ToString());
         UIMainTable table = MainMenu.Open();
@@ -52,7 +50,7 @@ public class LevelJobTests : GameTest
         Assert.Matches("^08:(20|19|18)$", table.energyTimeLabel.text);
         Assert.True(table.energyTimeLabel.enabled);
 
-        DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - 3000;
+        DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - 3000;   // the clock runs on 50 min
         Host.Run(2.2f);
         Assert.Equal(DataManager.MaxEnergyNum, DataManager.Instance.EnergyNum);
         Assert.Equal("10/10", table.energyNumLabel.text);
@@ -62,7 +60,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J05_Achievements_CountProgressAndResetDailyOnesOnANewDay()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetString("AchieveStartDay", DataManager.TimeSec.Today.ToString());
         PlayerPrefs.SetInt("TodayCompleteNum", 1);
         PlayerPrefs.SetInt("TodayBattleField", 0);
@@ -73,7 +70,7 @@ public class LevelJobTests : GameTest
         UIMainTable table = MainMenu.Open();
         Assert.True(table.ganTanHao.activeSelf);
 
-        Host.Focus(false);
+        Host.Focus(false);   // back the next day
         PlayerPrefs.SetString("AchieveStartDay", (DataManager.TimeSec.Today - 1).ToString());
         PlayerPrefs.SetInt("RewardReceived", chief | goodStart);
         Host.Focus(true);
@@ -81,7 +78,7 @@ public class LevelJobTests : GameTest
         Assert.False(AchievementMgr.Instance.IsReceived(AchievementMgr.AchievementType.GoodStart));
         Assert.True(AchievementMgr.Instance.IsReceived(AchievementMgr.AchievementType.Chief));
 
-        DataManager.Instance.OperationCompletenum += 1;
+        DataManager.Instance.OperationCompletenum += 1;   // a win, as the finish panel counts it
         NGUIHost.Tap(table.playerProfileBtn);
         Frames();
         AchievementMgr.AchievementInfo good = AchievementMgr.Instance.infoList[(int)AchievementMgr.AchievementType.GoodStart - 1];
@@ -116,7 +113,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J08_Stars_UnlockLevelsAndRaiseTheMedal()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("Unlock0", 0);
         PlayerPrefs.SetInt("LevelCurIndex", 0);
         for (int i = -4; i <= 4; i++)
@@ -177,7 +173,6 @@ public class LevelJobTests : GameTest
     [Fact]
     public void J11_LevelSelect_SwipesFromTheTutorialPageToLockedAndUnlockedLevels()
     {
-        MainMenu.ReturningPlayer();
         foreach (int i in new[] { -4, -3, -2 }) PlayerPrefs.SetInt("LevelStar" + i, 3);
         PlayerPrefs.SetInt("Unlock-3", 0);
         PlayerPrefs.SetInt("Unlock0", 0);
@@ -207,6 +202,17 @@ public class LevelJobTests : GameTest
         Frames();
         Assert.Equal(UIManager.UIPanelType.Null, UIManager.Instance.TopPanelType);
         Assert.Equal(0, PlayerPrefs.GetInt("LevelCurIndex"));
+    }
+
+    [Fact]
+    public void LockedCells_IgnoreTapsUntilLevelZeroIsUnlocked()
+    {
+        MainMenu.OpenLevelSelect(MainMenu.Open());
+        SingleLevel ex2 = LevelSelectPanel.Shown(-3);
+        Assert.True(LevelSelectPanel.Locked(ex2));
+        Assert.Equal("3", LevelSelectPanel.StarsNeeded(ex2));
+        Tap(ex2);
+        Assert.Equal(UIManager.UIPanelType.LevelSelect, UIManager.Instance.TopPanelType);
     }
 
     [Fact]
