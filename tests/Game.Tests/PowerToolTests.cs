@@ -62,4 +62,61 @@ public class PowerToolTests : GameTest
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3700f, 3800f);
     }
+
+    [Fact]
+    public void J50_Laser_CutsTargetAndScoresEachMove()
+    {
+        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p =>
+        {
+            Part(p, "Appendix", 22, new Vector3(1f, 0.7f, 0f), new Vector3(0.6f, 0.4f, 0.6f));
+            Part(p, "Colon", 21, new Vector3(-1f, 0.7f, 0f), new Vector3(0.6f, 0.4f, 0.6f));
+        });
+        GameObject appendix = PatientPart("Appendix").gameObject;
+        PowerToolPrefabs.Pick("jiguang");
+        PowerToolPrefabs.HoldUseArea(true);
+
+        // the beam falls 50 px left of the finger; outside the body, lasing the skin is a bad move
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(appendix.transform.position) + new Vector2(50f, 0f), 0.6f);
+        Assert.False(appendix.activeSelf);
+        Assert.Equal(5, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3790f, 3800f);
+        Mesh burns = TweezersCutton.medicineContainer.transform.GetChild(0).GetComponent<MeshFilter>().mesh;
+        Assert.True(burns.vertices.Length >= 8);
+
+        // inside, lasing an organ is the right move
+        PowerToolPrefabs.GoInside();
+        PowerToolPrefabs.Pick("jiguang");
+        PowerToolPrefabs.HoldUseArea(true);
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(PatientPart("Colon").position), 0.2f);
+        Assert.Equal(10, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3680f, 3700f);
+    }
+
+    [Fact]
+    public void J51_NewHeart_DropsWhereReleasedWithTheUseAreaHeld()
+    {
+        Enter(5, DiseaseMgr.DiseaseType.Heart_Change);
+        Assert.Equal("ZZHeart", SelectTool.Instance.toolList[0].GetComponent<GenerateToolByName>().toolName);
+        Vector2 at = new Vector2(240f, 400f);
+        Rigidbody heart = PowerToolPrefabs.Pick("ZZHeart").GetComponent<HeartTool>().heartGO.rigidbody;
+        PowerToolPrefabs.Touch(at, 0.2f);
+        Assert.Equal(Vector3.one * 100f, heart.position);
+        Assert.False(heart.useGravity);
+        Assert.Equal(Vector3.one * 0.3f, heart.transform.localScale);
+
+        PowerToolPrefabs.GoInside();
+        heart = PowerToolPrefabs.Pick("ZZHeart").GetComponent<HeartTool>().heartGO.rigidbody;
+        PowerToolPrefabs.HoldUseArea(true);
+        PowerToolPrefabs.Touch(at, 0.2f, false);
+        Assert.Equal(Vector3.one * 100f, heart.position);
+        Host.SetTouches(new Touch(at, TouchPhase.Ended));
+        Host.Step();
+        Ray ray = Camera.main.ScreenPointToRay(at);
+        Assert.True(Vector3.Distance(Camera.main.transform.position + ray.direction * 10f, heart.position) < 0.1f);
+        Assert.True(heart.useGravity);
+        Assert.Equal(Vector3.one, heart.transform.localScale);
+        float y = heart.position.y;
+        Host.Run(0.5f);
+        Assert.True(heart.position.y < y - 0.5f);
+    }
 }

@@ -16,6 +16,11 @@ public static class PowerToolPrefabs
         Host.PutResource("Tools/Saw", Saw());
         Host.PutResource("Tools/zhuanlun1", ElecSaw());
         Host.PutResource("Tools/Adrenaline", Adrenaline());
+        // the burn mark the laser stamps: a small quad
+        Mesh quad = new Mesh();
+        quad.vertices = new[] { new Vector3(-0.05f, -0.05f, 0f), new Vector3(-0.05f, 0.05f, 0f), new Vector3(0.05f, 0.05f, 0f), new Vector3(0.05f, -0.05f, 0f) };
+        quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+        ((GameObject)Resources.Load("LazerBlack")).transform.GetChild(0).GetComponent<MeshFilter>().sharedMesh = quad;
     }
 
     static GameObject Tool<T>(string name, ToolFunMgr.ToolType type, out T script) where T : ToolInterface
