@@ -9,9 +9,6 @@ using UnityEngine;
 // add colliders to the patient prefab, Resources "PatientPrefab/patient<N>") after Register, then Enter a scene.
 public static class OperationScene
 {
-    public static readonly string[] SceneList =
-        { "FirstFakeLoading", "MainUI", "Loading", "OperationScence", "CTRoom", "ElevatorScence", "Ambulance", "BattleFieldHospital" };
-
     // The tool-box order of J28 (index 12 and 13 hold Saw and ChuChan, 7 holds Tweezers).
     public static readonly string[] ToolBox =
         { "Bandage", "Hammer", "jiguang", "Knife", "Retractor", "zhen", "zhuanlun1", "Tweezers", "Drill", "Syrine",
@@ -22,30 +19,22 @@ public static class OperationScene
     public static readonly Vector3 RigEuler = new Vector3(70f, 180f, 0f);
     public static readonly Vector3 PatientPos = RigPos + Quaternion.Euler(RigEuler) * Vector3.forward * 10f;
 
-    // Builds the managers' object (as MainUI holds it) when none has survived; the example's builder replaces it.
+    // The managers' object as MainUI holds it (the example's builder), when none has survived a scene load.
     public static GameObject Managers()
     {
-        if (UIManager.Instance != null)
-            return UIManager.Instance.gameObject;
-        GameObject go = null;
-        Host.Deferred(() =>
+        if (UIManager.Instance == null)
         {
-            go = new GameObject("Managers");
-            go.AddComponent<DataManager>();
-            go.AddComponent<AudioManager>();
-            go.AddComponent<AchievementMgr>();
-            go.AddComponent<DiseaseMgr>();
-            go.AddComponent<UIManager>().scenceNames = SceneList;
-        });
-        Host.Step();
-        return go;
+            Host.Deferred(() => Scenes.PlaceManagers());
+            Host.Step();
+        }
+        return UIManager.Instance.gameObject;
     }
 
-    // The scene list, the Loading scene, the five gameplay scenes and their Resources.
+    // The example's scenes (scene list, MainUI, Loading), the five gameplay scenes, their panels and Resources.
     public static void Register()
     {
-        Host.SetScenes(SceneList);
-        Host.Place("Loading", PlaceLoading);
+        Scenes.Install();
+        PlayingPanels.Install();
         Host.Place("OperationScence", () => Place(OperationCamMov.ScenceName.Normal));
         Host.Place("CTRoom", () => Place(OperationCamMov.ScenceName.CTRoom));
         Host.Place("ElevatorScence", () => Place(OperationCamMov.ScenceName.Elevator));
@@ -56,7 +45,8 @@ public static class OperationScene
 
     // Starts level `level` in `scene` as the level select does, through UIManager.LoadScence and the Loading scene,
     // and runs until the Playing panel and the tool box are ready.
-    public static void Enter(string scene, int level, DiseaseMgr.DiseaseType disease = DiseaseMgr.DiseaseType.Appendix_Excise, int patient = 1)
+    // The disease is the heart replacement of the first levels (as the level select picks it) unless given.
+    public static void Enter(string scene, int level, DiseaseMgr.DiseaseType? disease = null, int patient = 1)
     {
         if (UIManager.Instance == null)
         {
@@ -72,7 +62,7 @@ public static class OperationScene
         dm.patientSex = "Female";
         dm.descriptionStr = "Pain in the lower right #.";
         dm.operationStr = "Cut open and remove the sick organ.";
-        DiseaseMgr.Instance.curDiseaseType = disease;
+        DiseaseMgr.Instance.curDiseaseType = disease ?? (level <= 0 ? DiseaseMgr.DiseaseType.Heart_Change : DiseaseMgr.DiseaseType.Appendix_Excise);
         DiseaseMgr.Instance.patientIndex = patient;
         UIManager.Instance.LoadScence(scene);
         if (!Host.RunUntil(() => UIPlaying.Instance != null && SelectTool.Instance != null
@@ -202,21 +192,10 @@ public static class OperationScene
         return item;
     }
 
-    // The UI root with its camera and the Playing panel (UIPlaying and the widgets of its inspector).
+    // The example's UI root (camera, UIDisable) with the Playing panel (UIPlaying and the widgets of its inspector).
     static void PlaceUI()
     {
-        GameObject root = Child(null, "UI Root");
-        UIRoot uiRoot = root.AddComponent<UIRoot>();
-        uiRoot.scalingStyle = UIRoot.Scaling.FixedSize;
-        uiRoot.manualHeight = 800;
-        GameObject uiCam = Child(root, "Camera");
-        Camera cam = uiCam.AddComponent<Camera>();
-        cam.orthographic = true;
-        cam.orthographicSize = 1f;
-        cam.depth = 2f;
-        uiCam.AddComponent<UICamera>();
-
-        GameObject go = Child(root, "Playing");
+        GameObject go = Child(Scenes.PlaceUIRoot(), "Playing");
         go.AddComponent<UIPanel>();
         UIPlaying p = go.AddComponent<UIPlaying>();
         p.curPanelType = UIManager.UIPanelType.Playing;
@@ -288,6 +267,7 @@ public static class OperationScene
         p.ctBlack = Widget<UISprite>(profile, "CTBlack");
         p.ctBody = Widget<UISprite>(profile, "CTBody");
         PlaceCTResult(Child(p.ctBody.gameObject, "CTResult"));
+        profile.SetActive(false);
 
         // popups and bars
         p.completePercentGo = Child(go, "CompletePercent");
@@ -336,17 +316,6 @@ public static class OperationScene
         ct.spleen = Widget<UISprite>(go, "Spleen");
     }
 
-    // The Loading scene: Loading on its fill bar.
-    static void PlaceLoading()
-    {
-        GameObject panel = Child(null, "LoadingPanel");
-        GameObject bar = Child(panel, "Bar");
-        bar.AddComponent<UISprite>();
-        Loading loading = bar.AddComponent<Loading>();
-        loading.panel = panel;
-        loading.heartTween = Tween<TweenScale>(Child(panel, "Heart"));
-    }
-
     // ---- Resources ----
 
     static void PutResources()
@@ -386,6 +355,14 @@ public static class OperationScene
         Host.PutResource("LowEffectLazer", lazer);
         Host.PutResource("HammerWoundCenter", Host.NewPrefab("HammerWoundCenter"));
         Host.PutResource("ForeignBody/ring", Host.NewPrefab("ring"));
+        foreach (string organ in new[] { "Heart", "KidneyLeft", "KidneyRight", "Brain", "Liver", "Stomach" })
+        {
+            GameObject prefab = Host.NewPrefab(organ);
+            GenerateToolByName gen = prefab.AddComponent<GenerateToolByName>();
+            gen.toolName = organ == "Heart" ? "ZZHeart" : organ;
+            gen.renderGos = new[] { prefab.AddComponent<MeshRenderer>() };
+            Host.PutResource("Tools/Organ/" + organ, prefab);
+        }
     }
 
     // A patient prefab: SetPatientPos with its positions (all scenes lay the patient at PatientPos), the head it
