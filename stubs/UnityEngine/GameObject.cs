@@ -76,6 +76,8 @@ namespace UnityEngine
         }
 
         // ---- components ----
+        // The engine's components of which an object holds one at most (a second AddComponent gives null).
+        static readonly Type[] s_OnePerObject = { typeof(Rigidbody), typeof(MeshFilter), typeof(Renderer), typeof(Camera), typeof(Animation), typeof(ParticleSystem) };
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
@@ -86,6 +88,12 @@ namespace UnityEngine
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (r != null && GetComponent(r) == null) AddComponent(r);
+            foreach (Type single in s_OnePerObject)
+                if (single.IsAssignableFrom(componentType) && GetComponent(single) != null)
+                {
+                    Debug.LogError("Can't add component '" + componentType.Name + "' to " + m_Name + " because such a component is already added to the game object!");
+                    return null;
+                }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             c.Refresh();
