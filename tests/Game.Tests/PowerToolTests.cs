@@ -119,4 +119,27 @@ public class PowerToolTests : GameTest
         Host.Run(0.5f);
         Assert.True(heart.position.y < y - 0.5f);
     }
+
+    [Fact]
+    public void J52_Drill_DetachesBoneAndPunishesSkinOnce()
+    {
+        OperationScene.Register();
+        OperationScene.Managers();
+        DataManager.Instance.SetToolNum(DataManager.ShopToolType.Drill, 1);
+        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p => Part(p, "Skull", 20, new Vector3(0f, 0.7f, 0f), Vector3.one));
+        GameObject skull = PatientPart("Skull").gameObject;
+        Drill drill = PowerToolPrefabs.Pick("Drill").GetComponent<Drill>();
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(skull.transform.position), 0.6f, false);
+        Assert.Equal(28, skull.layer);
+        Assert.Same(SelectTool.Instance.throwContainer.transform, skull.transform.parent);
+        Assert.Single(skull.GetComponents<Rigidbody>());
+        Assert.True(drill.bonePiece.particleSystem.enableEmission);
+        Assert.Equal(4000f, UIPlaying.Instance.CurHalth);
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position + new Vector3(1.5f, 0.5f, 2f)), 1f);
+        Assert.False(drill.bloodParticle.particleSystem.enableEmission);
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3820f, 3850f);
+    }
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
-// The prefabs of the hammer, laser, organs, drill, saws and adrenaline (Resources "Tools/<toolName>", the organ
-// tool-box items "Tools/Organ/<Organ>"), as they hold them: a ToolFunMgr switched off with its type, the tool script
-// with its inspector fields, the children it uses, the tip (operatePos, operatPos, bonePiece) at the root's zero.
+// The prefabs of the hammer, laser, new heart, drill, saws and adrenaline (Resources "Tools/<toolName>"), as they
+// hold them: a ToolFunMgr switched off with its type, the tool script with its inspector fields, the children it
+// uses, the tip (operatePos, operatPos, bonePiece) at the root's zero.
 // Also the player's hands in an operation scene: picking a tool from the tool box, touching the screen.
 public static class PowerToolPrefabs
 {
@@ -11,7 +11,6 @@ public static class PowerToolPrefabs
         Host.PutResource("Tools/Hammer", Hammer());
         Host.PutResource("Tools/jiguang", Laser());
         Host.PutResource("Tools/ZZHeart", Heart());
-        Host.PutResource("Tools/Organ/Heart", OrganItem("Heart", "ZZHeart"));
         Host.PutResource("Tools/Drill", Drill());
         Host.PutResource("Tools/Saw", Saw());
         Host.PutResource("Tools/zhuanlun1", ElecSaw());
@@ -89,16 +88,6 @@ public static class PowerToolPrefabs
         tool.heartGO = Model(root, "NewHeart");
         tool.heartGO.AddComponent<Rigidbody>().useGravity = false;
         return root;
-    }
-
-    // The organ's item in the tool box, which PrepareDisease adds.
-    static GameObject OrganItem(string name, string toolName)
-    {
-        GameObject item = Host.NewPrefab(name);
-        GenerateToolByName gen = item.AddComponent<GenerateToolByName>();
-        gen.toolName = toolName;
-        gen.renderGos = new[] { item.AddComponent<MeshRenderer>() };
-        return item;
     }
 
     // child(0) is the drill model that ToolBegin poses; bonePiece, the bit's tip, throws the chips.
