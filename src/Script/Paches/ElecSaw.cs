@@ -112,7 +112,8 @@ public class ElecSaw : ToolInterface
                 startHitTime = -1;
             }
 
-            CheckOperate();
+            if (Input.touchCount == 1)
+                CheckOperate();
         }
         else
         {
