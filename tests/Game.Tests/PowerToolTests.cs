@@ -142,4 +142,65 @@ public class PowerToolTests : GameTest
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3820f, 3850f);
     }
+
+    // The left arm to amputate: its blood (a ParticleSystem) marks the cut, at the patient's middle.
+    static void EnterAmputation()
+    {
+        Enter(5, DiseaseMgr.DiseaseType.ArmLeft_Amputation,
+            p => p.transform.Find("ArmLeftBlood").gameObject.AddComponent<ParticleSystem>().enableEmission = false);
+    }
+
+    static void AssertArmCutOff()
+    {
+        SetPatientPos patient = SelectTool.Instance.patientBody.GetComponent<SetPatientPos>();
+        GameObject arm = patient.sickBody;
+        Assert.Equal("ArmLeft", arm.name);
+        Assert.Equal(14, arm.layer);
+        Assert.Same(SelectTool.Instance.throwContainer.transform, arm.transform.parent);
+        Assert.Equal(100f, arm.rigidbody.drag);
+        Assert.Same(patient.cutMat, arm.renderer.sharedMaterial);
+        Assert.True(patient.amputationBlood.particleSystem.enableEmission);
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+    }
+
+    [Fact]
+    public void J53_Saw_CutsTheLimbOffAtTheMark()
+    {
+        EnterAmputation();
+        PowerToolPrefabs.Pick("Saw");
+        Vector3 mark = SelectTool.Instance.amputationPos;
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(1.5f, 0.5f, 3.5f)), 0.3f);
+        Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3690f, 3700f);
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(0f, 0.5f, 0f)), 3.8f, false);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(0f, 0.5f, 0f)), 0.3f);
+        AssertArmCutOff();
+        Assert.Equal(35, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3250f, 3400f);
+    }
+
+    [Fact]
+    public void J54_PowerSaw_SpinsAndCutsTheLimbOff()
+    {
+        OperationScene.Register();
+        OperationScene.Managers();
+        DataManager.Instance.SetToolNum(DataManager.ShopToolType.ElecSaw, 1);
+        EnterAmputation();
+        ElecSaw saw = PowerToolPrefabs.Pick("zhuanlun1").GetComponent<ElecSaw>();
+        Quaternion blade = saw.turnScript.transform.localRotation;
+        Vector3 mark = SelectTool.Instance.amputationPos;
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(1.5f, 0.5f, 3.5f)), 0.3f);
+        Assert.NotEqual(blade, saw.turnScript.transform.localRotation);
+        Assert.Equal(10, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3790f, 3800f);
+
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(0f, 0.5f, 0f)), 2.8f);
+        AssertArmCutOff();
+        Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
+        Assert.InRange(UIPlaying.Instance.CurHalth, 3500f, 3600f);
+    }
 }
