@@ -203,4 +203,30 @@ public class PowerToolTests : GameTest
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3500f, 3600f);
     }
+
+    [Fact]
+    public void J55_Adrenaline_FiveSecondsOnTheSkinRestoresHealth()
+    {
+        OperationScene.Register();
+        OperationScene.Managers();
+        DataManager.Instance.SetToolNum(DataManager.ShopToolType.NeedleB, 1);
+        DataManager.Instance.HasShowChuChanTutorial = true;
+        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise);
+        UIPlaying.Instance.CurHalth = 500f;
+        Adrenaline syringe = PowerToolPrefabs.Pick("Adrenaline").GetComponent<Adrenaline>();
+        Vector2 at = PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position);
+
+        // lifting the finger empties the syringe again
+        PowerToolPrefabs.Touch(at, 2f);
+        Assert.Matches("^4[01]%$", UIPlaying.Instance.completePercentLabel.text);
+        Assert.Equal(-Vector3.forward, syringe.tuijinGo.transform.localPosition);
+        Assert.Equal(500f, UIPlaying.Instance.CurHalth);
+
+        PowerToolPrefabs.Touch(at, 5.1f);
+        Assert.Equal("100%", UIPlaying.Instance.completePercentLabel.text);
+        Assert.Equal(3500f, UIPlaying.Instance.CurHalth);
+        Assert.True(PlayerPrefs.HasKey("HasUsedAdrenaline"));
+        Assert.Equal(0, DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleB));
+        Assert.True(SelectTool.Instance.curTool == null);
+    }
 }
