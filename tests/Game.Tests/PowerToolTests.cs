@@ -41,6 +41,7 @@ public class PowerToolTests : GameTest
         {
             BoneConnect joint = Part(p, "Rib", 20, new Vector3(0f, 0.7f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<BoneConnect>();
             joint.connectedBones = new System.Collections.Generic.List<GameObject> { Part(p, "RibEnd", 20, new Vector3(-1.2f, 0.7f, 0f), Vector3.one) };
+            Part(p, "Lung", 21, new Vector3(1f, 0.7f, -2f), Vector3.one);
         });
         GameObject rib = PatientPart("Rib").gameObject, ribEnd = PatientPart("RibEnd").gameObject;
         PowerToolPrefabs.Pick("Hammer");
@@ -61,6 +62,15 @@ public class PowerToolTests : GameTest
         Assert.NotNull(GameObject.Find("HammerWoundCenter(Clone)"));
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3700f, 3800f);
+
+        // inside, a blow on an organ leaves a bleeding blob
+        PowerToolPrefabs.GoInside();
+        PowerToolPrefabs.Pick("Hammer");
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(PatientPart("Lung").position), 0.6f);
+        Assert.Equal(30, UIPlaying.Instance.LoseHealthVal);
+        MarkNum blob = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
+        Assert.Equal(15f, blob.num);
+        Assert.True(blob.isHammer);
     }
 
     [Fact]
