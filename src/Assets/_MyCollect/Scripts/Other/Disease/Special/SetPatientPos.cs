@@ -171,7 +171,7 @@ public class SetPatientPos : MonoBehaviour
 
         if (sickBodyPart != null)
         {
-            sickBody.GetComponent<MeshRenderer>().material = badMat;
+            sickBodyPart.GetComponent<MeshRenderer>().material = badMat;
         }
     }
 	
