@@ -177,6 +177,7 @@ public class PowerToolTests : GameTest
     public void J53_Saw_CutsTheLimbOffAtTheMark()
     {
         EnterAmputation();
+        Assert.Equal("PatientPrefab/Materials/BadWoman", PatientPart("BodyLeft").renderer.sharedMaterial.name);
         PowerToolPrefabs.Pick("Saw");
         Vector3 mark = SelectTool.Instance.amputationPos;
 
