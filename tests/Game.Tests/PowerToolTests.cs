@@ -1,21 +1,25 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class PowerToolTests : GameTest
 {
-    // The operation room with the power tools' prefabs; `patient` adds what the job hits to the patient prefab.
-    static void Enter(int level, DiseaseMgr.DiseaseType disease, Action<GameObject> patient = null)
+    // The operation room with the power tools' prefabs; `patient` adds what the job hits to the patient prefab;
+    // `bought`, a shop tool the player has one of.
+    static void Enter(int level, DiseaseMgr.DiseaseType disease, Action<GameObject> patient = null, DataManager.ShopToolType? bought = null)
     {
         OperationScene.Register();
         OperationScene.Managers();
         PowerToolPrefabs.Put();
+        if (bought != null)
+            DataManager.Instance.SetToolNum(bought.Value, 1);
         if (patient != null)
             patient((GameObject)Resources.Load("PatientPrefab/patient1"));
         OperationScene.Enter("OperationScence", level, disease);
         // as the inspector holds it: Unity gives a public list an empty one
         if (UIPlaying.Instance.toolAdviceList == null)
-            UIPlaying.Instance.toolAdviceList = new System.Collections.Generic.List<ToolFunMgr.ToolType>();
+            UIPlaying.Instance.toolAdviceList = new List<ToolFunMgr.ToolType>();
         UIPlaying.Instance.OnProfileCrossBtnClick();
         Host.Step();
     }
@@ -40,7 +44,7 @@ public class PowerToolTests : GameTest
         Enter(5, DiseaseMgr.DiseaseType.Heart_Change, p =>
         {
             BoneConnect joint = Part(p, "Rib", 20, new Vector3(0f, 0.7f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<BoneConnect>();
-            joint.connectedBones = new System.Collections.Generic.List<GameObject> { Part(p, "RibEnd", 20, new Vector3(-1.2f, 0.7f, 0f), Vector3.one) };
+            joint.connectedBones = new List<GameObject> { Part(p, "RibEnd", 20, new Vector3(-1.2f, 0.7f, 0f), Vector3.one) };
             Part(p, "Lung", 21, new Vector3(1f, 0.7f, -2f), Vector3.one);
         });
         GameObject rib = PatientPart("Rib").gameObject, ribEnd = PatientPart("RibEnd").gameObject;
@@ -133,10 +137,8 @@ public class PowerToolTests : GameTest
     [Fact]
     public void J52_Drill_DetachesBoneAndPunishesSkinOnce()
     {
-        OperationScene.Register();
-        OperationScene.Managers();
-        DataManager.Instance.SetToolNum(DataManager.ShopToolType.Drill, 1);
-        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p => Part(p, "Skull", 20, new Vector3(0f, 0.7f, 0f), Vector3.one));
+        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p => Part(p, "Skull", 20, new Vector3(0f, 0.7f, 0f), Vector3.one),
+            DataManager.ShopToolType.Drill);
         GameObject skull = PatientPart("Skull").gameObject;
         Drill drill = PowerToolPrefabs.Pick("Drill").GetComponent<Drill>();
 
@@ -154,10 +156,10 @@ public class PowerToolTests : GameTest
     }
 
     // The left arm to amputate: its blood (a ParticleSystem) marks the cut, at the patient's middle.
-    static void EnterAmputation()
+    static void EnterAmputation(DataManager.ShopToolType? bought = null)
     {
         Enter(5, DiseaseMgr.DiseaseType.ArmLeft_Amputation,
-            p => p.transform.Find("ArmLeftBlood").gameObject.AddComponent<ParticleSystem>().enableEmission = false);
+            p => p.transform.Find("ArmLeftBlood").gameObject.AddComponent<ParticleSystem>().enableEmission = false, bought);
     }
 
     static void AssertArmCutOff()
@@ -196,10 +198,7 @@ public class PowerToolTests : GameTest
     [Fact]
     public void J54_PowerSaw_SpinsAndCutsTheLimbOff()
     {
-        OperationScene.Register();
-        OperationScene.Managers();
-        DataManager.Instance.SetToolNum(DataManager.ShopToolType.ElecSaw, 1);
-        EnterAmputation();
+        EnterAmputation(DataManager.ShopToolType.ElecSaw);
         ElecSaw saw = PowerToolPrefabs.Pick("zhuanlun1").GetComponent<ElecSaw>();
         Quaternion blade = saw.turnScript.transform.localRotation;
         Vector3 mark = SelectTool.Instance.amputationPos;
@@ -218,11 +217,8 @@ public class PowerToolTests : GameTest
     [Fact]
     public void J55_Adrenaline_FiveSecondsOnTheSkinRestoresHealth()
     {
-        OperationScene.Register();
-        OperationScene.Managers();
-        DataManager.Instance.SetToolNum(DataManager.ShopToolType.NeedleB, 1);
-        DataManager.Instance.HasShowChuChanTutorial = true;
-        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise);
+        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, null, DataManager.ShopToolType.NeedleB);
+        DataManager.Instance.HasShowChuChanTutorial = true; // low health opens no AED tutorial
         UIPlaying.Instance.CurHalth = 500f;
         Adrenaline syringe = PowerToolPrefabs.Pick("Adrenaline").GetComponent<Adrenaline>();
         Vector2 at = PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position);
