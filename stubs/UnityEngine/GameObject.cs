@@ -87,9 +87,21 @@ namespace UnityEngine
                 foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (r != null && GetComponent(r) == null) AddComponent(r);
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            EmptySerializedLists(c);
             Attach(c);
             c.Refresh();
             return c;
+        }
+
+        // Unity's serializer never leaves a public array or List field of a script null: it starts empty.
+        static void EmptySerializedLists(Component c)
+        {
+            foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+            {
+                if (f.IsInitOnly || f.GetValue(c) != null) continue;
+                if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+            }
         }
 
         public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
