@@ -116,8 +116,9 @@ public class CTBedCtl : MonoBehaviour
         if (!hasDelta)
             return 0;
 
-        Vector3 a = Camera.mainCamera.WorldToScreenPoint(transform.position);
-        Vector3 b = Camera.mainCamera.WorldToScreenPoint(transform.position + pushDir.normalized);
+        Camera cam = Camera.mainCamera;
+        Vector3 a = cam.WorldToScreenPoint(transform.position);
+        Vector3 b = cam.WorldToScreenPoint(transform.position + pushDir.normalized);
         Vector2 axis = new Vector2(b.x - a.x, b.y - a.y);
         if (axis.sqrMagnitude < 0.0001f)
             return 0;

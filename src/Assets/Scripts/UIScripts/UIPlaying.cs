@@ -514,7 +514,7 @@ public class UIPlaying : UIPanelFunc
 
     private void PrepareTutorial()
     {
-        if (DataManager.Instance.curLevelIndex > -3)
+        if (DataManager.Instance.curLevelIndex > -2)
         {
             return;
         }

@@ -121,6 +121,11 @@ public class LazerFunc : ToolInterface
                         if (Time.time - curCutTime > cutTimeInterval)
                         {
                             hit.transform.gameObject.active = false;
+                            if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.SelectLazer)
+                            {
+                                UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.StopBleeding);
+                                UITutorial.Instance.curTutorialStep = UITutorial.TutorialStep.SelectSpray;
+                            }
                         }
                     }
                 }
