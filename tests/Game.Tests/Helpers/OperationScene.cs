@@ -136,6 +136,8 @@ public static class OperationScene
         st.tutorialBone = Child(body, "TutorialBone");
         st.heartTutorialGo = Child(body, "HeartTutorial");
         st.CTBed = Child(null, "CTBed", PatientPos);
+        if (kind == OperationCamMov.ScenceName.CTRoom)
+            st.CTBed.AddComponent<CTBedCtl>();
 
         // what each scene adds
         switch (kind)
@@ -220,6 +222,8 @@ public static class OperationScene
         go.AddComponent<UIPanel>();
         UIPlaying p = go.AddComponent<UIPlaying>();
         p.curPanelType = UIManager.UIPanelType.Playing;
+        p.toolAdviceList = new List<ToolFunMgr.ToolType>();
+        p.toolDescriptionList = new List<UIPlaying.OperateDescriptin>();
 
         // tool box: the scroll view, the grid with its template button, the arrow that slides it
         GameObject scroll = Child(go, "ToolScroll", new Vector3(-330f, 180f, 0f));
