@@ -43,8 +43,8 @@ public static class OperationScene
         PutResources();
     }
 
-    // Starts level `level` in `scene` as the level select does, through UIManager.LoadScence and the Loading scene,
-    // and runs until the Playing panel and the tool box are ready.
+    // Starts level `level` in `scene` as the level select does (first play over, a real level spends one energy),
+    // through UIManager.LoadScence and the Loading scene, and runs until the Playing panel and the tool box are ready.
     // The disease is the heart replacement of the first levels (as the level select picks it) unless given.
     public static void Enter(string scene, int level, DiseaseMgr.DiseaseType? disease = null, int patient = 1)
     {
@@ -54,6 +54,12 @@ public static class OperationScene
             Managers();
         }
         DataManager dm = DataManager.Instance;
+        UIManager.Instance.IsFirstPlay = false;
+        if (level >= 0)
+        {
+            dm.TotalOperationNum++;
+            dm.EnergyNum--;
+        }
         dm.milliSecPast = 0;
         dm.curLevelIndex = level;
         dm.finishCTGame = false;
@@ -165,13 +171,22 @@ public static class OperationScene
                 bomb.AddComponent<MeshRenderer>();
                 break;
             case OperationCamMov.ScenceName.Elevator:
-                GameObject wall = Child(null, "ElevatorWall", RigPos + Vector3.right * 3f);
-                wall.layer = 16;
-                wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 20f, 20f);
+                foreach (float side in new[] { -3f, 3f })
+                {
+                    GameObject wall = Child(null, "ElevatorWall", RigPos + Vector3.right * side);
+                    wall.layer = 16;
+                    wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 20f, 20f);
+                }
                 break;
         }
 
-        PlaceUI();
+        UIPlaying playing = PlaceUI();
+        if (kind == OperationCamMov.ScenceName.Ambulance)
+        {
+            // hidden until the intro ends
+            playing.arrowScript.gameObject.SetActive(false);
+            playing.caseBtn.SetActive(false);
+        }
     }
 
     // A tool-box item: GenerateToolByName and the equip-variant children its tool has.
@@ -193,12 +208,14 @@ public static class OperationScene
     }
 
     // The example's UI root (camera, UIDisable) with the Playing panel (UIPlaying and the widgets of its inspector).
-    static void PlaceUI()
+    static UIPlaying PlaceUI()
     {
         GameObject go = Child(Scenes.PlaceUIRoot(), "Playing");
         go.AddComponent<UIPanel>();
         UIPlaying p = go.AddComponent<UIPlaying>();
         p.curPanelType = UIManager.UIPanelType.Playing;
+        p.toolAdviceList = new List<ToolFunMgr.ToolType>();
+        p.toolDescriptionList = new List<UIPlaying.OperateDescriptin>();
 
         // tool box: the scroll view, the grid with its template button, the arrow that slides it
         GameObject scroll = Child(go, "ToolScroll", new Vector3(-330f, 180f, 0f));
@@ -263,6 +280,7 @@ public static class OperationScene
         info.operationLabel = Widget<UILabel>(profile, "Operation");
         p.profileCrossBtn = Button(profile, "CrossBtn");
         p.signName = Widget<UITexture>(profile, "SignName").gameObject;
+        p.signName.transform.localPosition = new Vector3(162f, -290f, 0f);   // mid-screen when the case zooms in
         p.signName.AddComponent<BoxCollider>().size = new Vector3(130f, 120f, 1f);
         p.ctBlack = Widget<UISprite>(profile, "CTBlack");
         p.ctBody = Widget<UISprite>(profile, "CTBody");
@@ -284,6 +302,7 @@ public static class OperationScene
         p.adviceTweenPos.to = new Vector3(0f, 300f, 0f);
         p.adviceSprite = Widget<UISprite>(advice, "Sprite");
         p.adviceLabel = Widget<UILabel>(advice, "Label");
+        return p;
     }
 
     // CTResult with the organ sprites and the children it finds by name.
