@@ -419,7 +419,7 @@ public class CameraMoveInterface  {
 		if (OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.Elevator)
 		{
 			ray = new Ray(camObj.transform.position, finalForward - camObj.transform.position);
-			if (Physics.Raycast(ray, out hit, finalForward.sqrMagnitude, 1 << 16))
+			if (Physics.Raycast(ray, out hit, Vector3.Distance(finalForward, camObj.transform.position), 1 << 16))
 			{
 				return;
 			}

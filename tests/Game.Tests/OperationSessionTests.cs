@@ -53,6 +53,21 @@ public class OperationSessionTests : GameTest
         Tap(p.toolGrid.transform.GetChild(index + 1).gameObject);
     }
 
+    // One finger drags over the scene, `step` pixels a frame, while the use area is held.
+    internal static void Pan(UIPlaying p, Vector2 step, int frames)
+    {
+        NGUIHost.Press(p.toolUsedBtn, true);
+        Vector2 at = new Vector2(200f, 400f);
+        Host.SetTouches(new Touch(at, TouchPhase.Began));
+        Frames();
+        for (int i = 1; i <= frames; i++)
+        {
+            Host.SetTouches(new Touch(at + step * i, TouchPhase.Moved));
+            Frames();
+        }
+        NGUIHost.Press(p.toolUsedBtn, false);
+    }
+
     static GameObject Btn(GameObject panel, string name) { return panel.transform.GetChild(0).Find(name).gameObject; }
 
     [Fact]
@@ -93,16 +108,7 @@ public class OperationSessionTests : GameTest
         Transform rig = OperationCamMov.Instance.transform;
         Vector3 start = rig.position;
 
-        NGUIHost.Press(p.toolUsedBtn, true);
-        Vector2 at = new Vector2(200f, 400f);
-        Host.SetTouches(new Touch(at, TouchPhase.Began));
-        Frames();
-        for (int i = 1; i <= 5; i++)
-        {
-            Host.SetTouches(new Touch(at + new Vector2(20f * i, 0f), TouchPhase.Moved));
-            Frames();
-        }
-        NGUIHost.Press(p.toolUsedBtn, false);
+        Pan(p, new Vector2(20f, 0f), 5);
         Assert.Equal(start.x + 1.6f, rig.position.x, 2);
 
         Vector3 panned = rig.position;
