@@ -1,6 +1,6 @@
 using UnityEngine;
 using Xunit;
-using static OperationSessionTests;
+using static OperationScene;
 
 // What each gameplay scene adds to the session (J36, J38–J41).
 public class OperationScenesTests : GameTest
@@ -8,7 +8,7 @@ public class OperationScenesTests : GameTest
     [Fact]
     public void J36_OperationRoom_StartsOverTheTableWithTheCaseOpen()
     {
-        UIPlaying p = Start("OperationScence", 0);
+        UIPlaying p = Enter("OperationScence", 0);
         Assert.Equal(new Vector3(-11f, 18.66f, 3.7421f), OperationCamMov.Instance.transform.localPosition);
         Assert.Equal(OperationScene.PatientPos, SelectTool.Instance.patientBody.transform.position);
         Assert.True(p.profile.activeSelf);
@@ -18,7 +18,7 @@ public class OperationScenesTests : GameTest
     [Fact]
     public void J38_Elevator_WallsStopTheCameraAndTheCaseGivesTheAdvice()
     {
-        UIPlaying p = Start("ElevatorScence", 8);
+        UIPlaying p = Enter("ElevatorScence", 8);
         Assert.False(p.profile.activeSelf);
         Transform rig = OperationCamMov.Instance.transform;
         float start = rig.position.x;
@@ -32,7 +32,7 @@ public class OperationScenesTests : GameTest
     [Fact]
     public void J39_Ambulance_IntroThenJoltsMoveTheProps()
     {
-        UIPlaying p = Start("Ambulance", 6);
+        UIPlaying p = Enter("Ambulance", 6);
         GameObject building = CarAniEvent.building;
         Assert.False(p.caseBtn.activeSelf || p.arrowScript.gameObject.activeSelf);
         Host.Run(3.2f);
@@ -51,16 +51,16 @@ public class OperationScenesTests : GameTest
     [Fact]
     public void J40_Battlefield_CountsDownAndFailsWhenTimeIsUp()
     {
-        UIPlaying p = Start("BattleFieldHospital", 3);
+        UIPlaying p = Enter("BattleFieldHospital", 3);
         int limit = DataManager.Instance.levelTimeList[3];
         Assert.StartsWith("[ffffff]" + (limit / 60).ToString("00"), p.timeFromStartLabel.text);
-        Host.Run(limit - 30, 0.5f);
+        Host.Run(limit - 30, 1f);
         Assert.StartsWith("[ffff58]00:2", p.timeFromStartLabel.text);
         Host.Run(15f, 0.5f);
         Assert.StartsWith("[ff0000]00:1", p.timeFromStartLabel.text);
         Assert.True(Host.RunUntil(() => Panel("GameFail") != null, 20f, 0.5f));
         Assert.InRange(DataManager.Instance.milliSecPast, limit * 1000 - 1000, limit * 1000 + 1000);
-        Frames();
+        Host.Step();
         Assert.False(GameObject.Find("BombLight").renderer.enabled);
     }
 
@@ -68,18 +68,18 @@ public class OperationScenesTests : GameTest
     public void J41_AED_ShockInTheZoneRestoresHealthAndAMissCostsIt()
     {
         PutTool<ChuChan>("ChuChan", ToolFunMgr.ToolType.Heart);
-        UIPlaying p = Start("OperationScence", 5);
-        CloseCase(p);
+        UIPlaying p = Enter("OperationScence", 5);
+        Tap(p.profileCrossBtn);
         p.CurHalth = 2000f;
         PickTool(p, "ChuChan");
-        Frames();
+        Host.Step();
         Assert.True(p.bedSpeedSlider.transform.parent.gameObject.activeSelf);
         Assert.Equal("xuetiao", p.bedSpeedSprite.spriteName);
 
         NGUIHost.Press(p.toolUsedBtn, true);
         Assert.True(Host.RunUntil(() => p.bedSpeedSlider.fillAmount > 0.8f, 4f));
         Host.SetTouches(new Touch(new Vector2(240f, 400f), TouchPhase.Began));
-        Frames();
+        Host.Step();
         Assert.Equal(2300f, p.CurHalth, 0);
         Assert.True(DataManager.Instance.HasUsedAED);
         Assert.Equal(1, DataManager.Instance.TodayChuChanNum);
@@ -87,7 +87,7 @@ public class OperationScenesTests : GameTest
 
         Assert.True(Host.RunUntil(() => p.bedSpeedSlider.fillAmount < 0.1f, 4f));
         Host.SetTouches(new Touch(new Vector2(240f, 400f), TouchPhase.Began));
-        Frames();
+        Host.Step();
         Assert.Equal(1800f, p.CurHalth, 0);
 
         Tap(p.toolCancelBtn);

@@ -2,19 +2,16 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Places the gameplay scenes (OperationScence, CTRoom, ElevatorScence, Ambulance, BattleFieldHospital) as the scenes
-// hold them (jobs.md Appendix S, "Common gameplay set"): the camera rig with OperationCamMov over the main camera, the
-// tool camera with the tool box (SelectTool and its 15 tool-box items), the UI root with the Playing panel, and the
-// Resources they load (patients, materials, effect prefabs). Tool tests put their prefab under "Tools/<name>" (and may
-// add colliders to the patient prefab, Resources "PatientPrefab/patient<N>") after Register, then Enter a scene.
+// The five gameplay scenes as they hold the common gameplay set (jobs.md Appendix S), what each adds, the Resources
+// they load, and what the player does in them. Tool tests put their prefab under "Tools/<name>" (and may add colliders
+// to "PatientPrefab/patient<N>") after Register, then Enter a scene: the main camera looks at the patient's skin.
 public static class OperationScene
 {
-    // The tool-box order of J28 (index 12 and 13 hold Saw and ChuChan, 7 holds Tweezers).
+    // The tool-box order of J28.
     public static readonly string[] ToolBox =
         { "Bandage", "Hammer", "jiguang", "Knife", "Retractor", "zhen", "zhuanlun1", "Tweezers", "Drill", "Syrine",
           "TweezersCutton", "Spray", "Saw", "ChuChan", "Adrenaline" };
 
-    // Where the rig starts and looks, and where the patient lies: at the centre of the main camera's view.
     public static readonly Vector3 RigPos = new Vector3(-11f, 19.3f, 2f);
     public static readonly Vector3 RigEuler = new Vector3(70f, 180f, 0f);
     public static readonly Vector3 PatientPos = RigPos + Quaternion.Euler(RigEuler) * Vector3.forward * 10f;
@@ -35,18 +32,19 @@ public static class OperationScene
     {
         Scenes.Install();
         PlayingPanels.Install();
-        Host.Place("OperationScence", () => Place(OperationCamMov.ScenceName.Normal));
-        Host.Place("CTRoom", () => Place(OperationCamMov.ScenceName.CTRoom));
-        Host.Place("ElevatorScence", () => Place(OperationCamMov.ScenceName.Elevator));
-        Host.Place("Ambulance", () => Place(OperationCamMov.ScenceName.Ambulance));
-        Host.Place("BattleFieldHospital", () => Place(OperationCamMov.ScenceName.BattlefiledHospital));
+        string[] scenes = { "Ambulance", "BattleFieldHospital", "CTRoom", "OperationScence", "ElevatorScence" };
+        for (int i = 0; i < scenes.Length; i++)
+        {
+            OperationCamMov.ScenceName kind = (OperationCamMov.ScenceName)i;   // the enum's order
+            Host.Place(scenes[i], () => Place(kind));
+        }
         PutResources();
     }
 
-    // Starts level `level` in `scene` as the level select does (first play over, a real level spends one energy),
-    // through UIManager.LoadScence and the Loading scene, and runs until the Playing panel and the tool box are ready.
-    // The disease is the heart replacement of the first levels (as the level select picks it) unless given.
-    public static void Enter(string scene, int level, DiseaseMgr.DiseaseType? disease = null, int patient = 1)
+    // Starts a level as the level select does (first play over, a real level spends one energy), through
+    // UIManager.LoadScence and the Loading scene, and runs until the Playing panel and the tool box are ready.
+    // The disease is the heart replacement of the first levels unless given.
+    public static UIPlaying Enter(string scene, int level, DiseaseMgr.DiseaseType? disease = null, int patient = 1)
     {
         if (UIManager.Instance == null)
         {
@@ -62,12 +60,10 @@ public static class OperationScene
         }
         dm.milliSecPast = 0;
         dm.curLevelIndex = level;
-        dm.finishCTGame = false;
-        dm.winCTGame = false;
+        dm.finishCTGame = dm.winCTGame = false;
         dm.patientName = "Anna Lee";
         dm.patientSex = "Female";
-        dm.descriptionStr = "Pain in the lower right #.";
-        dm.operationStr = "Cut open and remove the sick organ.";
+        dm.descriptionStr = dm.operationStr = "Remove the sick organ.";
         DiseaseMgr.Instance.curDiseaseType = disease ?? (level <= 0 ? DiseaseMgr.DiseaseType.Heart_Change : DiseaseMgr.DiseaseType.Appendix_Excise);
         DiseaseMgr.Instance.patientIndex = patient;
         UIManager.Instance.LoadScence(scene);
@@ -75,15 +71,65 @@ public static class OperationScene
                 && SelectTool.Instance.generateList != null && SelectTool.Instance.generateList.Count > 0, 5f))
             throw new InvalidOperationException(scene + " did not come up");
         Host.Step();
+        return UIPlaying.Instance;
     }
 
-    // ---- the scene ----
+    // ---- what the player does ----
+
+    // The open panel of that name under the UI root, or null.
+    public static GameObject Panel(string name) { return MainUIScene.OpenPanel(name); }
+
+    // A tap on a button, then the frame in which what it opened starts.
+    public static void Tap(GameObject button)
+    {
+        NGUIHost.Tap(button);
+        Host.Step();
+    }
+
+    // Taps the tool-box button of that tool.
+    public static void PickTool(UIPlaying p, string name)
+    {
+        Tap(p.toolGrid.transform.GetChild(SelectTool.Instance.toolList.FindIndex(t => t.name == name) + 1).gameObject);
+    }
+
+    // A tool prefab as Resources "Tools/<name>" holds it: ToolFunMgr (disabled) over the tool's script.
+    public static void PutTool<T>(string name, ToolFunMgr.ToolType type) where T : ToolInterface
+    {
+        GameObject prefab = Prefab("Tools/" + name, typeof(T));
+        ToolFunMgr fun = prefab.AddComponent<ToolFunMgr>();
+        fun.curType = type;
+        fun.enabled = false;
+    }
+
+    // One finger drags over the scene, `step` pixels a frame, while the use area is held.
+    public static void Pan(UIPlaying p, Vector2 step, int frames)
+    {
+        NGUIHost.Press(p.toolUsedBtn, true);
+        for (int i = 0; i <= frames; i++)
+        {
+            Host.SetTouches(new Touch(new Vector2(200f, 400f) + step * i, i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+            Host.Step();
+        }
+        NGUIHost.Press(p.toolUsedBtn, false);
+    }
+
+    // Opens the case, zooms to the signature, draws a stroke and taps it again to have the operation checked.
+    public static void SignCase(UIPlaying p)
+    {
+        Tap(p.caseBtn);
+        Tap(p.signName);
+        Host.Run(0.7f);
+        for (int i = 0; i < 2; i++)
+        {
+            Host.SetTouches(new Touch(new Vector2(Screen.width / 2 + 20 * i, Screen.height / 2), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+            Host.Step();
+        }
+        Tap(p.signName);
+    }
 
     static void Place(OperationCamMov.ScenceName kind)
     {
-        // camera rig, main camera
-        GameObject rig = new GameObject("CameraRig");
-        rig.transform.position = RigPos;
+        GameObject rig = Child(null, "CameraRig", RigPos);
         rig.transform.eulerAngles = RigEuler;
         OperationCamMov mov = rig.AddComponent<OperationCamMov>();
         mov.curScence = kind;
@@ -93,28 +139,22 @@ public static class OperationScene
         Camera mainCam = cam.AddComponent<Camera>();
         mainCam.fieldOfView = 40f;
         mainCam.cullingMask = ~(1 << 27);
-        Animation camAni = cam.AddComponent<Animation>();
-        camAni.playAutomatically = false;
-        camAni.AddClip("CheckOperation", 1f);
-        camAni.AddClip("ChuChanShake", 0.5f);
+        Clips(cam, "CheckOperation", "ChuChanShake");
         cam.AddComponent<TestMask>();
         mov.maskGo = Child(cam, "Mask");
 
-        // tool camera and tool box
-        GameObject toolCam = Child(null, "ToolCamera");
+        GameObject toolCam = Child(null, "ToolCamera", new Vector3(0f, -200f, 0f));
         toolCam.tag = "ToolCamera";
-        toolCam.transform.position = new Vector3(0f, -200f, 0f);
-        Camera toolCamera = toolCam.AddComponent<Camera>();
-        toolCamera.depth = 1f;
         GameObject tools = Child(toolCam, "Tools", new Vector3(0f, 0f, 10f));
         tools.tag = "Tools";
         SelectTool st = tools.AddComponent<SelectTool>();
         tools.AddComponent<PrepareDisease>();
         st.toolList = new List<GameObject>();
         foreach (string name in ToolBox)
-            st.toolList.Add(ToolBoxItem(tools, name));
+            st.toolList.Add(ToolBoxItem(Child(tools, name), name));
         st.toolCam = toolCam;
-        st.toolCamera = toolCamera;
+        st.toolCamera = toolCam.AddComponent<Camera>();
+        st.toolCamera.depth = 1f;
         st.mainCamera = mainCam;
         st.camMovScript = mov;
         st.lineMat = new Material((Shader)null);
@@ -122,92 +162,75 @@ public static class OperationScene
         st.throwContainer = Child(body, "ThrowContainer");
         st.comPatientBody = Child(body, "ComPatientBody", new Vector3(0f, -300f, 0f));
         st.comPatientBody.AddComponent<MeshRenderer>();
-        st.brain = Child(body, "Brain");
-        st.liver = Child(body, "Liver");
-        st.heart = Child(body, "Heart");
-        st.stomach = Child(body, "Stomach");
-        st.kidneyLeft = Child(body, "KidneyLeft");
-        st.kidneyRight = Child(body, "KidneyRight");
-        st.centerBone = Child(body, "CenterBone");
-        st.tutorialBone = Child(body, "TutorialBone");
-        st.heartTutorialGo = Child(body, "HeartTutorial");
+        foreach (string organ in new[] { "brain", "liver", "heart", "stomach", "kidneyLeft", "kidneyRight", "centerBone", "tutorialBone", "heartTutorialGo" })
+            typeof(SelectTool).GetField(organ).SetValue(st, Child(body, organ));
         st.CTBed = Child(null, "CTBed", PatientPos);
+        UIPlaying p = PlaceUI();
 
-        // what each scene adds
-        switch (kind)
-        {
-            case OperationCamMov.ScenceName.Ambulance:
-                Animation rigAni = rig.AddComponent<Animation>();
-                rigAni.playAutomatically = false;
-                rig.AddComponent<CamAniCtl>();
-                foreach (string clip in new[] { "TurnLeft", "TurnRight", "Brake", "Accelerate", "Bump" })
-                {
-                    rigAni.AddClip(clip, 1f);
-                    rigAni.AddEvent(clip, 0.1f, clip);
-                }
-                rigAni.AddEvent("Bump", 0.5f, "Shake");
-                mov.organ = Child(body, "Organ");
-                mov.throwCon = Child(body, "ThrowCon");
-                mov.road = Child(null, "Road");
-                GameObject car = Child(null, "AmbulanceCar");
-                CarAniEvent carEvent = car.AddComponent<CarAniEvent>();
-                carEvent.buildingGo = Child(null, "Building");
-                Animation carAni = car.AddComponent<Animation>();
-                carAni.playAutomatically = false;
-                carAni.AddClip("AmbulanceCar", 3f);
-                carAni.AddEvent("AmbulanceCar", 3f, "CarAniFinish");
-                mov.ambulanceCar = car;
-                GameObject prop = Child(Child(null, "PropPivot"), "Prop");
-                Child(prop, "PropModel");
-                prop.AddComponent<ThingAniCtl>().turnLeftTime = 2f;
-                Animation propAni = prop.AddComponent<Animation>();
-                propAni.playAutomatically = false;
-                propAni.AddClip("Shake", 0.5f);
-                propAni.AddClip("TurnLeft", 4f);
-                break;
-            case OperationCamMov.ScenceName.BattlefiledHospital:
-                GameObject bomb = Child(rig, "BombLight");
-                bomb.AddComponent<GodRayCtl>();
-                bomb.AddComponent<MeshRenderer>();
-                break;
-            case OperationCamMov.ScenceName.Elevator:
-                foreach (float side in new[] { -3f, 3f })
-                {
-                    GameObject wall = Child(null, "ElevatorWall", RigPos + Vector3.right * side);
-                    wall.layer = 16;
-                    wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 20f, 20f);
-                }
-                break;
-        }
-
-        UIPlaying playing = PlaceUI();
         if (kind == OperationCamMov.ScenceName.Ambulance)
         {
-            // hidden until the intro ends
-            playing.arrowScript.gameObject.SetActive(false);
-            playing.caseBtn.SetActive(false);
+            // the rig's jolts tell the props through CamAniCtl; the car's intro ends the start; the HUD waits for it
+            rig.AddComponent<CamAniCtl>();
+            Animation jolts = Clips(rig, "TurnLeft", "TurnRight", "Brake", "Accelerate", "Bump");
+            foreach (AnimationState s in jolts)
+                jolts.AddEvent(s.name, 0.1f, s.name);
+            jolts.AddEvent("Bump", 0.5f, "Shake");
+            mov.organ = Child(body, "Organ");
+            mov.throwCon = Child(body, "ThrowCon");
+            mov.road = Child(null, "Road");
+            mov.ambulanceCar = Child(null, "AmbulanceCar");
+            mov.ambulanceCar.AddComponent<CarAniEvent>().buildingGo = Child(null, "Building");
+            Clips(mov.ambulanceCar, "AmbulanceCar")["AmbulanceCar"].clip.AddEvent(new AnimationEvent { time = 1f, functionName = "CarAniFinish" });
+            GameObject prop = Child(Child(null, "PropPivot"), "Prop");
+            Child(prop, "PropModel");
+            prop.AddComponent<ThingAniCtl>().turnLeftTime = 2f;
+            Clips(prop, "Shake", "TurnLeft");
+            p.arrowScript.gameObject.SetActive(false);
+            p.caseBtn.SetActive(false);
+        }
+        else if (kind == OperationCamMov.ScenceName.BattlefiledHospital)
+        {
+            GameObject bomb = Child(rig, "BombLight");
+            bomb.AddComponent<GodRayCtl>();
+            bomb.AddComponent<MeshRenderer>();
+        }
+        else if (kind == OperationCamMov.ScenceName.Elevator)
+        {
+            foreach (float side in new[] { -3f, 3f })
+            {
+                GameObject wall = Child(null, "ElevatorWall", RigPos + Vector3.right * side);
+                wall.layer = 16;
+                wall.AddComponent<BoxCollider>().size = new Vector3(0.5f, 20f, 20f);
+            }
         }
     }
 
-    // A tool-box item: GenerateToolByName and the equip-variant children its tool has.
-    static GameObject ToolBoxItem(GameObject tools, string name)
+    // An Animation that plays only when told, with one-second clips of those names.
+    static Animation Clips(GameObject go, params string[] clips)
     {
-        GameObject item = Child(tools, name);
+        Animation ani = go.AddComponent<Animation>();
+        ani.playAutomatically = false;
+        foreach (string clip in clips)
+            ani.AddClip(clip, 1f);
+        return ani;
+    }
+
+    // A tool-box item (or organ prefab): GenerateToolByName and the equip-variant children of its tool.
+    static GameObject ToolBoxItem(GameObject item, string name)
+    {
         GenerateToolByName gen = item.AddComponent<GenerateToolByName>();
         gen.toolName = name;
         gen.renderGos = new[] { item.AddComponent<MeshRenderer>() };
-        switch (name)
-        {
-            case "Knife": Child(item, "shoushudao_jin"); Child(item, "shoushudao_bai"); break;
-            case "TweezersCutton": Child(item, "niezi_lan"); Child(item, "niezi_zhi"); break;
-            case "Bandage": Child(item, "blue"); Child(item, "white"); break;
-            case "Spray": Child(item, "Blue"); Child(item, "Gray"); break;
-            case "Syrine": GameObject model = Child(item, "Model"); Child(model, "blue"); Child(model, "gray"); break;
-        }
+        string variants = name == "Knife" ? "shoushudao_jin shoushudao_bai" : name == "TweezersCutton" ? "niezi_lan niezi_zhi"
+            : name == "Bandage" ? "blue white" : name == "Spray" ? "Blue Gray" : name == "Syrine" ? "blue gray" : "";
+        GameObject holder = name == "Syrine" ? Child(item, "Model") : item;
+        foreach (string v in variants.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            Child(holder, v);
         return item;
     }
 
-    // The example's UI root (camera, UIDisable) with the Playing panel (UIPlaying and the widgets of its inspector).
+    // The example's UI root (camera, UIDisable) with the Playing panel: UIPlaying, each widget of its inspector on a
+    // child named after its field, grouped where the code toggles a parent.
     static UIPlaying PlaceUI()
     {
         GameObject go = Child(Scenes.PlaceUIRoot(), "Playing");
@@ -216,204 +239,131 @@ public static class OperationScene
         p.curPanelType = UIManager.UIPanelType.Playing;
         p.toolAdviceList = new List<ToolFunMgr.ToolType>();
         p.toolDescriptionList = new List<UIPlaying.OperateDescriptin>();
-
-        // tool box: the scroll view, the grid with its template button, the arrow that slides it
-        GameObject scroll = Child(go, "ToolScroll", new Vector3(-330f, 180f, 0f));
-        scroll.AddComponent<UIPanel>();
-        p.scrollView = scroll.AddComponent<UIScrollView>();
-        GameObject grid = Child(scroll, "Grid");
-        p.toolGrid = grid.AddComponent<UIGrid>();
-        p.toolGrid.cellHeight = 90f;
-        p.toolGrid.arrangement = UIGrid.Arrangement.Vertical;
-        GameObject template = Widget<UISprite>(grid, "ToolBtn").gameObject;
-        template.AddComponent<BoxCollider>();
-        Widget<UILabel>(template, "Name");
-        GameObject arrow = Child(go, "Arrow", new Vector3(-300f, 0f, 0f));
-        arrow.AddComponent<BoxCollider>();
-        arrow.AddComponent<ButtonBase>();
-        p.arrowScript = arrow.AddComponent<UIPlayingArrow>();
-        p.arrowScript.toolBackUI = Child(go, "ToolBack", new Vector3(-326f, 0f, 0f));
-        p.arrowScript.toolContainerUI = scroll;
-        p.arrowScript.toolIconUI = Child(go, "ToolIcon");
-        p.toolSprirte = Widget<UISprite>(go, "ToolSprite");
-        p.selectedTool = Widget<UISprite>(Child(go, "SelectedTool"), "Sprite");
-        p.toolUsedBtn = Button(go, "ToolUsedBtn");
-        p.toolCancelBtn = Button(Child(go, "ToolCancel"), "CancelBtn");
-
-        // health, time, counters
-        p.healthSlider = Widget<UISprite>(go, "HealthSlider");
-        p.healthVal = Widget<UILabel>(go, "HealthVal");
-        p.loseHealth = Widget<UILabel>(go, "LoseHealth");
-        p.timeFromStartLabel = Widget<UILabel>(go, "Time");
-        p.energyTimeLabel = Widget<UILabel>(go, "EnergyTime");
-        p.energyNumLabel = Widget<UILabel>(go, "EnergyNum");
-        p.cashLabel = Widget<UILabel>(go, "Cash");
+        Fields(p, go, "toolSprirte healthSlider healthVal loseHealth timeFromStartLabel energyTimeLabel energyNumLabel cashLabel "
+            + "camMovBtn pauseBtn shopBtn energyBtn moneyBtn skipBtn caseBtn cameraSprite backButton observingLabel toolUsedBtn");
         p.cashNum = p.cashLabel;
-
-        // buttons
-        p.camMovBtn = Button(go, "CamMovBtn");
         Widget<UISprite>(p.camMovBtn, "Plus");
-        p.pauseBtn = Button(go, "PauseBtn");
-        p.shopBtn = Button(go, "ShopBtn");
-        p.energyBtn = Button(go, "EnergyBtn");
-        p.moneyBtn = Button(go, "MoneyBtn");
-        p.skipBtn = Button(go, "SkipBtn");
-        p.caseBtn = Button(go, "CaseBtn");
-        p.caseBtn.AddComponent<Animation>().playAutomatically = false;
+        Clips(p.caseBtn);
         Tween<TweenScale>(p.caseBtn);
-        p.cameraSprite = Widget<UISprite>(go, "CameraSprite").gameObject;
-        p.backButton = Widget<UISprite>(go, "BackButton");
-        p.observingLabel = Widget<UILabel>(go, "Observing");
         Widget<UISprite>(go, "Hook");
         Button(go, "Nurse");
-
-        // the case: patient profile, CT picture, signature
-        GameObject profile = Child(go, "Case");
-        profile.AddComponent<UIPanel>();
-        Tween<TweenScale>(profile);
-        Tween<TweenPosition>(profile);
-        p.profile = profile;
-        SetPatientInfo info = profile.AddComponent<SetPatientInfo>();
-        info.nameLabel = Widget<UILabel>(profile, "Name");
-        info.sexLabel = Widget<UILabel>(profile, "Sex");
-        info.descriptionLabel = Widget<UILabel>(profile, "Description");
-        info.operationLabel = Widget<UILabel>(profile, "Operation");
-        p.profileCrossBtn = Button(profile, "CrossBtn");
-        p.signName = Widget<UITexture>(profile, "SignName").gameObject;
-        p.signName.transform.localPosition = new Vector3(162f, -290f, 0f);   // mid-screen when the case zooms in
-        p.signName.AddComponent<BoxCollider>().size = new Vector3(130f, 120f, 1f);
-        p.ctBlack = Widget<UISprite>(profile, "CTBlack");
-        p.ctBody = Widget<UISprite>(profile, "CTBody");
-        PlaceCTResult(Child(p.ctBody.gameObject, "CTResult"));
-        profile.SetActive(false);
-
-        // popups and bars
-        p.completePercentGo = Child(go, "CompletePercent");
-        p.completePercetnSprite = Widget<UISprite>(p.completePercentGo, "Fill");
-        p.completePercentLabel = Widget<UILabel>(p.completePercentGo, "Label");
-        GameObject bar = Child(go, "CTBar");
-        p.bedSpeedSlider = Widget<UISprite>(bar, "Slider");
-        p.bedSpeedSprite = Widget<UISprite>(bar, "Back");
+        Fields(p, Child(go, "SelectedTool"), "selectedTool");
+        Fields(p, Child(go, "ToolCancel"), "toolCancelBtn");
+        Fields(p, Child(go, "CTBar"), "bedSpeedSlider bedSpeedSprite CTGameTarArea");
         p.bedSpeedSprite.width = 264;
-        p.CTGameTarArea = Widget<UISprite>(bar, "TarArea").gameObject;
+        Fields(p, Child(go, "CompletePercent"), "completePercetnSprite completePercentLabel");
+        p.completePercentGo = p.completePercentLabel.transform.parent.gameObject;
         GameObject advice = Child(go, "Advice", new Vector3(0f, 300f, 0f));
+        Fields(p, advice, "adviceSprite adviceLabel");
         p.adviceTweenPos = Tween<TweenPosition>(advice);
         p.adviceTweenPos.from = new Vector3(0f, 500f, 0f);
         p.adviceTweenPos.to = new Vector3(0f, 300f, 0f);
-        p.adviceSprite = Widget<UISprite>(advice, "Sprite");
-        p.adviceLabel = Widget<UILabel>(advice, "Label");
+
+        // the tool box: a clipped scroll view with the grid of buttons cloned from its template, the arrow that slides it
+        GameObject scroll = Child(go, "ToolScroll", new Vector3(-330f, 180f, 0f));
+        scroll.AddComponent<UIPanel>();
+        p.scrollView = scroll.AddComponent<UIScrollView>();
+        p.toolGrid = Child(scroll, "Grid").AddComponent<UIGrid>();
+        p.toolGrid.arrangement = UIGrid.Arrangement.Vertical;
+        p.toolGrid.cellHeight = 90f;
+        Widget<UILabel>(Button(p.toolGrid.gameObject, "ToolBtn"), "Name");
+        GameObject arrow = Button(go, "Arrow");
+        arrow.AddComponent<ButtonBase>();
+        p.arrowScript = arrow.AddComponent<UIPlayingArrow>();
+        p.arrowScript.toolBackUI = Child(go, "ToolBack");
+        p.arrowScript.toolContainerUI = scroll;
+        p.arrowScript.toolIconUI = Child(go, "ToolIcon");
+
+        // the case, hidden until opened: the patient's profile, the CT picture and the signature
+        p.profile = Child(go, "Case");
+        p.profile.AddComponent<UIPanel>();
+        Tween<TweenScale>(p.profile);
+        Tween<TweenPosition>(p.profile);
+        Fields(p.profile.AddComponent<SetPatientInfo>(), p.profile, "nameLabel sexLabel descriptionLabel operationLabel");
+        Fields(p, p.profile, "profileCrossBtn ctBlack ctBody");
+        p.signName = Widget<UITexture>(p.profile, "SignName").gameObject;
+        p.signName.AddComponent<BoxCollider>();
+        p.signName.transform.localPosition = new Vector3(162f, -290f, 0f);   // mid-screen when the case zooms in
+        GameObject ct = Child(p.ctBody.gameObject, "CTResult");
+        CTResult result = ct.AddComponent<CTResult>();
+        Fields(result, ct, "kidneyLeft kidneyRight liver lung heart brain dachang gallbladder pancreas spleen");
+        foreach (string part in new[] { "ForeignBody/Chang", "ForeignBody/Stomach", "Stomach", "kidneyLeft/Adrenal", "kidneyRight/Adrenal",
+                     "dachang/Appendix", "liver/LeftPart", "liver/RightPart", "lung/LeftLung/LungDown", "lung/LeftLung/LungMid",
+                     "lung/RightLung/LungDown", "lung/RightLung/LungMid" })
+        {
+            Transform at = ct.transform;
+            foreach (string name in part.Split('/'))
+                at = at.Find(name) ?? Widget<UISprite>(at.gameObject, name).transform;
+        }
+        p.profile.SetActive(false);
         return p;
     }
 
-    // CTResult with the organ sprites and the children it finds by name.
-    static void PlaceCTResult(GameObject go)
+    // Each named field of the script gets a child of that name: a widget of the field's type, or a button.
+    public static void Fields(MonoBehaviour script, GameObject parent, string names)
     {
-        CTResult ct = go.AddComponent<CTResult>();
-        Child(Child(go, "ForeignBody"), "Chang");
-        Child(go.transform.Find("ForeignBody").gameObject, "Stomach");
-        Widget<UISprite>(go, "Stomach");
-        ct.kidneyLeft = Widget<UISprite>(go, "KidneyLeft");
-        Widget<UISprite>(ct.kidneyLeft.gameObject, "Adrenal");
-        ct.kidneyRight = Widget<UISprite>(go, "KidneyRight");
-        Widget<UISprite>(ct.kidneyRight.gameObject, "Adrenal");
-        ct.liver = Widget<UISprite>(go, "Liver");
-        Widget<UISprite>(ct.liver.gameObject, "LeftPart");
-        Widget<UISprite>(ct.liver.gameObject, "RightPart");
-        ct.lung = Widget<UISprite>(go, "Lung");
-        foreach (string side in new[] { "LeftLung", "RightLung" })
+        foreach (string name in names.Split(' '))
         {
-            GameObject lung = Widget<UISprite>(ct.lung.gameObject, side).gameObject;
-            Widget<UISprite>(lung, "LungDown");
-            Widget<UISprite>(lung, "LungMid");
+            System.Reflection.FieldInfo field = script.GetType().GetField(name);
+            field.SetValue(script, field.FieldType == typeof(GameObject) ? (object)Button(parent, name) : Child(parent, name).AddComponent(field.FieldType));
         }
-        ct.heart = Widget<UISprite>(go, "Heart");
-        ct.brain = Widget<UISprite>(go, "Brain");
-        ct.dachang = Widget<UISprite>(go, "Dachang");
-        Widget<UISprite>(ct.dachang.gameObject, "Appendix");
-        ct.gallbladder = Widget<UISprite>(go, "Gallbladder");
-        ct.pancreas = Widget<UISprite>(go, "Pancreas");
-        ct.spleen = Widget<UISprite>(go, "Spleen");
     }
-
-    // ---- Resources ----
 
     static void PutResources()
     {
         for (int i = 1; i <= 12; i++)
             Host.PutResource("PatientPrefab/patient" + i, Patient("patient" + i));
         foreach (string mat in new[] { "LowEffect", "HighEffect", "KnifeTarArea", "BandageTarArea", "SurturePrompt",
-                     "PatientPrefab/Materials/BadMan", "PatientPrefab/Materials/CutMan",
-                     "PatientPrefab/Materials/BadWoman", "PatientPrefab/Materials/CutWoman" })
+                     "PatientPrefab/Materials/BadMan", "PatientPrefab/Materials/CutMan", "PatientPrefab/Materials/BadWoman", "PatientPrefab/Materials/CutWoman" })
             Host.PutResource(mat, new Material((Shader)null) { name = mat });
-
-        GameObject blood = Host.NewPrefab("WrongOptBlood");
-        blood.AddComponent<ParticleSystem>();
-        blood.AddComponent<MarkNum>();
-        Host.PutResource("WrongOptBlood", blood);
-        GameObject wound = Host.NewPrefab("Wound");
-        wound.AddComponent<MeshFilter>();
-        wound.AddComponent<MeshRenderer>();
-        wound.AddComponent<KnifeWoundMgr>().enabled = false;
-        Host.PutResource("Assistant/Wound", wound);
-        GameObject bandage = Host.NewPrefab("Bandage");
-        bandage.AddComponent<MeshFilter>();
-        bandage.AddComponent<MeshRenderer>();
-        Host.PutResource("Assistant/Bandage", bandage);
-        GameObject line = Host.NewPrefab("SurtureLine");
-        line.AddComponent<MeshFilter>();
-        line.AddComponent<MeshRenderer>();
-        Host.PutResource("SurtureLine", line);
-        GameObject black = Host.NewPrefab("LazerBlack");
-        GameObject stamp = new GameObject("Stamp");
-        stamp.transform.parent = black.transform;
+        Prefab("WrongOptBlood", typeof(ParticleSystem), typeof(MarkNum));
+        Prefab("Assistant/Wound", typeof(MeshFilter), typeof(MeshRenderer), typeof(KnifeWoundMgr)).GetComponent<KnifeWoundMgr>().enabled = false;
+        Prefab("Assistant/Bandage", typeof(MeshFilter), typeof(MeshRenderer));
+        Prefab("SurtureLine", typeof(MeshFilter), typeof(MeshRenderer));
+        GameObject stamp = Child(Prefab("LazerBlack"), "Stamp");
         stamp.AddComponent<MeshFilter>();
         stamp.AddComponent<MeshRenderer>();
-        Host.PutResource("LazerBlack", black);
-        GameObject lazer = Host.NewPrefab("LowEffectLazer");
-        lazer.AddComponent<LineRenderer>();
-        Host.PutResource("LowEffectLazer", lazer);
-        Host.PutResource("HammerWoundCenter", Host.NewPrefab("HammerWoundCenter"));
-        Host.PutResource("ForeignBody/ring", Host.NewPrefab("ring"));
+        Prefab("LowEffectLazer", typeof(LineRenderer));
+        Prefab("HammerWoundCenter");
+        Prefab("ForeignBody/ring");
         foreach (string organ in new[] { "Heart", "KidneyLeft", "KidneyRight", "Brain", "Liver", "Stomach" })
-        {
-            GameObject prefab = Host.NewPrefab(organ);
-            GenerateToolByName gen = prefab.AddComponent<GenerateToolByName>();
-            gen.toolName = organ == "Heart" ? "ZZHeart" : organ;
-            gen.renderGos = new[] { prefab.AddComponent<MeshRenderer>() };
-            Host.PutResource("Tools/Organ/" + organ, prefab);
-        }
+            ToolBoxItem(Prefab("Tools/Organ/" + organ), organ == "Heart" ? "ZZHeart" : organ);
     }
 
-    // A patient prefab: SetPatientPos with its positions (all scenes lay the patient at PatientPos), the head it
-    // winks with, the shadow, the tutorial point, the amputation parts, and the skin (layer 12) the tools hit.
+    static GameObject Prefab(string path, params Type[] components)
+    {
+        GameObject prefab = Host.NewPrefab(path.Substring(path.LastIndexOf('/') + 1));
+        foreach (Type t in components)
+            prefab.AddComponent(t);
+        Host.PutResource(path, prefab);
+        return prefab;
+    }
+
+    // A patient: SetPatientPos (every scene lays it at PatientPos), the head it winks with, the shadow, the tutorial
+    // point, the amputation parts, and the skin (layer 12) that the tools hit.
     static GameObject Patient(string name)
     {
         GameObject go = Host.NewPrefab(name);
         SetPatientPos pos = go.AddComponent<SetPatientPos>();
-        Vector3[] at = { PatientPos, Vector3.zero };
-        pos.normalOperationPos = at;
-        pos.elevatorPos = at;
-        pos.ambulancePos = at;
-        pos.battleFieldPos = at;
-        pos.ctRoomPos = at;
+        pos.normalOperationPos = pos.elevatorPos = pos.ambulancePos = pos.battleFieldPos = pos.ctRoomPos = new[] { PatientPos, Vector3.zero };
         pos.chuChanLocalPos = new Vector3(0f, 0.6f, 0.5f);
-        pos.organRect = new[] { new Vector3(0f, 1f, 0.3f), new Vector3(0f, -1f, 0.3f), new Vector3(0.5f, 0f, 0.3f),
-                                new Vector3(-0.5f, 0f, 0.3f), new Vector3(0f, 0f, 0.3f) };
+        pos.organRect = new[] { new Vector3(0f, 1f, 0.3f), new Vector3(0f, -1f, 0.3f), new Vector3(0.5f, 0f, 0.3f), new Vector3(-0.5f, 0f, 0.3f), new Vector3(0f, 0f, 0.3f) };
         Child(go, "Head", new Vector3(0f, 0f, -3.5f)).AddComponent<MeshRenderer>();
         Child(go, "Shadow");
         pos.tutorialPosGo = Child(go, "TutorialPos", new Vector3(0f, 0.5f, 0f));
         foreach (string part in new[] { "ArmLeft", "BodyLeft", "ArmRight", "BodyRight", "LegLeft", "LegLeftUp", "LegRight", "LegRightUp" })
+        {
             Child(go, part).AddComponent<MeshRenderer>();
-        foreach (string part in new[] { "ArmLeftBlood", "ArmRightBlood", "LegLeftBlood", "LegRightBlood" })
-            Child(go, part);
+            if (part.StartsWith("Arm") || !part.EndsWith("Up") && part.StartsWith("Leg"))
+                Child(go, part + "Blood");
+        }
         GameObject skin = Child(go, "Skin");
         skin.layer = 12;
         skin.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 8f);
         return go;
     }
 
-    // ---- building blocks ----
-
+    // A child at that local position, unrotated and unscaled (a root when parent is null).
     public static GameObject Child(GameObject parent, string name, Vector3 localPos = default(Vector3))
     {
         GameObject go = new GameObject(name);
