@@ -1,8 +1,8 @@
 using UnityEngine;
 
-// The prefabs of the hammer, laser, organs, drill, saws and adrenaline (Resources "Tools/<toolName>", the organ
-// tool-box items "Tools/Organ/<Organ>"), as they hold them: a ToolFunMgr switched off with its type, the tool script
-// with its inspector fields, the children it uses, the tip (operatePos, operatPos, bonePiece) at the root's zero.
+// The prefabs of the hammer, laser, new heart, drill, saws and adrenaline (Resources "Tools/<toolName>"), as they
+// hold them: a ToolFunMgr switched off with its type, the tool script with its inspector fields, the children it
+// uses, the tip (operatePos, operatPos, bonePiece) at the root's zero.
 // Also the player's hands in an operation scene: picking a tool from the tool box, touching the screen.
 public static class PowerToolPrefabs
 {
@@ -11,11 +11,15 @@ public static class PowerToolPrefabs
         Host.PutResource("Tools/Hammer", Hammer());
         Host.PutResource("Tools/jiguang", Laser());
         Host.PutResource("Tools/ZZHeart", Heart());
-        Host.PutResource("Tools/Organ/Heart", OrganItem("Heart", "ZZHeart"));
         Host.PutResource("Tools/Drill", Drill());
         Host.PutResource("Tools/Saw", Saw());
         Host.PutResource("Tools/zhuanlun1", ElecSaw());
         Host.PutResource("Tools/Adrenaline", Adrenaline());
+        // the burn mark the laser stamps: a small quad
+        Mesh quad = new Mesh();
+        quad.vertices = new[] { new Vector3(-0.05f, -0.05f, 0f), new Vector3(-0.05f, 0.05f, 0f), new Vector3(0.05f, 0.05f, 0f), new Vector3(0.05f, -0.05f, 0f) };
+        quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+        ((GameObject)Resources.Load("LazerBlack")).transform.GetChild(0).GetComponent<MeshFilter>().sharedMesh = quad;
     }
 
     static GameObject Tool<T>(string name, ToolFunMgr.ToolType type, out T script) where T : ToolInterface
@@ -84,16 +88,6 @@ public static class PowerToolPrefabs
         tool.heartGO = Model(root, "NewHeart");
         tool.heartGO.AddComponent<Rigidbody>().useGravity = false;
         return root;
-    }
-
-    // The organ's item in the tool box, which PrepareDisease adds.
-    static GameObject OrganItem(string name, string toolName)
-    {
-        GameObject item = Host.NewPrefab(name);
-        GenerateToolByName gen = item.AddComponent<GenerateToolByName>();
-        gen.toolName = toolName;
-        gen.renderGos = new[] { item.AddComponent<MeshRenderer>() };
-        return item;
     }
 
     // child(0) is the drill model that ToolBegin poses; bonePiece, the bit's tip, throws the chips.
