@@ -48,7 +48,6 @@ public class TutorialTests : GameTest
     [Fact]
     public void J68_PageSwipeHint_ShowsTheFingerOnPageZeroWhileALaterLevelIsOpen()
     {
-        MainMenu.ReturningPlayer();
         PlayerPrefs.SetInt("Unlock0", 0);
         PlayerPrefs.SetInt("Unlock5", 0);
         UILevelSelect select = MainMenu.OpenLevelSelect(MainMenu.Open());
