@@ -120,4 +120,74 @@ public class TutorialTests : GameTest
         for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
             Assert.Equal(SelectTool.Instance.generateList[i].toolName == "TweezersCutton", SelectTool.Instance.generateList[i].IsEnabled);
     }
+
+    [Fact]
+    public void J65_EquipTutorial_LeadsTheFirstPurchaseToTheBagAndItsEquipButton()
+    {
+        PlayerPrefs.SetInt("CashNum", 200);
+        PlayerPrefs.SetString("ShowSaleShopDay", DataManager.TimeSec.Today.ToString());
+        UIMainTable table = MenuPanels.Boot();
+        NGUIHost.Tap(table.shopBtn);
+        Frames(2);
+        UIShop shop = Object.FindObjectOfType<UIShop>();
+        GameObject bag = shop.bagBtn.gameObject, equip = shop.shopManagerScript.shopCellList[0].buyBtn;
+        NGUIHost.Tap(equip);   // the scalpel's Buy
+        Frames(2);
+        NGUIHost.Tap(Object.FindObjectOfType<UIPurchase>().confirmBtn);
+        Frames();
+        Assert.Equal(1, DataManager.Instance.GetToolNum(DataManager.ShopToolType.Knife));
+        Assert.Equal(UIManager.UIPanelType.Shop, UIManager.Instance.TopPanelType);
+        Assert.Equal(Step.ClickBagBtn, Tut.curTutorialStep);
+        Assert.True(Highlighted(bag));
+        Assert.Equal(38, shop.bagBtn.height);
+
+        NGUIHost.Tap(bag);
+        Frames();
+        Assert.Equal(Step.ClickEquip, Tut.curTutorialStep);
+        Assert.Same(shop.bagBtn.transform.parent, shop.supplyBtn.transform.parent);
+        Assert.Equal(576, shop.bagBtn.height);
+        Assert.Equal("xuanzhong", shop.bagBtn.spriteName);
+        Assert.True(Highlighted(equip));
+        Assert.Equal("Equip", equip.transform.GetChild(0).GetComponent<UILabel>().text);
+
+        NGUIHost.Tap(equip);
+        Frames();
+        Assert.Equal("Equipped", equip.transform.GetChild(0).GetComponent<UILabel>().text);
+        Assert.True(DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Knife));
+        Assert.Same(shop.shopManagerScript.shopCellList[0].transform, equip.transform.parent);
+        Assert.False(Tut.backBtn.activeSelf);
+        Assert.True(PlayerPrefs.HasKey("IsFirstBuyShopTool"));   // once only
+    }
+
+    [Fact]
+    public void J67_LowHealthHint_SendsToTheShopForAdrenalineOnce()
+    {
+        PlayerPrefs.SetInt("HasShowChuChanTutorial", 0);
+        PlayerPrefs.SetInt("HasShowAdrenalineTutorial", 0);
+        PlayerPrefs.SetString("ShowSaleShopDay", DataManager.TimeSec.Today.ToString());
+        ShopPanel.Install();
+        UIPlaying p = Level("OperationScence", 5, DiseaseMgr.DiseaseType.Appendix_Excise);
+        p.OnProfileCrossBtnClick();
+        p.CurHalth = 450f;   // the patient bleeds down to under a tenth of his health
+        p.LoseHealthVal = 200;
+        Assert.True(Host.RunUntil(() => UISBTutorial.Instance != null && UISBTutorial.Instance.shopBtn.activeSelf, 3f));
+        Assert.StartsWith("The patient's HP is low, you can purchase some adrenalins", SBText);
+        Assert.True(PlayerPrefs.HasKey("SBZRH"));
+        float health = p.CurHalth;
+        Host.Run(0.5f);
+        Assert.Equal(health, p.CurHalth);   // the hint holds the clock and the bleeding
+
+        NGUIHost.Tap(UISBTutorial.Instance.shopBtn);
+        Frames(2);
+        UIShop shop = Object.FindObjectOfType<UIShop>();
+        Assert.Equal(UIManager.UIPanelType.Shop, UIManager.Instance.TopPanelType);
+        Assert.True(shop.sbGesture.activeSelf);
+        Assert.False(UISBTutorial.Instance.gameObject.activeSelf);
+
+        NGUIHost.Tap(shop.crossBtn);
+        Host.Run(0.5f);
+        Assert.Equal(UIManager.UIPanelType.Null, UIManager.Instance.TopPanelType);
+        Assert.True(p.CurHalth < health);   // the operation goes on
+        Assert.False(UISBTutorial.Instance.gameObject.activeSelf);
+    }
 }
