@@ -5,8 +5,8 @@ using Xunit;
 public class CTRoomTests : GameTest
 {
     // Drags along the bed, as the main camera sees it, at speed(distance pushed so far) units a second until the
-    // scan is over; returns how far the bed went.
-    static float PushBed(Func<float, float> speed)
+    // scan is over (or `until`); returns how far the bed went.
+    internal static float PushBed(Func<float, float> speed, Func<bool> until = null)
     {
         Transform bed = SelectTool.Instance.CTBed.transform;
         Vector3 dir = bed.GetComponent<CTBedCtl>().pushDir.normalized;
@@ -22,7 +22,7 @@ public class CTRoomTests : GameTest
             Vector3 b = cam.WorldToScreenPoint(bed.position + dir);
             finger += new Vector2(b.x - a.x, b.y - a.y) * speed(Vector3.Distance(start, bed.position)) * Time.deltaTime;
             Host.SetTouches(new Touch(finger, TouchPhase.Moved));
-            return DataManager.Instance.finishCTGame;
+            return until != null ? until() : DataManager.Instance.finishCTGame;
         }, 20f, 0.1f);
         return Vector3.Distance(start, bed.position);
     }

@@ -7,9 +7,10 @@ public class TutorialTests : GameTest
 {
     static UITutorial Tut { get { return UITutorial.Instance; } }
 
-    // The nurse's "next": a tap on the tutorial's full-screen back button, then the label's tweens run out.
+    // The nurse's "next" once she has said it: a tap on the tutorial's full-screen back button; the label's tweens run out.
     static void Next()
     {
+        Host.Run(0.5f);
         NGUIHost.Tap(Tut.backBtn);
         Host.Run(1f);
     }
@@ -189,5 +190,41 @@ public class TutorialTests : GameTest
         Assert.Equal(UIManager.UIPanelType.Null, UIManager.Instance.TopPanelType);
         Assert.True(p.CurHalth < health);   // the operation goes on
         Assert.False(UISBTutorial.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void J61_CTTutorial_PushesTheBedThroughTheScanAndOpensLevel0()
+    {
+        UIPlaying p = Level("CTRoom", -2, DiseaseMgr.DiseaseType.Heart_Change);
+        Assert.Equal(Step.CTBegin, Tut.curTutorialStep);
+        Assert.StartsWith("Regularly, we need to find out", Tut.tutorialText.text);
+        Next();
+        Assert.True(Tut.movStraightGesture.gameObject.activeSelf);   // push the bed into the machine
+
+        for (int scan = 0; scan < 2; scan++)   // a rushed scan fails and the lesson starts again
+        {
+            CTRoomTests.PushBed(d => 1.5f, () => Tut.backBtn.activeSelf);
+            Assert.Equal(Step.CTStart, Tut.curTutorialStep);
+            Assert.StartsWith("Well done! CT machine has started", Tut.tutorialText.text);
+            Next();
+            Assert.Equal(Step.CTRule, Tut.curTutorialStep);
+            if (scan == 0) Assert.True(Highlighted(p.bedSpeedSlider.transform.parent.gameObject));
+            Assert.StartsWith("Now, you should adjust your push speed", Tut.tutorialText.text);
+            Next();
+            Assert.False(Highlighted(p.bedSpeedSlider.transform.parent.gameObject));
+            CTRoomTests.PushBed(d => scan == 0 ? 6f : 1.5f);
+            Assert.Equal(Step.CTResult, Tut.curTutorialStep);
+            Assert.True(p.profile.activeSelf);
+            Assert.StartsWith(scan == 0 ? "Oops! The result seems to be a failure" : "CT results will be attached", Tut.tutorialText.text);
+            Next();
+            DataManager.Instance.finishCTGame = false;
+        }
+        Assert.Equal(Step.CTAnylasis, Tut.curTutorialStep);
+        Assert.StartsWith("It is obvious this patient has [ff0000]Heart[-] problems", Tut.tutorialText.text);
+
+        Next();
+        Assert.True(PlayerPrefs.HasKey("ShowCTTutorial"));
+        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "OperationScence" && UIPlaying.Instance != null, 5f));
+        Assert.Equal(0, DataManager.Instance.curLevelIndex);
     }
 }

@@ -548,6 +548,7 @@ public class UIPlaying : UIPanelFunc
             }
             else
             {
+                UITutorial.Instance.SetDisplayBtn(bedSpeedSlider.transform.parent.gameObject, UITutorial.DisplayBtnType.CTGame);
                 UITutorial.Instance.ShowEx3Begin();
             }
             UITutorial.Instance.SetDisplayBtn(camMovBtn, UITutorial.DisplayBtnType.CamMovBtn);
