@@ -227,4 +227,101 @@ public class TutorialTests : GameTest
         Assert.True(Host.RunUntil(() => Application.loadedLevelName == "OperationScence" && UIPlaying.Instance != null, 5f));
         Assert.Equal(0, DataManager.Instance.curLevelIndex);
     }
+
+    [Fact]
+    public void J64_DragOutTutorial_ShowsInsideLevel5AndEndsOnTheDrag()
+    {
+        UIPlaying p = Level("OperationScence", 5, DiseaseMgr.DiseaseType.AdrinalGlandRight_Excise);
+        p.OnProfileCrossBtnClick();
+        OperationScene.Child(SelectTool.Instance.throwContainer, "shenshangxian_r").transform.position = OperationScene.PatientPos;
+        p.LoseHealthVal = 100;
+        PowerToolPrefabs.GoInside();
+        Assert.True(Host.RunUntil(() => UITutorial.Instance != null, 1f));
+        Host.Run(0.5f);
+        Assert.Equal(Step.AdrenalExise, Tut.curTutorialStep);
+        Assert.StartsWith("Some organs do not need to be cut", Tut.tutorialText.text);
+        Assert.True(Tut.movStraightGesture.gameObject.activeSelf);
+        float health = p.CurHalth;
+        Host.Run(0.5f);
+        Assert.Equal(health, p.CurHalth);
+
+        NGUIHost.Press(Tut.backBtn, true);   // the finger goes down to drag the gland away
+        Frames(2);
+        Assert.Null(UITutorial.Instance);
+        Assert.True(PlayerPrefs.HasKey("HasShowAdrenalExiseTutorial"));
+        Host.Run(0.5f);
+        Assert.True(p.CurHalth < health);
+    }
+
+    static bool OnlyEnabled(int index)
+    {
+        return SelectTool.Instance.generateList.TrueForAll(t => t.IsEnabled == (t == SelectTool.Instance.generateList[index]));
+    }
+
+    [Fact]
+    public void J62_AEDTutorial_TeachesTheShockThenGivesTheOperationBack()
+    {
+        OperationScene.PutTool<ChuChan>("ChuChan", ToolFunMgr.ToolType.Heart);
+        UIPlaying p = Level("OperationScence", 5, DiseaseMgr.DiseaseType.Appendix_Excise);
+        p.OnProfileCrossBtnClick();
+        Vector3 cam = OperationCamMov.Instance.transform.position;
+        GameObject bar = p.bedSpeedSlider.transform.parent.gameObject;
+        p.CurHalth = 1100f;   // under three tenths
+        Assert.Equal(Step.ChuChanStart, Tut.curTutorialStep);
+        Assert.StartsWith("Attention! The patient's HP is too low", Tut.tutorialText.text);
+        Next();
+        Assert.Equal(Step.SelectChuChan, Tut.curTutorialStep);
+        NGUIHost.Tap(p.arrowScript.gameObject);   // the tool box opens with the AED alone
+        Host.Run(0.5f);
+        Assert.True(OnlyEnabled(SelectTool.Instance.AEDIndex));
+
+        OperationScene.PickTool(p, "ChuChan");
+        Assert.Equal(Step.ChuChanRule, Tut.curTutorialStep);
+        Assert.True(Highlighted(bar));
+        Next();
+        Assert.False(Highlighted(bar));
+        NGUIHost.Press(p.toolUsedBtn, true);
+        for (int shock = 0; shock < 2; shock++)   // a shock out of the zone: the nurse has it tried again
+        {
+            Assert.True(Host.RunUntil(() => shock == 0 ? p.bedSpeedSlider.fillAmount < 0.1f : p.bedSpeedSlider.fillAmount > 0.8f, 4f));
+            Host.SetTouches(new Touch(new Vector2(240f, 400f), TouchPhase.Began));
+            Host.Step();
+            Assert.StartsWith(shock == 0 ? "Oops, do not be nervous" : "Great!The patient is safe now!", Tut.tutorialText.text);
+            Next();
+        }
+        Assert.Equal(1400f, p.CurHalth, 0);
+        Assert.True(UITutorial.Instance == null);
+        Assert.True(PlayerPrefs.HasKey("HasShowChuChanTutorial"));
+        Assert.Equal(cam, OperationCamMov.Instance.transform.position);
+    }
+
+    [Fact]
+    public void J63_AdrenalineTutorial_GivesAFreeInjection()
+    {
+        PlayerPrefs.SetInt("HasUsedAED", 0);
+        UIPlaying p = Level("OperationScence", 5, DiseaseMgr.DiseaseType.Appendix_Excise);
+        p.OnProfileCrossBtnClick();
+        // the patient model lies as exported, its up along the table: the syringe's camera turns to it from above
+        SelectTool.Instance.patientBody.transform.eulerAngles = new Vector3(-90f, 0f, 0f);
+        Vector3 cam = OperationCamMov.Instance.transform.position;
+        p.CurHalth = 300f;   // under a tenth
+        Assert.Equal(Step.AdrenalineStart, Tut.curTutorialStep);
+        Assert.StartsWith("Warning! The patient is in the state of shock!", Tut.tutorialText.text);
+        Next();
+        NGUIHost.Tap(p.arrowScript.gameObject);
+        Host.Run(0.5f);
+        Assert.True(OnlyEnabled(SelectTool.Instance.toolMap[5]));
+
+        PowerToolPrefabs.Pick("Adrenaline");
+        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position), 5.1f);
+        Assert.Equal(Step.AdrenalineEnd, Tut.curTutorialStep);
+        Assert.StartsWith("Wonderful! The patient is rescued back!", Tut.tutorialText.text);
+        Assert.Equal(3300f, p.CurHalth, 0);
+        Assert.Equal(0, DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleB));
+
+        Next();
+        Assert.True(UITutorial.Instance == null);
+        Assert.True(PlayerPrefs.HasKey("HasShowAdrenalineTutorial"));
+        Assert.Equal(cam, OperationCamMov.Instance.transform.position);
+    }
 }
