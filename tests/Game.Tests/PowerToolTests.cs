@@ -16,12 +16,7 @@ public class PowerToolTests : GameTest
             DataManager.Instance.SetToolNum(bought.Value, 1);
         if (patient != null)
             patient((GameObject)Resources.Load("PatientPrefab/patient1"));
-        OperationScene.Enter("OperationScence", level, disease);
-        // as the inspector holds it: Unity gives a public list an empty one
-        if (UIPlaying.Instance.toolAdviceList == null)
-            UIPlaying.Instance.toolAdviceList = new List<ToolFunMgr.ToolType>();
-        UIPlaying.Instance.OnProfileCrossBtnClick();
-        Host.Step();
+        OperationScene.Tap(OperationScene.Enter("OperationScence", level, disease).profileCrossBtn);
     }
 
     static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
@@ -87,7 +82,7 @@ public class PowerToolTests : GameTest
         });
         GameObject appendix = PatientPart("Appendix").gameObject;
         PowerToolPrefabs.Pick("jiguang");
-        PowerToolPrefabs.HoldUseArea(true);
+        NGUIHost.Press(UIPlaying.Instance.toolUsedBtn, true);
 
         // the beam falls 50 px left of the finger; outside the body, lasing the skin is a bad move
         PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(appendix.transform.position) + new Vector2(50f, 0f), 0.6f);
@@ -100,7 +95,7 @@ public class PowerToolTests : GameTest
         // inside, lasing an organ is the right move
         PowerToolPrefabs.GoInside();
         PowerToolPrefabs.Pick("jiguang");
-        PowerToolPrefabs.HoldUseArea(true);
+        NGUIHost.Press(UIPlaying.Instance.toolUsedBtn, true);
         PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(PatientPart("Colon").position), 0.2f);
         Assert.Equal(10, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3680f, 3700f);
@@ -112,15 +107,15 @@ public class PowerToolTests : GameTest
         Enter(5, DiseaseMgr.DiseaseType.Heart_Change);
         Assert.Equal("ZZHeart", SelectTool.Instance.toolList[0].GetComponent<GenerateToolByName>().toolName);
         Vector2 at = new Vector2(240f, 400f);
-        Rigidbody heart = PowerToolPrefabs.Pick("ZZHeart").GetComponent<HeartTool>().heartGO.rigidbody;
+        Rigidbody heart = PowerToolPrefabs.Pick("Heart(Clone)").GetComponent<HeartTool>().heartGO.rigidbody;
         PowerToolPrefabs.Touch(at, 0.2f);
         Assert.Equal(Vector3.one * 100f, heart.position);
         Assert.False(heart.useGravity);
         Assert.Equal(Vector3.one * 0.3f, heart.transform.localScale);
 
         PowerToolPrefabs.GoInside();
-        heart = PowerToolPrefabs.Pick("ZZHeart").GetComponent<HeartTool>().heartGO.rigidbody;
-        PowerToolPrefabs.HoldUseArea(true);
+        heart = PowerToolPrefabs.Pick("Heart(Clone)").GetComponent<HeartTool>().heartGO.rigidbody;
+        NGUIHost.Press(UIPlaying.Instance.toolUsedBtn, true);
         PowerToolPrefabs.Touch(at, 0.2f, false);
         Assert.Equal(Vector3.one * 100f, heart.position);
         Host.SetTouches(new Touch(at, TouchPhase.Ended));

@@ -140,29 +140,15 @@ public static class PowerToolPrefabs
 
     // ---- the player's hands ----
 
-    // Taps the tool's button in the tool box; the picked tool is up and begun after the next frames.
-    public static GameObject Pick(string toolName)
+    // Taps the tool's button in the tool box; the picked tool has begun after the next frame.
+    public static GameObject Pick(string itemName)
     {
-        int index = SelectTool.Instance.toolList.FindIndex(t => t.GetComponent<GenerateToolByName>().toolName == toolName);
-        Transform grid = UIPlaying.Instance.toolGrid.transform;
-        for (int i = 1; i < grid.childCount; i++)
-        {
-            ButtonBase btn = grid.GetChild(i).GetComponent<ButtonBase>();
-            if (btn != null && btn.index == index)
-                NGUIHost.Tap(btn.gameObject);
-        }
-        Host.Step();
+        OperationScene.PickTool(UIPlaying.Instance, itemName);
         Host.Step();
         return SelectTool.Instance.curTool;
     }
 
-    // The use-area held down (or let go) under the other thumb.
-    public static void HoldUseArea(bool held)
-    {
-        NGUIHost.Press(UIPlaying.Instance.toolUsedBtn, held);
-    }
-
-    // One finger for `seconds`: it goes down, stays (moving to `to` when given) and, when `lift`, comes up.
+    // One finger held at `at` for `seconds`, then lifted unless told not to.
     public static void Touch(Vector2 at, float seconds, bool lift = true)
     {
         Host.SetTouches(new Touch(at, TouchPhase.Began));
@@ -187,12 +173,15 @@ public static class PowerToolPrefabs
         return new Vector2(p.x, p.y);
     }
 
-    // The camera goes into the body as the camera button sends it once the wound is opened.
+    // Into the body through the camera button, wired as the retractor wires it once the wound is open (J45).
     public static void GoInside()
     {
-        Transform rig = OperationCamMov.Instance.transform;
-        Vector3 tar = rig.position + rig.forward * 6f;
-        OperationCamMov.Instance.OnMovInStart(rig.position, tar, (rig.position + tar) / 2f + Vector3.up);
-        Host.RunUntil(() => OperationCamMov.Instance.isIn, 5f);
+        UIPlaying p = UIPlaying.Instance;
+        p.camStartPos = OperationCamMov.Instance.transform.position;
+        p.camTarPos = p.camMidPos = OperationScene.PatientPos + Vector3.up * 4f;
+        p.OnMovInBtnClick += OperationCamMov.Instance.CanMoveIn;
+        p.EnableCamMovBtn();
+        OperationScene.Tap(p.camMovBtn);
+        Host.RunUntil(() => OperationCamMov.Instance.isIn, 3f);
     }
 }
