@@ -77,7 +77,8 @@ namespace UnityEngine
 
         // ---- components ----
         // The engine's components of which an object holds one at most (a second AddComponent gives null).
-        static readonly Type[] s_OnePerObject = { typeof(Rigidbody), typeof(MeshFilter), typeof(Renderer), typeof(Camera), typeof(Animation), typeof(ParticleSystem) };
+        static readonly Type[] s_OnePerObject =
+            { typeof(Rigidbody), typeof(MeshFilter), typeof(Renderer), typeof(Camera), typeof(Animation), typeof(ParticleSystem) };
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
@@ -91,7 +92,8 @@ namespace UnityEngine
             foreach (Type single in s_OnePerObject)
                 if (single.IsAssignableFrom(componentType) && GetComponent(single) != null)
                 {
-                    Debug.LogError("Can't add component '" + componentType.Name + "' to " + m_Name + " because such a component is already added to the game object!");
+                    Debug.LogError("Can't add component '" + componentType.Name + "' to " + m_Name
+                        + " because such a component is already added to the game object!");
                     return null;
                 }
             Component c = (Component)Activator.CreateInstance(componentType, true);
