@@ -34,6 +34,7 @@ public class OperationScenesTests : GameTest
     {
         UIPlaying p = Enter("Ambulance", 6);
         GameObject building = CarAniEvent.building;
+        Assert.True(building != null);
         Assert.False(p.caseBtn.activeSelf || p.arrowScript.gameObject.activeSelf);
         Host.Run(3.2f);
         Assert.True(building == null);
@@ -52,9 +53,10 @@ public class OperationScenesTests : GameTest
     public void J40_Battlefield_CountsDownAndFailsWhenTimeIsUp()
     {
         UIPlaying p = Enter("BattleFieldHospital", 3);
+        Time.fixedDeltaTime = 1f;   // nothing here needs physics steps; the countdown runs minutes
         int limit = DataManager.Instance.levelTimeList[3];
         Assert.StartsWith("[ffffff]" + (limit / 60).ToString("00"), p.timeFromStartLabel.text);
-        Host.Run(limit - 30, 1f);
+        Host.Run(limit - 30, 2f);
         Assert.StartsWith("[ffff58]00:2", p.timeFromStartLabel.text);
         Host.Run(15f, 0.5f);
         Assert.StartsWith("[ff0000]00:1", p.timeFromStartLabel.text);

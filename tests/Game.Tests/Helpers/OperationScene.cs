@@ -28,6 +28,7 @@ public static class OperationScene
     }
 
     // The example's scenes (scene list, MainUI, Loading), the five gameplay scenes, their panels and Resources.
+    // Enter calls it when no managers are up yet; a test that boots MainUI first calls it itself.
     public static void Register()
     {
         Scenes.Install();
