@@ -197,6 +197,7 @@ public static class OperationScene
         go.AddComponent<UIPanel>();
         UIPlaying p = go.AddComponent<UIPlaying>();
         p.curPanelType = UIManager.UIPanelType.Playing;
+        p.toolAdviceList = new List<ToolFunMgr.ToolType>();   // a serialized list: empty, never null
 
         // tool box: the scroll view, the grid with its template button, the arrow that slides it
         GameObject scroll = Child(go, "ToolScroll", new Vector3(-330f, 180f, 0f));
@@ -344,7 +345,10 @@ public static class OperationScene
         GameObject black = Host.NewPrefab("LazerBlack");
         GameObject stamp = new GameObject("Stamp");
         stamp.transform.parent = black.transform;
-        stamp.AddComponent<MeshFilter>();
+        Mesh quad = new Mesh();   // the swab's or the laser's mark: a small square
+        quad.vertices = new[] { new Vector3(-0.05f, -0.05f, 0f), new Vector3(-0.05f, 0.05f, 0f), new Vector3(0.05f, -0.05f, 0f), new Vector3(0.05f, 0.05f, 0f) };
+        quad.triangles = new[] { 0, 1, 2, 2, 1, 3 };
+        stamp.AddComponent<MeshFilter>().sharedMesh = quad;
         stamp.AddComponent<MeshRenderer>();
         Host.PutResource("LazerBlack", black);
         GameObject lazer = Host.NewPrefab("LowEffectLazer");

@@ -140,7 +140,7 @@ public class BandageFunc : ToolInterface {
 	}
 		
 	public override void ToolSelfFunction(){
-		if(Input.GetMouseButtonUp(0)){
+		if(Input.touchCount==0 && Input.GetMouseButtonUp(0)){
 			CheckCureWound();
 		}
 	}
