@@ -13,7 +13,10 @@ public class SurgicalToolTests : GameTest
         OperationScene.Register();
         ToolPrefabs.PutAll();
         OperationScene.Enter("OperationScence", 5);
-        return UIPlaying.Instance;
+        UIPlaying p = UIPlaying.Instance;
+        NGUIHost.Tap(p.profileCrossBtn);   // the case shown at the start is closed
+        Host.Step();
+        return p;
     }
 
     // A cut of that length along the patient, centred at `at`.
@@ -141,7 +144,7 @@ public class SurgicalToolTests : GameTest
             Host.SetTouches(new Touch(centre, TouchPhase.Stationary));
         }
         Host.Step();
-        Assert.InRange(health - p.CurHalth, 9.9f, 10.1f);
+        Assert.InRange(health - p.CurHalth, 10f, 15f);   // 10, and the wound bleeding meanwhile
         Assert.Equal(21, p.LoseHealthVal);
         Assert.False(p.camMovBtn.GetComponent<ButtonBase>().isActive);
 
