@@ -58,6 +58,7 @@ public class SurgicalToolTests : GameTest
         Assert.Null(knife.GetComponent<ToolMove>());
         Assert.True(knife.transform.Find("Model/LowKnife").gameObject.activeSelf);   // the premium model (X.8)
         Assert.Equal("beijing_li", p.btnSpriteList[k].spriteName);
+        Assert.Equal(8f, p.btnSpriteList[k].transform.localPosition.x);
         Assert.True(p.toolCancelBtn.activeInHierarchy);
 
         ToolPrefabs.Pick("TweezersCutton");
@@ -160,6 +161,9 @@ public class SurgicalToolTests : GameTest
         Assert.Equal(0.3f, wound.GetComponent<MeshFilter>().mesh.uv[1].x, 3);
         Assert.Equal(wound.transform.position, p.camMidPos);
         Assert.True(p.camMovBtn.GetComponent<ButtonBase>().isActive);
+        NGUIHost.Tap(p.camMovBtn);
+        Host.Step();
+        Assert.True(OperationCamMov.Instance.isMoving);   // on the way in
     }
 
     [Fact]
