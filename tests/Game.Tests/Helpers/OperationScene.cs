@@ -166,6 +166,8 @@ public static class OperationScene
         foreach (string organ in new[] { "brain", "liver", "heart", "stomach", "kidneyLeft", "kidneyRight", "centerBone", "tutorialBone", "heartTutorialGo" })
             typeof(SelectTool).GetField(organ).SetValue(st, Child(body, organ));
         st.CTBed = Child(null, "CTBed", PatientPos);
+        if (kind == OperationCamMov.ScenceName.CTRoom)
+            st.CTBed.AddComponent<CTBedCtl>();
         UIPlaying p = PlaceUI();
 
         if (kind == OperationCamMov.ScenceName.Ambulance)
@@ -322,7 +324,10 @@ public static class OperationScene
         Prefab("Assistant/Bandage", typeof(MeshFilter), typeof(MeshRenderer));
         Prefab("SurtureLine", typeof(MeshFilter), typeof(MeshRenderer));
         GameObject stamp = Child(Prefab("LazerBlack"), "Stamp");
-        stamp.AddComponent<MeshFilter>();
+        Mesh quad = new Mesh();   // the swab's or the laser's mark: a small square
+        quad.vertices = new[] { new Vector3(-0.05f, -0.05f, 0f), new Vector3(-0.05f, 0.05f, 0f), new Vector3(0.05f, -0.05f, 0f), new Vector3(0.05f, 0.05f, 0f) };
+        quad.triangles = new[] { 0, 1, 2, 2, 1, 3 };
+        stamp.AddComponent<MeshFilter>().sharedMesh = quad;
         stamp.AddComponent<MeshRenderer>();
         Prefab("LowEffectLazer", typeof(LineRenderer));
         Prefab("HammerWoundCenter");
