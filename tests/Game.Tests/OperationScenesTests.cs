@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static MainUIScene;
 using static OperationScene;
 
 // What each gameplay scene adds to the session (J36, J38–J41).
@@ -12,7 +13,7 @@ public class OperationScenesTests : GameTest
         Assert.Equal(new Vector3(-11f, 18.66f, 3.7421f), OperationCamMov.Instance.transform.localPosition);
         Assert.Equal(OperationScene.PatientPos, SelectTool.Instance.patientBody.transform.position);
         Assert.True(p.profile.activeSelf);
-        Assert.NotNull(Panel("SBTutorial"));
+        Assert.NotNull(OpenPanel("SBTutorial"));
     }
 
     [Fact]
@@ -60,7 +61,7 @@ public class OperationScenesTests : GameTest
         Assert.StartsWith("[ffff58]00:2", p.timeFromStartLabel.text);
         Host.Run(15f, 0.5f);
         Assert.StartsWith("[ff0000]00:1", p.timeFromStartLabel.text);
-        Assert.True(Host.RunUntil(() => Panel("GameFail") != null, 20f, 0.5f));
+        Assert.True(Host.RunUntil(() => OpenPanel("GameFail") != null, 20f, 0.5f));
         Assert.InRange(DataManager.Instance.milliSecPast, limit * 1000 - 1000, limit * 1000 + 1000);
         Host.Step();
         Assert.False(GameObject.Find("BombLight").renderer.enabled);
@@ -69,11 +70,11 @@ public class OperationScenesTests : GameTest
     [Fact]
     public void J41_AED_ShockInTheZoneRestoresHealthAndAMissCostsIt()
     {
-        PutTool<ChuChan>("ChuChan", ToolFunMgr.ToolType.Heart);
+        ToolPrefabs.Tool("ChuChan", ToolFunMgr.ToolType.Heart).AddComponent<ChuChan>();
         UIPlaying p = Enter("OperationScence", 5);
         Tap(p.profileCrossBtn);
         p.CurHalth = 2000f;
-        PickTool(p, "ChuChan");
+        ToolPrefabs.Pick("ChuChan");
         Host.Step();
         Assert.True(p.bedSpeedSlider.transform.parent.gameObject.activeSelf);
         Assert.Equal("xuetiao", p.bedSpeedSprite.spriteName);

@@ -1,11 +1,12 @@
 using UnityEngine;
 using Xunit;
+using static MainUIScene;
 using static OperationScene;
 
 // The operation session shared by every gameplay scene (J26–J35).
 public class OperationSessionTests : GameTest
 {
-    static GameObject Btn(string panel, string name) { return Panel(panel).transform.GetChild(0).Find(name).gameObject; }
+    static GameObject Btn(string panel, string name) { return OpenPanel(panel).transform.GetChild(0).Find(name).gameObject; }
 
     [Fact]
     public void J26_Session_HealthBleedsTimerRunsAndFailsAtZero()
@@ -30,7 +31,7 @@ public class OperationSessionTests : GameTest
         Assert.InRange(DataManager.Instance.milliSecPast, 1900, 2100);
 
         p.LoseHealthVal = 4000;
-        Assert.True(Host.RunUntil(() => Panel("GameFail") != null, 2f));
+        Assert.True(Host.RunUntil(() => OpenPanel("GameFail") != null, 2f));
         Assert.Equal("0", p.healthVal.text);
     }
 
@@ -119,7 +120,7 @@ public class OperationSessionTests : GameTest
         Assert.False(p.profile.activeSelf);
         Assert.True(Camera.main.animation.IsPlaying("CheckOperation"));
         Assert.StartsWith("Observing", p.observingLabel.text);
-        Assert.True(Host.RunUntil(() => Panel("GameWin") != null, 4f));
+        Assert.True(Host.RunUntil(() => OpenPanel("GameWin") != null, 4f));
     }
 
     [Fact]
@@ -128,8 +129,8 @@ public class OperationSessionTests : GameTest
         UIPlaying p = Enter("OperationScence", 5);
         Tap(p.profileCrossBtn);
         SignCase(p);
-        Assert.True(Host.RunUntil(() => Panel("GameFail") != null, 5f));
-        Assert.Null(Panel("GameWin"));
+        Assert.True(Host.RunUntil(() => OpenPanel("GameFail") != null, 5f));
+        Assert.Null(OpenPanel("GameWin"));
     }
 
     [Fact]
@@ -144,8 +145,8 @@ public class OperationSessionTests : GameTest
         Host.Run(1f);
         Assert.Equal(held, p.timeFromStartLabel.text);
 
-        Tap(Panel("Pause").GetComponent<UIPause>().resumeBtn);
-        Assert.Null(Panel("Pause"));
+        Tap(OpenPanel("Pause").GetComponent<UIPause>().resumeBtn);
+        Assert.Null(OpenPanel("Pause"));
         Assert.Equal(1f, Time.timeScale);
         Host.Run(0.5f);
         Assert.NotEqual(held, p.timeFromStartLabel.text);
@@ -158,13 +159,13 @@ public class OperationSessionTests : GameTest
         Tap(p.profileCrossBtn);
         int cash = DataManager.Instance.CashNum;
         Tap(p.pauseBtn);
-        Tap(Panel("Pause").GetComponent<UIPause>().giveUpBtn);
-        Tap(Panel("GiveUpComfirm").GetComponent<UIGiveUpConfirm>().noBtn);
-        Assert.Null(Panel("GiveUpComfirm"));
+        Tap(OpenPanel("Pause").GetComponent<UIPause>().giveUpBtn);
+        Tap(OpenPanel("GiveUpComfirm").GetComponent<UIGiveUpConfirm>().noBtn);
+        Assert.Null(OpenPanel("GiveUpComfirm"));
 
-        Tap(Panel("Pause").GetComponent<UIPause>().giveUpBtn);
-        Tap(Panel("GiveUpComfirm").GetComponent<UIGiveUpConfirm>().yesBtn);
-        UIFinish fail = Panel("GameFail").GetComponent<UIFinish>();
+        Tap(OpenPanel("Pause").GetComponent<UIPause>().giveUpBtn);
+        Tap(OpenPanel("GiveUpComfirm").GetComponent<UIGiveUpConfirm>().yesBtn);
+        UIFinish fail = OpenPanel("GameFail").GetComponent<UIFinish>();
         Host.Run(2f);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("+0", fail.rewardValLabel.text);
@@ -182,8 +183,8 @@ public class OperationSessionTests : GameTest
         int cash = DataManager.Instance.CashNum, energy = DataManager.Instance.EnergyNum;
         DataManager.Instance.isKeyStepFinish = true;
         SignCase(p);
-        Assert.True(Host.RunUntil(() => Panel("GameWin") != null, 5f));
-        UIFinish win = Panel("GameWin").GetComponent<UIFinish>();
+        Assert.True(Host.RunUntil(() => OpenPanel("GameWin") != null, 5f));
+        UIFinish win = OpenPanel("GameWin").GetComponent<UIFinish>();
         Host.Run(2.5f);
 
         int reward = int.Parse((Resources.Load("LevelReward") as TextAsset).text.Split('\n')[5]);
@@ -202,16 +203,16 @@ public class OperationSessionTests : GameTest
     [Fact]
     public void J34_Nurse_RestartsTheLevel()
     {
-        PutTool<ToolInterface>("Hammer", ToolFunMgr.ToolType.Hammer);
+        ToolPrefabs.Tool("Hammer", ToolFunMgr.ToolType.Hammer).AddComponent<ToolInterface>();
         UIPlaying p = Enter("ElevatorScence", 1);
         Assert.False(p.nurse.activeSelf);
-        PickTool(p, "Hammer");
+        ToolPrefabs.Pick("Hammer");
         Tap(Btn("SBConfirm", "YesBtn"));
         Assert.True(p.nurse.activeSelf);
 
         Tap(p.nurse);
         Tap(Btn("SBAdvice", "NoBtn"));
-        Assert.Null(Panel("SBAdvice"));
+        Assert.Null(OpenPanel("SBAdvice"));
         int energy = DataManager.Instance.EnergyNum, operations = DataManager.Instance.TotalOperationNum;
         Tap(p.nurse);
         Tap(Btn("SBAdvice", "YesBtn"));
@@ -224,7 +225,7 @@ public class OperationSessionTests : GameTest
     [Fact]
     public void J35_Advice_ShowsTheNextToolAndAWrongToolAsksFirst()
     {
-        PutTool<ToolInterface>("Hammer", ToolFunMgr.ToolType.Hammer);
+        ToolPrefabs.Tool("Hammer", ToolFunMgr.ToolType.Hammer).AddComponent<ToolInterface>();
         UIPlaying p = Enter("Ambulance", 2);
         Assert.True(Host.RunUntil(() => p.arrowScript.gameObject.activeSelf, 4f));
         Host.Step();
@@ -234,13 +235,13 @@ public class OperationSessionTests : GameTest
         Assert.Equal(ToolFunMgr.GetToolNameByType(ToolFunMgr.ToolType.TweezersCutton), p.adviceSprite.spriteName);
         Assert.Equal("FORCEPS", p.adviceLabel.text);
 
-        PickTool(p, "Hammer");
+        ToolPrefabs.Pick("Hammer");
         Tap(Btn("SBConfirm", "NoBtn"));
-        Assert.Null(Panel("SBConfirm"));
+        Assert.Null(OpenPanel("SBConfirm"));
         Assert.True(SelectTool.Instance.curTool == null);
         Assert.True(p.needAdvice);
 
-        PickTool(p, "Hammer");
+        ToolPrefabs.Pick("Hammer");
         Tap(Btn("SBConfirm", "YesBtn"));
         Assert.False(p.needAdvice);
         Assert.True(SelectTool.Instance.curTool != null);

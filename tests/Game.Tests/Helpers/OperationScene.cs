@@ -77,29 +77,11 @@ public static class OperationScene
 
     // ---- what the player does ----
 
-    // The open panel of that name under the UI root, or null.
-    public static GameObject Panel(string name) { return MainUIScene.OpenPanel(name); }
-
     // A tap on a button, then the frame in which what it opened starts.
     public static void Tap(GameObject button)
     {
         NGUIHost.Tap(button);
         Host.Step();
-    }
-
-    // Taps the tool-box button of that tool.
-    public static void PickTool(UIPlaying p, string name)
-    {
-        Tap(p.toolGrid.transform.GetChild(SelectTool.Instance.toolList.FindIndex(t => t.name == name) + 1).gameObject);
-    }
-
-    // A tool prefab as Resources "Tools/<name>" holds it: ToolFunMgr (disabled) over the tool's script.
-    public static void PutTool<T>(string name, ToolFunMgr.ToolType type) where T : ToolInterface
-    {
-        GameObject prefab = Prefab("Tools/" + name, typeof(T));
-        ToolFunMgr fun = prefab.AddComponent<ToolFunMgr>();
-        fun.curType = type;
-        fun.enabled = false;
     }
 
     // One finger drags over the scene, `step` pixels a frame, while the use area is held.
