@@ -173,6 +173,10 @@ public class OperationSessionTests : GameTest
         Assert.Equal(cash, DataManager.Instance.CashNum);
         Assert.Equal(1, DataManager.Instance.DeathNum);
         Assert.Equal(0, DataManager.Instance.GetLevelStar(5));
+
+        Tap(fail.homeBtn);
+        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MainUI", 3f));
+        Assert.Equal(1, DataManager.Instance.DeathNum);
     }
 
     [Fact]
