@@ -28,6 +28,7 @@ public static class OperationScene
     }
 
     // The example's scenes (scene list, MainUI, Loading), the five gameplay scenes, their panels and Resources.
+    // Enter calls it when no managers are up yet; a test that boots MainUI first calls it itself.
     public static void Register()
     {
         Scenes.Install();
@@ -76,29 +77,11 @@ public static class OperationScene
 
     // ---- what the player does ----
 
-    // The open panel of that name under the UI root, or null.
-    public static GameObject Panel(string name) { return MainUIScene.OpenPanel(name); }
-
     // A tap on a button, then the frame in which what it opened starts.
     public static void Tap(GameObject button)
     {
         NGUIHost.Tap(button);
         Host.Step();
-    }
-
-    // Taps the tool-box button of that tool.
-    public static void PickTool(UIPlaying p, string name)
-    {
-        Tap(p.toolGrid.transform.GetChild(SelectTool.Instance.toolList.FindIndex(t => t.name == name) + 1).gameObject);
-    }
-
-    // A tool prefab as Resources "Tools/<name>" holds it: ToolFunMgr (disabled) over the tool's script.
-    public static void PutTool<T>(string name, ToolFunMgr.ToolType type) where T : ToolInterface
-    {
-        GameObject prefab = Prefab("Tools/" + name, typeof(T));
-        ToolFunMgr fun = prefab.AddComponent<ToolFunMgr>();
-        fun.curType = type;
-        fun.enabled = false;
     }
 
     // One finger drags over the scene, `step` pixels a frame, while the use area is held.
@@ -323,7 +306,10 @@ public static class OperationScene
         Prefab("Assistant/Bandage", typeof(MeshFilter), typeof(MeshRenderer));
         Prefab("SurtureLine", typeof(MeshFilter), typeof(MeshRenderer));
         GameObject stamp = Child(Prefab("LazerBlack"), "Stamp");
-        stamp.AddComponent<MeshFilter>();
+        Mesh quad = new Mesh();   // the swab's or the laser's mark: a small square
+        quad.vertices = new[] { new Vector3(-0.05f, -0.05f, 0f), new Vector3(-0.05f, 0.05f, 0f), new Vector3(0.05f, -0.05f, 0f), new Vector3(0.05f, 0.05f, 0f) };
+        quad.triangles = new[] { 0, 1, 2, 2, 1, 3 };
+        stamp.AddComponent<MeshFilter>().sharedMesh = quad;
         stamp.AddComponent<MeshRenderer>();
         Prefab("LowEffectLazer", typeof(LineRenderer));
         Prefab("HammerWoundCenter");

@@ -2,32 +2,24 @@ using UnityEngine;
 
 // The prefabs of the hammer, laser, new heart, drill, saws and adrenaline (Resources "Tools/<toolName>"), as they
 // hold them: a ToolFunMgr switched off with its type, the tool script with its inspector fields, the children it
-// uses, the tip (operatePos, operatPos, bonePiece) at the root's zero.
-// Also the player's hands in an operation scene: picking a tool from the tool box, touching the screen.
+// uses, the tip (operatePos, operatPos, bonePiece) at the root's zero. Also the player's hands for them: picking a
+// tool, holding a finger on the patient, going into the body.
 public static class PowerToolPrefabs
 {
     public static void Put()
     {
-        Host.PutResource("Tools/Hammer", Hammer());
-        Host.PutResource("Tools/jiguang", Laser());
-        Host.PutResource("Tools/ZZHeart", Heart());
-        Host.PutResource("Tools/Drill", Drill());
-        Host.PutResource("Tools/Saw", Saw());
-        Host.PutResource("Tools/zhuanlun1", ElecSaw());
-        Host.PutResource("Tools/Adrenaline", Adrenaline());
-        // the burn mark the laser stamps: a small quad
-        Mesh quad = new Mesh();
-        quad.vertices = new[] { new Vector3(-0.05f, -0.05f, 0f), new Vector3(-0.05f, 0.05f, 0f), new Vector3(0.05f, 0.05f, 0f), new Vector3(0.05f, -0.05f, 0f) };
-        quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
-        ((GameObject)Resources.Load("LazerBlack")).transform.GetChild(0).GetComponent<MeshFilter>().sharedMesh = quad;
+        Hammer();
+        Laser();
+        Heart();
+        Drill();
+        Saw();
+        ElecSaw();
+        Adrenaline();
     }
 
     static GameObject Tool<T>(string name, ToolFunMgr.ToolType type, out T script) where T : ToolInterface
     {
-        GameObject root = Host.NewPrefab(name);
-        ToolFunMgr mgr = root.AddComponent<ToolFunMgr>();
-        mgr.curType = type;
-        mgr.enabled = false;
+        GameObject root = ToolPrefabs.Tool(name, type);
         script = root.AddComponent<T>();
         return root;
     }
@@ -47,7 +39,7 @@ public static class PowerToolPrefabs
     }
 
     // The swing clip calls OnHammerHit.OnHammerHitSth as the head comes down.
-    static GameObject Hammer()
+    static void Hammer()
     {
         Hammer hammer;
         GameObject root = Tool("Hammer", ToolFunMgr.ToolType.Hammer, out hammer);
@@ -61,10 +53,9 @@ public static class PowerToolPrefabs
         hammer.operatPos.AddComponent<HammerParticle>().enabled = false;
         OperationScene.Child(hammer.operatPos, "Bone").SetActive(false);
         OperationScene.Child(hammer.operatPos, "Flesh").SetActive(false);
-        return root;
     }
 
-    static GameObject Laser()
+    static void Laser()
     {
         LazerFunc laser;
         GameObject root = Tool("jiguang", ToolFunMgr.ToolType.Lazer, out laser);
@@ -77,43 +68,39 @@ public static class PowerToolPrefabs
         laser.lazerEffect = Host.NewPrefab("LazerEffect");
         laser.lazerEffect.AddComponent<ParticleSystem>();
         laser.lazerEffect.AddComponent<DestroyLazerByTime>();
-        return root;
     }
 
     // The new organ, a Rigidbody held without gravity until it is dropped.
-    static GameObject Heart()
+    static void Heart()
     {
         HeartTool tool;
         GameObject root = Tool("ZZHeart", ToolFunMgr.ToolType.Heart, out tool);
         tool.heartGO = Model(root, "NewHeart");
         tool.heartGO.AddComponent<Rigidbody>().useGravity = false;
-        return root;
     }
 
     // child(0) is the drill model that ToolBegin poses; bonePiece, the bit's tip, throws the chips.
-    static GameObject Drill()
+    static void Drill()
     {
         Drill drill;
         GameObject root = Tool("Drill", ToolFunMgr.ToolType.TweezersCutton, out drill);
         Model(root, "DrillModel");
         drill.bonePiece = Particle(root, "BonePiece");
         drill.bloodParticle = Particle(root, "Blood");
-        return root;
     }
 
     // The hand saw lies on the skin itself (no ToolMove): "SawGo" slides, its child(0) plays the sawing.
-    static GameObject Saw()
+    static void Saw()
     {
         Saw saw;
         GameObject root = Tool("Saw", ToolFunMgr.ToolType.TweezersCutton, out saw);
         Particle(root, "Blood");
         GameObject sawGo = OperationScene.Child(root, "SawGo");
         Model(sawGo, "SawModel").AddComponent<Animation>().AddClip("Sawing", 0.4f);
-        return root;
     }
 
     // child(0) is the saw model, whose blade spins (TurnAround, off until ToolBegin).
-    static GameObject ElecSaw()
+    static void ElecSaw()
     {
         ElecSaw saw;
         GameObject root = Tool("zhuanlun1", ToolFunMgr.ToolType.TweezersCutton, out saw);
@@ -123,11 +110,10 @@ public static class PowerToolPrefabs
         saw.operatePos = OperationScene.Child(root, "OperatePos");
         saw.particle = Particle(root, "BonePiece");
         saw.bloodParticle = Particle(root, "Blood");
-        return root;
     }
 
     // The syringe: the plunger (tuijinGo) pushes the medicine out.
-    static GameObject Adrenaline()
+    static void Adrenaline()
     {
         Adrenaline adrenaline;
         GameObject root = Tool("Adrenaline", ToolFunMgr.ToolType.Syringe, out adrenaline);
@@ -135,16 +121,14 @@ public static class PowerToolPrefabs
         GameObject syringe = Model(root, "Syringe");
         adrenaline.medicine = Model(syringe, "Medicine");
         adrenaline.tuijinGo = Model(syringe, "Tuijin");
-        return root;
     }
 
     // ---- the player's hands ----
 
-    // Taps the tool's button in the tool box; the picked tool has begun after the next frame.
+    // Taps the tool's button in the tool box; returns the tool, begun.
     public static GameObject Pick(string itemName)
     {
-        OperationScene.PickTool(UIPlaying.Instance, itemName);
-        Host.Step();
+        ToolPrefabs.Pick(itemName);
         return SelectTool.Instance.curTool;
     }
 
@@ -164,13 +148,6 @@ public static class PowerToolPrefabs
             Host.Step();
             Host.Step();
         }
-    }
-
-    // The screen point where the main camera sees a world point.
-    public static Vector2 ScreenOf(Vector3 world)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(world);
-        return new Vector2(p.x, p.y);
     }
 
     // Into the body through the camera button, wired as the retractor wires it once the wound is open (J45).
