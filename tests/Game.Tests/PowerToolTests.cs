@@ -16,12 +16,7 @@ public class PowerToolTests : GameTest
             DataManager.Instance.SetToolNum(bought.Value, 1);
         if (patient != null)
             patient((GameObject)Resources.Load("PatientPrefab/patient1"));
-        OperationScene.Enter("OperationScence", level, disease);
-        // as the inspector holds it: Unity gives a public list an empty one
-        if (UIPlaying.Instance.toolAdviceList == null)
-            UIPlaying.Instance.toolAdviceList = new List<ToolFunMgr.ToolType>();
-        UIPlaying.Instance.OnProfileCrossBtnClick();
-        Host.Step();
+        OperationScene.Tap(OperationScene.Enter("OperationScence", level, disease).profileCrossBtn);
     }
 
     static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
@@ -50,7 +45,7 @@ public class PowerToolTests : GameTest
         GameObject rib = PatientPart("Rib").gameObject, ribEnd = PatientPart("RibEnd").gameObject;
         PowerToolPrefabs.Pick("Hammer");
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(rib.transform.position), 0.6f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(rib.transform.position), 0.6f);
         foreach (GameObject bone in new[] { rib, ribEnd })
         {
             Assert.Equal(28, bone.layer);
@@ -62,7 +57,7 @@ public class PowerToolTests : GameTest
         Assert.False(effect.Find("Flesh").gameObject.activeSelf);
         Assert.Equal(4000f, UIPlaying.Instance.CurHalth);
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position + new Vector3(1.5f, 0.5f, 2f)), 1.2f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(SelectTool.Instance.patientBody.transform.position + new Vector3(1.5f, 0.5f, 2f)), 1.2f);
         Assert.NotNull(GameObject.Find("HammerWoundCenter(Clone)"));
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3700f, 3800f);
@@ -70,7 +65,7 @@ public class PowerToolTests : GameTest
         // inside, a blow on an organ leaves a bleeding blob
         PowerToolPrefabs.GoInside();
         PowerToolPrefabs.Pick("Hammer");
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(PatientPart("Lung").position), 0.6f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(PatientPart("Lung").position), 0.6f);
         Assert.Equal(30, UIPlaying.Instance.LoseHealthVal);
         MarkNum blob = SelectTool.Instance.wrongOptBloodContainer.transform.GetChild(0).GetComponent<MarkNum>();
         Assert.Equal(15f, blob.num);
@@ -87,10 +82,10 @@ public class PowerToolTests : GameTest
         });
         GameObject appendix = PatientPart("Appendix").gameObject;
         PowerToolPrefabs.Pick("jiguang");
-        PowerToolPrefabs.HoldUseArea(true);
+        ToolPrefabs.UseArea(true);
 
         // the beam falls 50 px left of the finger; outside the body, lasing the skin is a bad move
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(appendix.transform.position) + new Vector2(50f, 0f), 0.6f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(appendix.transform.position) + new Vector2(50f, 0f), 0.6f);
         Assert.False(appendix.activeSelf);
         Assert.Equal(5, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3790f, 3800f);
@@ -100,8 +95,8 @@ public class PowerToolTests : GameTest
         // inside, lasing an organ is the right move
         PowerToolPrefabs.GoInside();
         PowerToolPrefabs.Pick("jiguang");
-        PowerToolPrefabs.HoldUseArea(true);
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(PatientPart("Colon").position), 0.2f);
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(PatientPart("Colon").position), 0.2f);
         Assert.Equal(10, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3680f, 3700f);
     }
@@ -112,15 +107,15 @@ public class PowerToolTests : GameTest
         Enter(5, DiseaseMgr.DiseaseType.Heart_Change);
         Assert.Equal("ZZHeart", SelectTool.Instance.toolList[0].GetComponent<GenerateToolByName>().toolName);
         Vector2 at = new Vector2(240f, 400f);
-        Rigidbody heart = PowerToolPrefabs.Pick("ZZHeart").GetComponent<HeartTool>().heartGO.rigidbody;
+        Rigidbody heart = PowerToolPrefabs.Pick("Heart(Clone)").GetComponent<HeartTool>().heartGO.rigidbody;
         PowerToolPrefabs.Touch(at, 0.2f);
         Assert.Equal(Vector3.one * 100f, heart.position);
         Assert.False(heart.useGravity);
         Assert.Equal(Vector3.one * 0.3f, heart.transform.localScale);
 
         PowerToolPrefabs.GoInside();
-        heart = PowerToolPrefabs.Pick("ZZHeart").GetComponent<HeartTool>().heartGO.rigidbody;
-        PowerToolPrefabs.HoldUseArea(true);
+        heart = PowerToolPrefabs.Pick("Heart(Clone)").GetComponent<HeartTool>().heartGO.rigidbody;
+        ToolPrefabs.UseArea(true);
         PowerToolPrefabs.Touch(at, 0.2f, false);
         Assert.Equal(Vector3.one * 100f, heart.position);
         Host.SetTouches(new Touch(at, TouchPhase.Ended));
@@ -142,14 +137,14 @@ public class PowerToolTests : GameTest
         GameObject skull = PatientPart("Skull").gameObject;
         Drill drill = PowerToolPrefabs.Pick("Drill").GetComponent<Drill>();
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(skull.transform.position), 0.6f, false);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(skull.transform.position), 0.6f, false);
         Assert.Equal(28, skull.layer);
         Assert.Same(SelectTool.Instance.throwContainer.transform, skull.transform.parent);
         Assert.Single(skull.GetComponents<Rigidbody>());
         Assert.True(drill.bonePiece.particleSystem.enableEmission);
         Assert.Equal(4000f, UIPlaying.Instance.CurHalth);
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position + new Vector3(1.5f, 0.5f, 2f)), 1f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(SelectTool.Instance.patientBody.transform.position + new Vector3(1.5f, 0.5f, 2f)), 1f);
         Assert.False(drill.bloodParticle.particleSystem.enableEmission);
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3820f, 3850f);
@@ -183,13 +178,13 @@ public class PowerToolTests : GameTest
         PowerToolPrefabs.Pick("Saw");
         Vector3 mark = SelectTool.Instance.amputationPos;
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(1.5f, 0.5f, 3.5f)), 0.3f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(mark + new Vector3(1.5f, 0.5f, 3.5f)), 0.3f);
         Assert.Equal(20, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3690f, 3700f);
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(0f, 0.5f, 0f)), 3.8f, false);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(mark + new Vector3(0f, 0.5f, 0f)), 3.8f, false);
         Assert.False(DataManager.Instance.isKeyStepFinish);
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(0f, 0.5f, 0f)), 0.3f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(mark + new Vector3(0f, 0.5f, 0f)), 0.3f);
         AssertArmCutOff();
         Assert.Equal(35, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3250f, 3400f);
@@ -203,12 +198,12 @@ public class PowerToolTests : GameTest
         Quaternion blade = saw.turnScript.transform.localRotation;
         Vector3 mark = SelectTool.Instance.amputationPos;
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(1.5f, 0.5f, 3.5f)), 0.3f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(mark + new Vector3(1.5f, 0.5f, 3.5f)), 0.3f);
         Assert.NotEqual(blade, saw.turnScript.transform.localRotation);
         Assert.Equal(10, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3790f, 3800f);
 
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(mark + new Vector3(0f, 0.5f, 0f)), 2.8f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(mark + new Vector3(0f, 0.5f, 0f)), 2.8f);
         AssertArmCutOff();
         Assert.Equal(15, UIPlaying.Instance.LoseHealthVal);
         Assert.InRange(UIPlaying.Instance.CurHalth, 3500f, 3600f);
@@ -221,7 +216,7 @@ public class PowerToolTests : GameTest
         DataManager.Instance.HasShowChuChanTutorial = true; // low health opens no AED tutorial
         UIPlaying.Instance.CurHalth = 500f;
         Adrenaline syringe = PowerToolPrefabs.Pick("Adrenaline").GetComponent<Adrenaline>();
-        Vector2 at = PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position);
+        Vector2 at = ToolPrefabs.Screen(SelectTool.Instance.patientBody.transform.position);
 
         // lifting the finger empties the syringe again
         PowerToolPrefabs.Touch(at, 2f);
