@@ -261,7 +261,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void J62_AEDTutorial_TeachesTheShockThenGivesTheOperationBack()
     {
-        OperationScene.PutTool<ChuChan>("ChuChan", ToolFunMgr.ToolType.Heart);
+        ToolPrefabs.Tool("ChuChan", ToolFunMgr.ToolType.Heart).AddComponent<ChuChan>();
         UIPlaying p = Level("OperationScence", 5, DiseaseMgr.DiseaseType.Appendix_Excise);
         p.OnProfileCrossBtnClick();
         Vector3 cam = OperationCamMov.Instance.transform.position;
@@ -275,7 +275,7 @@ public class TutorialTests : GameTest
         Host.Run(0.5f);
         Assert.True(OnlyEnabled(SelectTool.Instance.AEDIndex));
 
-        OperationScene.PickTool(p, "ChuChan");
+        ToolPrefabs.Pick("ChuChan");
         Assert.Equal(Step.ChuChanRule, Tut.curTutorialStep);
         Assert.True(Highlighted(bar));
         Next();
@@ -313,7 +313,7 @@ public class TutorialTests : GameTest
         Assert.True(OnlyEnabled(SelectTool.Instance.toolMap[5]));
 
         PowerToolPrefabs.Pick("Adrenaline");
-        PowerToolPrefabs.Touch(PowerToolPrefabs.ScreenOf(SelectTool.Instance.patientBody.transform.position), 5.1f);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(SelectTool.Instance.patientBody.transform.position), 5.1f);
         Assert.Equal(Step.AdrenalineEnd, Tut.curTutorialStep);
         Assert.StartsWith("Wonderful! The patient is rescued back!", Tut.tutorialText.text);
         Assert.Equal(3300f, p.CurHalth, 0);
