@@ -324,4 +324,84 @@ public class TutorialTests : GameTest
         Assert.True(PlayerPrefs.HasKey("HasShowAdrenalineTutorial"));
         Assert.Equal(cam, OperationCamMov.Instance.transform.position);
     }
+
+    // The tool box opened by a tap on its arrow: the step's tool alone is enabled; then that tool is picked.
+    static void OpenBoxAndPick(string tool)
+    {
+        Host.Run(0.5f);   // the box has slid shut after the last tool
+        NGUIHost.Tap(UIPlaying.Instance.arrowScript.gameObject);
+        Host.Run(0.5f);
+        int i = SelectTool.Instance.toolList.FindIndex(t => t.name == tool);
+        Assert.True(OnlyEnabled(i), tool);
+        ToolPrefabs.Pick(tool);
+        Host.Step();
+    }
+
+    [Fact]
+    public void J59_Ex1_FromTheHPBarToGettingInside()
+    {
+        ToolPrefabs.PutAll();
+        HookToolPrefabs.Put();
+        UIPlaying p = Level("OperationScence", -4, DiseaseMgr.DiseaseType.Heart_Change);
+        Vector3 at = SelectTool.Instance.tutorialPos, along = Vector3.forward;
+        Assert.Equal(Step.CutBegin, Tut.curTutorialStep);
+        Assert.StartsWith("This is the HP bar", Tut.tutorialText.text);
+        Assert.True(Highlighted(p.healthSlider.gameObject));
+
+        Next();
+        Assert.Equal(Step.CameraMov, Tut.curTutorialStep);
+        Assert.False(Highlighted(p.healthSlider.gameObject));
+        Assert.True(Highlighted(p.toolUsedBtn));
+        NGUIHost.Drag(p.toolUsedBtn, new Vector2(20f, 0f));   // the view is dragged
+        Host.Run(1f);
+        Assert.Equal(Step.OpenBoxTweezers, Tut.curTutorialStep);
+        Assert.StartsWith("Before start a surgery, you need to disinfect", Tut.tutorialText.text);
+        Assert.True(Tut.rightDragGesture.gameObject.activeSelf);
+
+        OpenBoxAndPick("TweezersCutton");   // the swab goes to and fro over the marked place
+        Host.SetTouches(new Touch(ToolPrefabs.Screen(at), TouchPhase.Began));
+        for (int i = 0; i < 36; i++)
+        {
+            Host.Step();
+            Host.SetTouches(new Touch(ToolPrefabs.Screen(at + along * (i % 2 == 0 ? 0.3f : -0.3f)), TouchPhase.Moved));
+        }
+        Host.SetTouches(new Touch(ToolPrefabs.Screen(at), TouchPhase.Ended));
+        Host.Step();
+        Assert.Equal(Step.SelectSyrine, Tut.curTutorialStep);
+        Assert.StartsWith("After disinfection, we need to make the patient narcosis", Tut.tutorialText.text);
+
+        OpenBoxAndPick("Syrine");
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 1.2f);
+        Assert.Equal(Step.SelectKnife, Tut.curTutorialStep);
+        Assert.StartsWith("Important step is coming, select scalpel", Tut.tutorialText.text);
+
+        OpenBoxAndPick("Knife");
+        GameObject wound = ToolPrefabs.Cut(at + along, at - along);
+        Assert.Equal(Step.SelectRetractor, Tut.curTutorialStep);
+        Assert.StartsWith("It's time to open cut", Tut.tutorialText.text);
+
+        OpenBoxAndPick("Retractor");
+        Vector3[] v = wound.GetComponent<MeshFilter>().mesh.vertices;
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(v[v.Length / 6 * 3] + wound.transform.position), 0.1f, false);   // on the cut
+        for (int i = 0; i < 3; i++)   // two fingers spread the wound apart
+        {
+            Host.SetTouches(new Touch(new Vector2(230, 300), TouchPhase.Began), new Touch(new Vector2(250, 300), TouchPhase.Began));
+            Host.Step();
+            Host.SetTouches(new Touch(new Vector2(30, 300), TouchPhase.Moved), new Touch(new Vector2(450, 300), TouchPhase.Moved));
+            Host.Step();
+            Host.Step();
+        }
+        Assert.True(Highlighted(p.camMovBtn));
+        Assert.StartsWith("You can get into the patient", Tut.tutorialText.text);
+
+        NGUIHost.Tap(p.camMovBtn);
+        Assert.True(Host.RunUntil(() => Tut.curTutorialStep == Step.GetInFinish, 6f));
+        Assert.True(OperationCamMov.Instance.isIn);
+        Assert.StartsWith("Great! You have finished open cut", Tut.tutorialText.text);
+        Next();
+        UIFinish win = Object.FindObjectOfType<UIFinish>();
+        Assert.Equal(UIManager.UIPanelType.GameWin, win.curPanelType);
+        Assert.Equal(3, DataManager.Instance.GetLevelStar(-4));
+        Assert.True(PlayerPrefs.HasKey("Unlock-3"));
+    }
 }
