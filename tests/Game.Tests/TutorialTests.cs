@@ -404,4 +404,90 @@ public class TutorialTests : GameTest
         Assert.Equal(3, DataManager.Instance.GetLevelStar(-4));
         Assert.True(PlayerPrefs.HasKey("Unlock-3"));
     }
+
+    // A part inside the tutorial's open chest (the camera starts over it), on a layer the tools know.
+    static GameObject ChestPart(GameObject parent, string name, int layer, Vector3 offset, Vector3 size)
+    {
+        GameObject go = OperationScene.Child(parent, name);
+        go.transform.position = new Vector3(-85f, 15f, -27.42f) + offset;
+        go.layer = layer;
+        go.AddComponent<BoxCollider>().size = size;
+        go.AddComponent<MeshRenderer>();
+        return go;
+    }
+
+    [Fact]
+    public void J60_Ex2_ReplacesTheHeartAndSignsTheCase()
+    {
+        ToolPrefabs.PutAll();
+        HookToolPrefabs.Put();
+        UIPlaying p = Level("OperationScence", -3, DiseaseMgr.DiseaseType.Heart_Change);
+        SelectTool st = SelectTool.Instance;
+        ChestPart(st.tutorialBone.transform.parent.gameObject, "ChestFloor", 21, new Vector3(0f, -1f, 0f), new Vector3(8f, 1f, 8f));
+        for (int i = 0; i < 5; i++)
+            ChestPart(st.tutorialBone, "Rib" + i, 20, new Vector3(i - 2f, 0f, 1.5f), new Vector3(0.6f, 0.3f, 0.6f)).AddComponent<BoneConnect>();
+        GameObject sick = ChestPart(st.heartTutorialGo, "Vessel", 22, new Vector3(0f, 0f, -1.5f), new Vector3(0.6f, 0.3f, 0.6f));
+        Assert.True(OperationCamMov.Instance.isIn);
+        Assert.Equal(Step.OpenBoxHammer, Tut.curTutorialStep);
+        Assert.StartsWith("This patient's heart need to be replaced", Tut.tutorialText.text);
+        Next();
+
+        OpenBoxAndPick("Hammer");
+        for (int i = 0; i < 5; i++)
+            PowerToolPrefabs.Touch(ToolPrefabs.Screen(st.tutorialBone.transform.Find("Rib" + i).position), 0.6f);
+        Assert.Equal(Step.RemoveHammer, Tut.curTutorialStep);
+        Assert.StartsWith("Do not forget to put the hammer back", Tut.tutorialText.text);
+        Assert.True(Highlighted(p.toolCancelBtn));
+        NGUIHost.Tap(p.toolCancelBtn);
+        Host.Run(1f);
+        Assert.True(st.curTool == null);
+        Assert.StartsWith("Before doing the next step, you need to move these bones away", Tut.tutorialText.text);
+        Next();
+        Assert.True(Host.RunUntil(() => Tut.curTutorialStep == Step.SelectLazer, 3f));   // the broken ribs are gone
+        Assert.StartsWith("Now it is the most important step, cut the current broken heart", Tut.tutorialText.text);
+
+        OpenBoxAndPick("jiguang");
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(sick.transform.position) + new Vector2(50f, 0f), 0.6f);
+        ToolPrefabs.UseArea(false);
+        Assert.False(sick.activeSelf);
+        Assert.Equal(Step.SelectSpray, Tut.curTutorialStep);
+        Assert.StartsWith("The vessel is bleeding terribly!", Tut.tutorialText.text);
+
+        OpenBoxAndPick("Spray");
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 2.2f);
+        Assert.Equal(Step.SelectHeart, Tut.curTutorialStep);
+        Assert.StartsWith("That's it! Choose a new heart", Tut.tutorialText.text);
+
+        OpenBoxAndPick("Heart(Clone)");
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 0.2f);
+        ToolPrefabs.UseArea(false);
+        Host.Run(0.5f);
+        Assert.StartsWith("Good! You can get out of the patient's chest now.", Tut.tutorialText.text);
+        Assert.True(Highlighted(p.camMovBtn));
+        NGUIHost.Tap(p.camMovBtn);   // out of the chest
+        Assert.True(Host.RunUntil(() => Tut.curTutorialStep == Step.SelectNeedle, 6f));
+        Assert.False(OperationCamMov.Instance.isIn);
+        Assert.StartsWith("It's time to suture the wound", Tut.tutorialText.text);
+
+        OpenBoxAndPick("zhen");
+        Vector3 at = st.tutorialPos;
+        for (float z = -0.8f; z <= 0.8f && Tut.curTutorialStep == Step.SelectNeedle; z += 0.2f)
+            ToolPrefabs.Swipe(at + new Vector3(0.5f, 0f, z), at + new Vector3(-0.5f, 0f, z));
+        Assert.Equal(Step.SelectBandage, Tut.curTutorialStep);
+        Assert.StartsWith("Fine, the last step, dress the wound", Tut.tutorialText.text);
+
+        OpenBoxAndPick("Bandage");
+        ToolPrefabs.Swipe(at - Vector3.forward * 1.2f, at + Vector3.forward * 1.2f, 8);
+        Assert.True(Host.RunUntil(() => Tut.curTutorialStep == Step.SurtureFinish, 2f));
+        Assert.StartsWith("Looks great! Now you can sign", Tut.tutorialText.text);
+        Assert.True(Highlighted(p.caseBtn));
+
+        OperationScene.SignCase(p);
+        Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
+        Assert.Equal(Step.SignName, Tut.curTutorialStep);
+        Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("Rating") != null, 5f));
+        Assert.True(PlayerPrefs.HasKey("Unlock0"));
+    }
 }

@@ -44,6 +44,13 @@ public class HeartTool : ToolInterface
                 heartGO.transform.forward = Vector3.up;
                 heartGO.rigidbody.velocity = Vector3.zero;
                 heartGO.rigidbody.useGravity = true;
+
+                if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.SelectHeart)
+                {
+                    UIPlaying.Instance.EnableCamMovBtn();
+                    UITutorial.Instance.ShowHighLightBtn(UITutorial.DisplayBtnType.CamMovBtn, UITutorial.GestureType.Click);
+                    UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.GetOut);
+                }
             }
             else
             {
