@@ -7,7 +7,7 @@ using Xunit;
 public class LevelJobTests : GameTest
 {
     // A returning player whose level select opens on the page of `level`, unlocked and never played (level 0 too).
-    static UIMainTable OpenAt(int level)
+    internal static UIMainTable OpenAt(int level)
     {
         PlayerPrefs.SetInt("Unlock0", 0);
         PlayerPrefs.SetInt("Unlock" + level, 0);
@@ -18,7 +18,7 @@ public class LevelJobTests : GameTest
         return table;
     }
 
-    static void Tap(SingleLevel level)
+    internal static void Tap(SingleLevel level)
     {
         NGUIHost.Tap(level.btnBoxCollider.gameObject);
         Frames();
@@ -193,7 +193,7 @@ public class LevelJobTests : GameTest
         SingleLevel second = LevelSelectPanel.Shown(1);
         Assert.True(LevelSelectPanel.Locked(second));
         Assert.Equal("1", LevelSelectPanel.StarsNeeded(second));
-        Assert.Equal("elevator1", second.levelPic.spriteName);
+        Assert.Equal("ambulance1", second.levelPic.spriteName);
         Assert.Equal(new Color(0.32f, 0.32f, 0.32f, 1f), second.levelPic.color);
         Assert.Equal("battle1", LevelSelectPanel.Shown(3).levelPic.spriteName);
         Assert.False(LevelSelectPanel.Locked(LevelSelectPanel.Shown(3)));

@@ -82,6 +82,7 @@ public class TutorialTests : GameTest
 
     static void SBNext()
     {
+        Host.Run(0.4f);
         NGUIHost.Tap(SB("BackBtn"));
         Host.Run(0.8f);
     }
@@ -120,6 +121,31 @@ public class TutorialTests : GameTest
         Assert.StartsWith("Never forget the first step, select the forceps", SBText);
         for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
             Assert.Equal(SelectTool.Instance.generateList[i].toolName == "TweezersCutton", SelectTool.Instance.generateList[i].IsEnabled);
+    }
+
+    [Fact]
+    public void J66_NurseAdvice_Levels1To4_OpenWithTheirOwnLines()
+    {
+        OperationScene.Register();
+        LevelJobTests.OpenAt(1);
+        LevelJobTests.Tap(LevelSelectPanel.Shown(1));   // level 1 is a ride in the ambulance
+        Assert.True(Host.RunUntil(() => UIPlaying.Instance != null && Application.loadedLevelName == "Ambulance", 5f));
+        Assert.True(Host.RunUntil(() => UISBTutorial.Instance != null && UISBTutorial.Instance.isShown, 5f));   // once the intro has played
+        Assert.StartsWith("A good doctor need to work in any possible places", SBText);
+        SBNext();
+        Assert.StartsWith("Do not forget read the patient profile first", SBText);
+        NGUIHost.Tap(SB("CaseBtn"));
+        Host.Run(0.5f);
+        Assert.True(UIPlaying.Instance.profile.activeSelf);
+        Assert.False(UISBTutorial.Instance.isShown);
+
+        foreach (int level in new[] { 3, 4 })
+        {
+            string scene = level == 3 ? "BattleFieldHospital" : "OperationScence";
+            OperationScene.Enter(scene, level);
+            Assert.True(Host.RunUntil(() => Application.loadedLevelName == scene && UISBTutorial.Instance != null && UISBTutorial.Instance.isShown, 5f));
+            Assert.StartsWith(level == 3 ? "In the emergency mode, you have limited time" : "This time, I hope you can select the right tool", SBText);
+        }
     }
 
     [Fact]
