@@ -54,6 +54,8 @@ public class OperationScenesTests : GameTest
     public void J40_Battlefield_CountsDownAndFailsWhenTimeIsUp()
     {
         UIPlaying p = Enter("BattleFieldHospital", 3);
+        Host.Run(0.4f);
+        Tap(MainUIScene.OpenPanel("SBTutorial").transform.Find("BackBtn").gameObject);   // the nurse's line on the emergency mode, read
         Time.fixedDeltaTime = 1f;   // nothing here needs physics steps; the countdown runs minutes
         int limit = DataManager.Instance.levelTimeList[3];
         Assert.StartsWith("[ffffff]" + (limit / 60).ToString("00"), p.timeFromStartLabel.text);
