@@ -10,6 +10,7 @@ public abstract class GameTest : IDisposable
     {
         Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "surgery-game-tests-" + Environment.ProcessId);
         Host.Reset();
+        UnityEngine.Random.seed = 1;   // the game's random picks (patients, jolts) repeat from run to run
     }
 
     public void Dispose()

@@ -169,7 +169,8 @@ public static class OperationScene
             GameObject prop = Child(Child(null, "PropPivot"), "Prop");
             Child(prop, "PropModel");
             prop.AddComponent<ThingAniCtl>().turnLeftTime = 2f;
-            Clips(prop, "Shake", "TurnLeft");
+            Animation propClips = Clips(prop, "Shake");
+            propClips.AddClip("TurnLeft", 4f);   // a bump plays its end, from 2.6 s
             p.arrowScript.gameObject.SetActive(false);
             p.caseBtn.SetActive(false);
         }
