@@ -3,14 +3,12 @@ using Xunit;
 
 public class SavingTests : GameTest
 {
+    // The managers' object, placed as the first scene places it.
     static DataManager StartDataManager()
     {
-        GameObject managers = null;
-        Host.Deferred(() => managers = new GameObject("Managers"));
-        DataManager dm = null;
-        Host.Deferred(() => dm = managers.AddComponent<DataManager>());
+        Host.Deferred(() => Scenes.PlaceManagers());
         Frames();
-        return dm;
+        return DataManager.Instance;
     }
 
     [Fact]
@@ -29,7 +27,6 @@ public class SavingTests : GameTest
         Assert.True(PlayerPrefs.HasKey("Unlock-4"));
 
         Host.ResetKeepPrefs();
-        DataManager.Instance = null;
         DataManager second = StartDataManager();
 
         Assert.NotSame(first, second);
