@@ -121,6 +121,10 @@ public class TutorialTests : GameTest
         Assert.StartsWith("Never forget the first step, select the forceps", SBText);
         for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
             Assert.Equal(SelectTool.Instance.generateList[i].toolName == "TweezersCutton", SelectTool.Instance.generateList[i].IsEnabled);
+
+        PowerToolPrefabs.GoInside();   // the wound opened, the camera goes in: the nurse asks for the hammer
+        Host.Run(0.5f);
+        Assert.StartsWith("Good, you can see the problematic heart now. Pick up a hammar", SBText);
     }
 
     [Fact]
@@ -182,7 +186,7 @@ public class TutorialTests : GameTest
         Assert.Equal("Equipped", equip.transform.GetChild(0).GetComponent<UILabel>().text);
         Assert.True(DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Knife));
         Assert.Same(shop.shopManagerScript.shopCellList[0].transform, equip.transform.parent);
-        Assert.False(Tut.backBtn.activeSelf);
+        Assert.True(UITutorial.Instance == null);   // closed: no tutorial lingers over a level
         Assert.True(PlayerPrefs.HasKey("IsFirstBuyShopTool"));   // once only
     }
 

@@ -392,6 +392,7 @@ public class UITutorial : UIPanelFunc
 			UIManager.Instance.SetDisableDepth(UIManager.Instance.GetPanelDepth(UIManager.UIPanelType.Shop)-1);
 			HideGesture();
 			DataManager.Instance.IsFirstBuyShopTool=false;
+			UIManager.Instance.DisableUIPanel(UIManager.UIPanelType.Tutorial);
 		}
 		for(int i=0;i<displayBtnList.Count;i++)
 		{
