@@ -66,7 +66,7 @@ public class TutorialTests : GameTest
         Assert.False(finger.activeSelf);
     }
 
-    // An operation level as the level select starts it, with the tutorial panels and the power tools' prefabs.
+    // An operation level as the level select starts it (the in-game panels with it), with the power tools' prefabs.
     static UIPlaying Level(string scene, int level, DiseaseMgr.DiseaseType disease)
     {
         OperationScene.Register();
@@ -119,8 +119,7 @@ public class TutorialTests : GameTest
         NGUIHost.Tap(p.arrowScript.gameObject);   // the tool box opens on the first step: the forceps alone
         Host.Run(0.5f);
         Assert.StartsWith("Never forget the first step, select the forceps", SBText);
-        for (int i = 0; i < SelectTool.Instance.generateList.Count; i++)
-            Assert.Equal(SelectTool.Instance.generateList[i].toolName == "TweezersCutton", SelectTool.Instance.generateList[i].IsEnabled);
+        Assert.True(OnlyEnabled(SelectTool.Instance.toolList.FindIndex(t => t.name == "TweezersCutton")));
 
         PowerToolPrefabs.GoInside();   // the wound opened, the camera goes in: the nurse asks for the hammer
         Host.Run(0.5f);
