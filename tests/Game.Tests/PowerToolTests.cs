@@ -130,6 +130,36 @@ public class PowerToolTests : GameTest
     }
 
     [Fact]
+    public void J51_NewHeart_WinsOnceTheBadHeartIsCutLooseAndThrownAway()
+    {
+        Enter(5, DiseaseMgr.DiseaseType.Heart_Change, p =>
+        {
+            GameObject bad = Part(p, "BadHeart", 21, new Vector3(0f, 0.7f, 0f), Vector3.one);
+            bad.AddComponent<BadOrgan>();
+            Part(bad, "CutPoint", 22, new Vector3(0f, 0.6f, 0f), new Vector3(0.4f, 0.2f, 0.4f));
+        });
+        Transform heart = PatientPart("BadHeart");
+        PowerToolPrefabs.GoInside();
+        PowerToolPrefabs.Pick("jiguang");
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(heart.Find("CutPoint").position) + new Vector2(50f, 0f), 0.6f);
+        Assert.Same(SelectTool.Instance.throwContainer.transform, heart.parent);
+        Assert.Equal(14, heart.gameObject.layer);
+
+        // loose, it goes off the table (no table to stop it here) and is gone; only then may the new heart go in
+        PowerToolPrefabs.Pick("Heart(Clone)");
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 0.2f);
+        Assert.False(DataManager.Instance.isKeyStepFinish);
+        Assert.True(Host.RunUntil(() => heart == null, 8f));
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 0.2f);
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+
+        OperationScene.SignCase(UIPlaying.Instance);
+        Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
+    }
+
+    [Fact]
     public void J52_Drill_DetachesBoneAndPunishesSkinOnce()
     {
         Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p => Part(p, "Skull", 20, new Vector3(0f, 0.7f, 0f), Vector3.one),

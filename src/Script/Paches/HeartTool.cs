@@ -44,6 +44,8 @@ public class HeartTool : ToolInterface
                 heartGO.transform.forward = Vector3.up;
                 heartGO.rigidbody.velocity = Vector3.zero;
                 heartGO.rigidbody.useGravity = true;
+                if (DataManager.Instance.canDropNewOrgan)
+                    DataManager.Instance.isKeyStepFinish = true;
 
                 if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.SelectHeart)
                 {
