@@ -26,7 +26,7 @@ public class BadOrgan : MonoBehaviour
         }
 
         isLoose = true;
-        isChange = DiseaseMgr.Instance.curDiseaseType.ToString().EndsWith("_Change");
+        isChange = DiseaseMgr.Instance.curDiseaseType.ToString().Contains("Change");
         if (rigidbody == null)
             gameObject.AddComponent<Rigidbody>();
         rigidbody.useGravity = true;
