@@ -19,7 +19,7 @@ public class PowerToolTests : GameTest
         OperationScene.Tap(OperationScene.Enter("OperationScence", level, disease).profileCrossBtn);
     }
 
-    static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
+    internal static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
     {
         GameObject go = OperationScene.Child(parent, name, localPos);
         go.layer = layer;

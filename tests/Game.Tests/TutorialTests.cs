@@ -67,11 +67,13 @@ public class TutorialTests : GameTest
     }
 
     // An operation level as the level select starts it (the in-game panels with it), with the power tools' prefabs.
-    static UIPlaying Level(string scene, int level, DiseaseMgr.DiseaseType disease)
+    static UIPlaying Level(string scene, int level, DiseaseMgr.DiseaseType disease, System.Action<GameObject> patient = null)
     {
         OperationScene.Register();
         OperationScene.Managers();
         PowerToolPrefabs.Put();
+        if (patient != null)
+            patient((GameObject)Resources.Load("PatientPrefab/patient1"));
         OperationScene.Enter(scene, level, disease);
         return UIPlaying.Instance;
     }
@@ -88,9 +90,15 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void J66_NurseAdvice_Level0_ReadsTheCaseThenPointsAtEachTool()
+    public void J66_NurseAdvice_Level0_LeadsFromTheCaseThroughEachToolToTheSignature()
     {
-        UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change);
+        ToolPrefabs.PutAll();
+        HookToolPrefabs.Put();
+        UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change, body =>
+        {   // the model lies as exported, its up along the table: the case's marked places fall on the skin
+            body.GetComponent<SetPatientPos>().normalOperationPos[1] = new Vector3(-90f, 0f, 0f);
+            body.transform.Find("Skin").GetComponent<BoxCollider>().size = new Vector3(4f, 8f, 1f);
+        });
         Host.Run(0.5f);
         Assert.True(p.profile.activeSelf);
         Assert.Equal("As a doctor, you must learn to read patient profile.", SBText);
@@ -121,9 +129,67 @@ public class TutorialTests : GameTest
         Assert.StartsWith("Never forget the first step, select the forceps", SBText);
         Assert.True(OnlyEnabled(SelectTool.Instance.toolList.FindIndex(t => t.name == "TweezersCutton")));
 
-        PowerToolPrefabs.GoInside();   // the wound opened, the camera goes in: the nurse asks for the hammer
+        ToolPrefabs.Pick("TweezersCutton");   // the swab held on the marked place
+        Host.Step();
+        Vector3[] v = TweezersCutton.tarArea.GetComponent<MeshFilter>().mesh.vertices;
+        Vector3 at = TweezersCutton.tarArea.transform.position + (v[0] + v[v.Length - 1]) / 2f;
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 3.2f);
+        OpenBoxAndPick("Syrine");
+        Assert.StartsWith("Select narcotic", SBText);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 1.2f);
+        OpenBoxAndPick("Knife");
+        Assert.StartsWith("Important step is coming, pick up your scalpel", SBText);
+        GameObject wound = ToolPrefabs.Cut(at + Vector3.forward * 0.5f, at - Vector3.forward * 0.5f);
+        OpenBoxAndPick("Retractor");
+        Assert.StartsWith("Open cut now", SBText);
+        Retract(wound);
+        Host.Run(0.5f);
+        Assert.StartsWith("Tap thoracoscope", SBText);
+        NGUIHost.Tap(SB("CamBtn"));
+        Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
         Host.Run(0.5f);
         Assert.StartsWith("Good, you can see the problematic heart now. Pick up a hammar", SBText);
+        Transform cam = Camera.main.transform;   // the bad heart in the chest, where the camera looks
+        Transform heart = PowerToolTests.Part(SelectTool.Instance.comPatientBody, "BadHeart", 21, Vector3.zero, Vector3.one).transform;
+        heart.position = cam.position + cam.forward * 10f;
+        heart.gameObject.AddComponent<BadOrgan>();
+        PowerToolTests.Part(SelectTool.Instance.comPatientBody, "ChestFloor", 21, Vector3.zero, new Vector3(8f, 1f, 8f)).transform.position = heart.position + cam.forward;
+        PowerToolTests.Part(heart.gameObject, "CutPoint", 22, -cam.forward * 0.6f, Vector3.one * 0.4f);
+
+        OpenBoxAndPick("Hammer");   // picking it up is the step (Hammer.ToolBegin)
+        NGUIHost.Tap(p.toolCancelBtn);
+        OpenBoxAndPick("jiguang");
+        Assert.StartsWith("The most important step, user laser", SBText);
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(heart.Find("CutPoint").position) + new Vector2(50f, 0f), 0.6f);
+        ToolPrefabs.UseArea(false);
+        Assert.StartsWith("Put down the laser machine and move the bad heart away", SBText);
+        NGUIHost.Tap(SB("CancelBtn"));
+        Assert.True(Host.RunUntil(() => heart == null, 8f));   // loose, it is gone off the table
+        OpenBoxAndPick("Spray");
+        Assert.StartsWith("The vessels are bleeding terribly!", SBText);
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 2.2f);
+        OpenBoxAndPick("Heart(Clone)");
+        Assert.StartsWith("Choose a new heart", SBText);
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 0.2f);
+        ToolPrefabs.UseArea(false);
+        Host.Run(0.5f);
+        Assert.StartsWith("Good! You can get out", SBText);
+        Assert.True(DataManager.Instance.isKeyStepFinish);
+        NGUIHost.Tap(SB("CamBtn"));   // the way out is open once the key step is done
+        Assert.True(Host.RunUntil(() => !OperationCamMov.Instance.isIn, 6f));
+        OpenBoxAndPick("zhen");
+        Assert.StartsWith("It's time to suture", SBText);
+        for (float z = -0.4f; z <= 0.4f && p.adviceIndex == 8; z += 0.2f)
+            ToolPrefabs.Swipe(at + new Vector3(0.5f, 0f, z), at + new Vector3(-0.5f, 0f, z));
+        OpenBoxAndPick("Bandage");
+        Assert.StartsWith("Fine, the last step, dress the wound", SBText);
+        ToolPrefabs.Swipe(at - Vector3.forward * 0.6f, at + Vector3.forward * 0.6f, 8);
+        Host.Run(0.5f);
+        Assert.StartsWith("If you think you have done all right", SBText);
+        OperationScene.SignCase(p);
+        Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
     }
 
     [Fact]
@@ -366,6 +432,21 @@ public class TutorialTests : GameTest
         Host.Step();
     }
 
+    // The retractor on the cut: a finger on it, then two fingers spread the wound apart.
+    static void Retract(GameObject wound)
+    {
+        Vector3[] v = wound.GetComponent<MeshFilter>().mesh.vertices;
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(v[v.Length / 6 * 3] + wound.transform.position), 0.1f, false);
+        for (int i = 0; i < 3; i++)
+        {
+            Host.SetTouches(new Touch(new Vector2(230, 300), TouchPhase.Began), new Touch(new Vector2(250, 300), TouchPhase.Began));
+            Host.Step();
+            Host.SetTouches(new Touch(new Vector2(30, 300), TouchPhase.Moved), new Touch(new Vector2(450, 300), TouchPhase.Moved));
+            Host.Step();
+            Host.Step();
+        }
+    }
+
     [Fact]
     public void J59_Ex1_FromTheHPBarToGettingInside()
     {
@@ -410,16 +491,7 @@ public class TutorialTests : GameTest
         Assert.StartsWith("It's time to open cut", Tut.tutorialText.text);
 
         OpenBoxAndPick("Retractor");
-        Vector3[] v = wound.GetComponent<MeshFilter>().mesh.vertices;
-        PowerToolPrefabs.Touch(ToolPrefabs.Screen(v[v.Length / 6 * 3] + wound.transform.position), 0.1f, false);   // on the cut
-        for (int i = 0; i < 3; i++)   // two fingers spread the wound apart
-        {
-            Host.SetTouches(new Touch(new Vector2(230, 300), TouchPhase.Began), new Touch(new Vector2(250, 300), TouchPhase.Began));
-            Host.Step();
-            Host.SetTouches(new Touch(new Vector2(30, 300), TouchPhase.Moved), new Touch(new Vector2(450, 300), TouchPhase.Moved));
-            Host.Step();
-            Host.Step();
-        }
+        Retract(wound);
         Assert.True(Highlighted(p.camMovBtn));
         Assert.StartsWith("You can get into the patient", Tut.tutorialText.text);
 

@@ -35,6 +35,8 @@ public class BadOrgan : MonoBehaviour
         SelectTool.Instance.SetLayerRecursively(gameObject, LayerMask.NameToLayer("Throw"));
         gameObject.AddComponent<DestroyIfFar>();
         gameObject.AddComponent<DestroyIfInvisible>();
+        if (DataManager.Instance.curLevelIndex == 0 && UISBTutorial.Instance != null)
+            UISBTutorial.Instance.ShowAdvice(0, true, 12, true);
     }
 
     void OnDestroy()

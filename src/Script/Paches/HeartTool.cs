@@ -46,6 +46,8 @@ public class HeartTool : ToolInterface
                 heartGO.rigidbody.useGravity = true;
                 if (DataManager.Instance.canDropNewOrgan)
                     DataManager.Instance.isKeyStepFinish = true;
+                if (DataManager.Instance.canDropNewOrgan && DataManager.Instance.curLevelIndex == 0 && UISBTutorial.Instance != null)
+                    UISBTutorial.Instance.ShowAdvice(0, true, 15, true);
 
                 if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.SelectHeart)
                 {
