@@ -89,16 +89,47 @@ public class TutorialTests : GameTest
         Host.Run(0.8f);
     }
 
+    // The patient model lies as exported, its up along the table: the case's marked places fall on the skin.
+    static void LiesAsExported(GameObject body)
+    {
+        body.GetComponent<SetPatientPos>().normalOperationPos[1] = new Vector3(-90f, 0f, 0f);
+        body.transform.Find("Skin").GetComponent<BoxCollider>().size = new Vector3(4f, 8f, 1f);
+    }
+
+    // The centre of the place the case marks for the swab and the scalpel (the swab's target area, drawn once picked).
+    static Vector3 Marked()
+    {
+        Vector3[] v = TweezersCutton.tarArea.GetComponent<MeshFilter>().mesh.vertices;
+        return TweezersCutton.tarArea.transform.position + (v[0] + v[v.Length - 1]) / 2f;
+    }
+
+    // The diseased organ in the chest, where the camera looks once inside, on the floor of the chest; returns its cut point.
+    static Transform BadOrganInView(string name)
+    {
+        Transform cam = Camera.main.transform;
+        Transform organ = PowerToolTests.Part(SelectTool.Instance.comPatientBody, name, 21, Vector3.zero, Vector3.one).transform;
+        organ.position = cam.position + cam.forward * 10f;
+        organ.gameObject.AddComponent<BadOrgan>();
+        PowerToolTests.Part(SelectTool.Instance.comPatientBody, "ChestFloor", 21, Vector3.zero, new Vector3(8f, 1f, 8f)).transform.position = organ.position + cam.forward;
+        return PowerToolTests.Part(organ.gameObject, "CutPoint", 22, -cam.forward * 0.6f, Vector3.one * 0.4f).transform;
+    }
+
+    // The laser held on a cut point until the organ is loose and gone.
+    static void LaserOut(Transform cutPoint)
+    {
+        Transform organ = cutPoint.parent;
+        ToolPrefabs.UseArea(true);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(cutPoint.position) + new Vector2(50f, 0f), 0.6f);
+        ToolPrefabs.UseArea(false);
+        Assert.True(Host.RunUntil(() => organ == null, 8f));   // loose, it is gone off the table
+    }
+
     [Fact]
     public void J66_NurseAdvice_Level0_LeadsFromTheCaseThroughEachToolToTheSignature()
     {
         ToolPrefabs.PutAll();
         HookToolPrefabs.Put();
-        UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change, body =>
-        {   // the model lies as exported, its up along the table: the case's marked places fall on the skin
-            body.GetComponent<SetPatientPos>().normalOperationPos[1] = new Vector3(-90f, 0f, 0f);
-            body.transform.Find("Skin").GetComponent<BoxCollider>().size = new Vector3(4f, 8f, 1f);
-        });
+        UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change, LiesAsExported);
         Host.Run(0.5f);
         Assert.True(p.profile.activeSelf);
         Assert.Equal("As a doctor, you must learn to read patient profile.", SBText);
@@ -131,8 +162,7 @@ public class TutorialTests : GameTest
 
         ToolPrefabs.Pick("TweezersCutton");   // the swab held on the marked place
         Host.Step();
-        Vector3[] v = TweezersCutton.tarArea.GetComponent<MeshFilter>().mesh.vertices;
-        Vector3 at = TweezersCutton.tarArea.transform.position + (v[0] + v[v.Length - 1]) / 2f;
+        Vector3 at = Marked();
         PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 3.2f);
         OpenBoxAndPick("Syrine");
         Assert.StartsWith("Select narcotic", SBText);
@@ -149,23 +179,15 @@ public class TutorialTests : GameTest
         Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
         Host.Run(0.5f);
         Assert.StartsWith("Good, you can see the problematic heart now. Pick up a hammar", SBText);
-        Transform cam = Camera.main.transform;   // the bad heart in the chest, where the camera looks
-        Transform heart = PowerToolTests.Part(SelectTool.Instance.comPatientBody, "BadHeart", 21, Vector3.zero, Vector3.one).transform;
-        heart.position = cam.position + cam.forward * 10f;
-        heart.gameObject.AddComponent<BadOrgan>();
-        PowerToolTests.Part(SelectTool.Instance.comPatientBody, "ChestFloor", 21, Vector3.zero, new Vector3(8f, 1f, 8f)).transform.position = heart.position + cam.forward;
-        PowerToolTests.Part(heart.gameObject, "CutPoint", 22, -cam.forward * 0.6f, Vector3.one * 0.4f);
+        Transform cut = BadOrganInView("BadHeart");
 
         OpenBoxAndPick("Hammer");   // picking it up is the step (Hammer.ToolBegin)
         NGUIHost.Tap(p.toolCancelBtn);
         OpenBoxAndPick("jiguang");
         Assert.StartsWith("The most important step, user laser", SBText);
-        ToolPrefabs.UseArea(true);
-        PowerToolPrefabs.Touch(ToolPrefabs.Screen(heart.Find("CutPoint").position) + new Vector2(50f, 0f), 0.6f);
-        ToolPrefabs.UseArea(false);
+        LaserOut(cut);
         Assert.StartsWith("Put down the laser machine and move the bad heart away", SBText);
         NGUIHost.Tap(SB("CancelBtn"));
-        Assert.True(Host.RunUntil(() => heart == null, 8f));   // loose, it is gone off the table
         OpenBoxAndPick("Spray");
         Assert.StartsWith("The vessels are bleeding terribly!", SBText);
         PowerToolPrefabs.Touch(new Vector2(240f, 400f), 2.2f);
@@ -185,6 +207,44 @@ public class TutorialTests : GameTest
             ToolPrefabs.Swipe(at + new Vector3(0.5f, 0f, z), at + new Vector3(-0.5f, 0f, z));
         OpenBoxAndPick("Bandage");
         Assert.StartsWith("Fine, the last step, dress the wound", SBText);
+        ToolPrefabs.Swipe(at - Vector3.forward * 0.6f, at + Vector3.forward * 0.6f, 8);
+        Host.Run(0.5f);
+        Assert.StartsWith("If you think you have done all right", SBText);
+        OperationScene.SignCase(p);
+        Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
+    }
+
+    // Level 2 has only the advice bubble: the way out of the body opens once the appendix is out and the bleeding stopped.
+    [Fact]
+    public void J66_NurseAdvice_Level2_LetsTheSurgeonOutOnceTheAppendixIsOut()
+    {
+        ToolPrefabs.PutAll();
+        HookToolPrefabs.Put();
+        UIPlaying p = Level("OperationScence", 2, DiseaseMgr.DiseaseType.Appendix_Excise, LiesAsExported);
+        p.OnProfileCrossBtnClick();
+        OpenBoxAndPick("TweezersCutton", false);
+        Vector3 at = Marked();
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 3.2f);
+        OpenBoxAndPick("Syrine", false);
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 1.2f);
+        OpenBoxAndPick("Knife", false);
+        GameObject wound = ToolPrefabs.Cut(at + Vector3.forward * 0.5f, at - Vector3.forward * 0.5f);
+        OpenBoxAndPick("Retractor", false);
+        Retract(wound);
+        OperationScene.Tap(p.camMovBtn);
+        Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
+        Transform cut = BadOrganInView("Appendix");
+
+        OpenBoxAndPick("jiguang", false);
+        LaserOut(cut);
+        OpenBoxAndPick("Spray", false);
+        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 2.2f);
+        OperationScene.Tap(p.camMovBtn);
+        Assert.True(Host.RunUntil(() => !OperationCamMov.Instance.isIn, 6f));
+        OpenBoxAndPick("zhen", false);
+        for (float z = -0.4f; z <= 0.4f && p.adviceIndex == 6; z += 0.2f)
+            ToolPrefabs.Swipe(at + new Vector3(0.5f, 0f, z), at + new Vector3(-0.5f, 0f, z));
+        OpenBoxAndPick("Bandage", false);
         ToolPrefabs.Swipe(at - Vector3.forward * 0.6f, at + Vector3.forward * 0.6f, 8);
         Host.Run(0.5f);
         Assert.StartsWith("If you think you have done all right", SBText);
@@ -421,13 +481,13 @@ public class TutorialTests : GameTest
     }
 
     // The tool box opened by a tap on its arrow: the step's tool alone is enabled; then that tool is picked.
-    static void OpenBoxAndPick(string tool)
+    static void OpenBoxAndPick(string tool, bool alone = true)
     {
         Host.Run(0.5f);   // the box has slid shut after the last tool
         NGUIHost.Tap(UIPlaying.Instance.arrowScript.gameObject);
         Host.Run(0.5f);
         int i = SelectTool.Instance.toolList.FindIndex(t => t.name == tool);
-        Assert.True(OnlyEnabled(i), tool);
+        Assert.True(!alone || OnlyEnabled(i), tool);
         ToolPrefabs.Pick(tool);
         Host.Step();
     }

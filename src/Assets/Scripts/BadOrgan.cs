@@ -37,6 +37,8 @@ public class BadOrgan : MonoBehaviour
         gameObject.AddComponent<DestroyIfInvisible>();
         if (DataManager.Instance.curLevelIndex == 0 && UISBTutorial.Instance != null)
             UISBTutorial.Instance.ShowAdvice(0, true, 12, true);
+        else if (DataManager.Instance.curLevelIndex == 2 && UIPlaying.Instance.needAdvice)
+            UIPlaying.Instance.adviceIndex = 5;
     }
 
     void OnDestroy()
