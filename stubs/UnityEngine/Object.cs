@@ -68,7 +68,7 @@ namespace UnityEngine
         internal static IEnumerable<T> FindLive<T>() where T : Component
         {
             List<T> list = new List<T>();
-            foreach (Component c in Engine.components.ToArray())
+            foreach (Component c in Engine.components)   // no script runs here, so the list cannot change under the loop
             {
                 T t = c as T;
                 if (t != null && !c.m_Destroyed && c.m_GameObject != null && !c.m_GameObject.isAsset && c.m_GameObject.activeInHierarchy) list.Add(t);
