@@ -1,5 +1,5 @@
 // Stand-in for Unity 4's Application: platform, paths, and level loading (LoadLevel at the end of the frame,
-// LoadLevelAsync finishing at the end of the next frame) through the host's scene list and placers.
+// LoadLevelAsync rising in progress over a few frames, then activated) through the host's scene list and placers.
 using System;
 using System.IO;
 

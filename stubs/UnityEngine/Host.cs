@@ -291,14 +291,15 @@ namespace UnityEngine
             return null;
         }
 
-        // At the end of the frame: a LoadLevel of this frame, a LoadLevelAsync of an earlier frame.
+        // At the end of the frame: a LoadLevel of this frame; a LoadLevelAsync once its progress, rising a step each
+        // later frame, has reached 0.9 and activation is allowed.
         static void ProcessLoads()
         {
             foreach (PendingLoad p in pendingLoads.ToArray())
             {
-                if (p.op != null && (Time.frameCount <= p.frame || !p.op.allowSceneActivation))
+                if (p.op != null && (p.op.m_Progress < 0.9f || !p.op.allowSceneActivation))
                 {
-                    if (!p.op.allowSceneActivation) p.op.m_Progress = 0.9f;
+                    if (Time.frameCount > p.frame) p.op.m_Progress = Math.Min(0.9f, p.op.m_Progress + 0.3f);
                     continue;
                 }
                 pendingLoads.Remove(p);

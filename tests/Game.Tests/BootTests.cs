@@ -39,6 +39,9 @@ public class BootTests : GameTest
         Assert.Equal(0, UIManager.Instance.PanelNum);
         Frames();
         Assert.Equal("Loading", Application.loadedLevelName);
+        UISprite bar = (Object.FindObjectOfType(typeof(Loading)) as Loading).GetComponent<UISprite>();
+        Assert.True(Host.RunUntil(() => bar.fillAmount > 0f && bar.fillAmount < 0.9f, 2f));   // part-filled
+        Assert.Equal("Loading", Application.loadedLevelName);
         Assert.True(Host.RunUntil(() => Application.loadedLevelName == "OperationScence", 2f));
 
         Frames();
