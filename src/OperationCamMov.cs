@@ -14,7 +14,9 @@ public class OperationCamMov : MonoBehaviour
         BattlefiledHospital,
         CTRoom,
         Normal,
-        Elevator, SmallCase, TencentHospital
+        Elevator,
+        SmallCase,
+        TencentHospital
     }
 
     public GameObject ambulanceCar;//救护车门的动画

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// On the "MedcineContainer" that TweezersCutton and LazerFunc create: the stamps they drop into it (children with a
-// MeshFilter: swab marks, laser burns) are merged into one mesh per stroke, so the marks stay without one object each.
-// CombineChildMesh(mat, false) adds the new stamps to the open stroke; CombineChildMesh(mat, true) also closes the
-// stroke (the finger is lifted), so the next stamps start a new mesh, which may have another material.
 public class CombineMesh : MonoBehaviour
 {
     private GameObject curStroke;
@@ -59,7 +55,6 @@ public class CombineMesh : MonoBehaviour
         strokeList.Add(curStroke);
     }
 
-    //the stamps' vertices are put into the stroke's own space; the stamps are then removed
     void AddStamps(List<MeshFilter> stamps)
     {
         MeshFilter strokeFilter = curStroke.GetComponent<MeshFilter>();
@@ -96,7 +91,6 @@ public class CombineMesh : MonoBehaviour
         strokeFilter.mesh = mesh;
     }
 
-    //from: the stamp's transform, or null when the mesh is already in the stroke's space
     static void AddMesh(Mesh src, Transform from, Transform to, List<Vector3> vertices, List<Vector3> normals,
         List<Vector2> uvs, List<int> triangles)
     {

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// On "BombLight" under the main camera's parent in BattleFieldHospital: now and then a bomb falls, its light flashes
-// (the god-ray clip) with a boom and falling dust, until the finish panel calls GodRayStop.
 public class GodRayCtl : MonoBehaviour
 {
     public float bombInterval = 10f;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// On a bone piece (layer 20) that the hammer can break off. Hammer calls OnBoneBreak on the piece it hits and then
-// frees that piece itself (Rigidbody, throw container, layer 28); the pieces joined to it (connectedBones, e.g. the
-// fragments of the same rib) come off with it in the same way.
 public class BoneConnect : MonoBehaviour
 {
     public List<GameObject> connectedBones;
@@ -41,7 +38,6 @@ public class BoneConnect : MonoBehaviour
         }
     }
 
-    //as Hammer and Drill free a piece
     static void BreakOff(GameObject bone)
     {
         if (bone.GetComponent<Rigidbody>() == null)

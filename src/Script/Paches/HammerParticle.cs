@@ -1,11 +1,8 @@
 using UnityEngine;
 
-// On the hammer's hit point (Hammer.operatPos), disabled there: Hammer copies it at each blow, sets isHittingBone
-// and enables the copy, which shows the bone effect (bone chips) or the flesh effect (blood) and goes after lifeTime.
 public class HammerParticle : MonoBehaviour
 {
     public bool isHittingBone;
-    //children "Bone" and "Flesh" when not set
     public GameObject boneEffect;
     public GameObject fleshEffect;
     public float lifeTime = 1f;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// On the power saw's blade (ElecSaw.turnScript, enabled in ToolBegin): spins it while enabled.
 public class TurnAround : MonoBehaviour
 {
     public Vector3 axis = Vector3.forward;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The tool prefabs SelectTool loads from Resources "Tools/<name>" (jobs.md J28, section E): a root with ToolFunMgr
+// The tool prefabs SelectTool loads from Resources "Tools/<name>": a root with ToolFunMgr
 // (left disabled: SelectTool enables it on the picked copy) and its ToolType, the tool script with its inspector
 // fields and the children it finds; a tip (Cutton, ...) sits at the root's local zero, so the tool works under the
 // finger. Also what the player does with a tool: pick it in the tool box, hold the use area, swipe on the patient.

@@ -1,16 +1,11 @@
 using UnityEngine;
 
-//On SelectTool.CTBed in the CTRoom (the patient lies on it). A finger dragging along the bed pushes it into the
-//CT machine. When it reaches the machine, the machine starts (S_CTStart) and the scan begins: the push speed shows
-//on the bed-speed bar of UIPlaying and has to stay in the swinging green zone. Leaving the zone fails the scan;
-//pushing the bed through the machine finishes it.
 public class CTBedCtl : MonoBehaviour
 {
-    //the way the bed is pushed (world), how far it goes to reach the machine, and how far through it
+    //push direction, distance to the machine, distance through it
     public Vector3 pushDir = Vector3.back;
     public float machineDis = 4f;
     public float scanDis = 6f;
-    //push speed (units a second) that fills the bar
     public float fullSpeed = 3f;
 
     enum BedState { Push, Scan, Finish }
@@ -21,7 +16,6 @@ public class CTBedCtl : MonoBehaviour
     float speed;
     bool hasLastPos;
     Vector2 lastPos;
-    //the bar has been in the zone since the scan began
     bool hasInZone;
 
     void Start()
@@ -49,13 +43,12 @@ public class CTBedCtl : MonoBehaviour
 
         if (state == BedState.Finish)
         {
-            //a failed tutorial scan starts again from the beginning
+            //the tutorial scan starts again
             if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.CTBegin)
                 ResetBed();
             return;
         }
 
-        //the nurse is talking, or the case is open
         if ((DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.backBtn.active) || UIPlaying.Instance.profile.active)
         {
             hasLastPos = false;
@@ -100,7 +93,6 @@ public class CTBedCtl : MonoBehaviour
         }
     }
 
-    //how far the finger pushed the bed this frame, along the bed as the main camera sees it
     float GetPush()
     {
         if (Input.touchCount != 1)
@@ -125,7 +117,6 @@ public class CTBedCtl : MonoBehaviour
         return Mathf.Max(0, Vector2.Dot(delta, axis) / axis.sqrMagnitude);
     }
 
-    //the end of the speed bar lies in the green zone (as UIPlaying judges the AED bar)
     bool IsInZone()
     {
         UIPlaying playing = UIPlaying.Instance;

@@ -1,8 +1,5 @@
 using UnityEngine;
 
-// On every tool prefab (Resources "Tools/<name>"), disabled there: SelectTool enables it on the picked copy. It then
-// drives the tool script (ToolInterface) of its object: ToolBegin once, ToolFunction and ToolSelfFunction each frame
-// while the object is SelectTool's current tool. The tool box models carry the same scripts with it left disabled.
 public class ToolFunMgr : MonoBehaviour
 {
     public enum ToolType
@@ -25,7 +22,6 @@ public class ToolFunMgr : MonoBehaviour
     private ToolInterface toolScript;
     private bool hasBegun;
 
-    //the sibling Start functions have run before the first Update, so ToolBegin is called there
     void Update()
     {
         if (!IsCurrentTool())
@@ -67,7 +63,6 @@ public class ToolFunMgr : MonoBehaviour
         return SelectTool.Instance.curTool == gameObject;
     }
 
-    //icon sprite of a tool for the advice bubble (the shop icons for the shop tools)
     public static string GetToolNameByType(ToolType type)
     {
         switch (type)

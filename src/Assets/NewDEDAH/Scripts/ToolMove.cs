@@ -1,12 +1,9 @@
 using UnityEngine;
 
-// Added by SelectTool to the picked tool (all but Knife and Saw, which follow the finger on the body themselves):
-// the tool model, seen by the tool camera, stays under the finger. RetractorFunc switches it off while it holds a wound.
 public class ToolMove : MonoBehaviour
 {
     public GameObject toolCam;
 
-    //distance of the model in front of the tool camera, as RetractorFunc places it
     private const float DefaultDepth = 2f;
 
     private Camera cam;
@@ -38,7 +35,6 @@ public class ToolMove : MonoBehaviour
         }
         if (cam != null)
         {
-            //keep the depth the model was put at, if it is in front of the camera
             depth = cam.WorldToScreenPoint(transform.position).z;
             if (depth <= 0)
             {
@@ -52,7 +48,6 @@ public class ToolMove : MonoBehaviour
         FollowFinger();
     }
 
-    //ToolFunMgr calls it before the tool works, so the tool is under the finger in the same frame
     public void FollowFinger()
     {
         if (movedFrame == Time.frameCount)

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-// Opens and closes the panels (prefabs under Resources/UIPanel/) over the scene's base panel (MainTable or Playing),
-// keeps them stacked by depth with the UIDisable backdrop under the top one, and loads scenes through the Loading scene.
-// Sits on the managers' object (DataManager, AudioManager, AchievementMgr, DiseaseMgr), which it keeps across scene loads.
 public class UIManager : MonoBehaviour
 {
 	public enum UIPanelType
@@ -49,12 +46,12 @@ public class UIManager : MonoBehaviour
 
 	public static UIManager Instance;
 
-	public string[] scenceNames;                                 // the build's scene list, in build order
-	public int loadLevel;                                        // build index the Loading scene loads
+	public string[] scenceNames;   //build order
+	public int loadLevel;
 
-	public List<GameObject> panelList = new List<GameObject>();  // the stack: open panels but the base panels and the tutorials
+	public List<GameObject> panelList = new List<GameObject>();
 
-	List<OpenPanel> openPanels = new List<OpenPanel>();          // every open panel, in the order opened
+	List<OpenPanel> openPanels = new List<OpenPanel>();
 
 	public event PanelDelegate OnGeneratePanel;
 	public event PanelDelegate OnDisablePanel;
@@ -68,7 +65,6 @@ public class UIManager : MonoBehaviour
 		}
 		else
 		{
-			// the scene that placed the managers is loaded again: the kept ones stay
 			Destroy(gameObject);
 		}
 	}
@@ -104,8 +100,7 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
-	// The base panels are placed by the scenes; the tutorial overlays (Tutorial, SBTutorial) stay over a level
-	// or a menu and set their own depth, so they are not counted, not on top, and raise no panel event.
+	//the base panels and the tutorial overlays are not stacked
 	static bool IsStacked(UIPanelType type)
 	{
 		return type != UIPanelType.Null && type != UIPanelType.MainTable && type != UIPanelType.Playing
@@ -197,7 +192,6 @@ public class UIManager : MonoBehaviour
 		panelList.Clear();
 	}
 
-	// Depth of the open panel of that type; for a type not open, the depth it gets: above every open panel.
 	public int GetPanelDepth(UIPanelType type)
 	{
 		OpenPanel panel = FindPanel(type);
@@ -214,7 +208,6 @@ public class UIManager : MonoBehaviour
 		return topDepth + PanelDepthStep;
 	}
 
-	// The UIDisable backdrop of the current UI root keeps touches from the panels under this depth.
 	public void SetDisableDepth(int depth)
 	{
 		if (UIRoot.list.Count == 0)
@@ -255,7 +248,6 @@ public class UIManager : MonoBehaviour
 		return null;
 	}
 
-	// panels gone with a scene that was not left through LoadScence
 	void RemoveDestroyedPanels()
 	{
 		for (int i = openPanels.Count - 1; i >= 0; i--)

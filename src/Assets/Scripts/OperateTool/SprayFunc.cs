@@ -1,13 +1,9 @@
 using UnityEngine;
 
-//止血喷雾 (Tools/Spray): sprayed on the body, it stops the blood blobs near the spray point. WrongBloodMgr finds
-//the blobs, MarkNum stops them bit by bit and takes what it stopped off the bleeding itself.
 public class SprayFunc : ToolInterface
 {
-    //the nozzle
     public GameObject operatePos;
 
-    //seconds of spraying before the bleeding counts as stopped (a blob stops in MarkNum.stopTime)
     const float SprayTime = 2f;
 
     private Ray ray;
@@ -62,13 +58,11 @@ public class SprayFunc : ToolInterface
 
         if (Input.touches[0].phase == TouchPhase.Ended)
         {
-            //the blobs not stopped yet go on bleeding
             AudioManager.Instance.StopSound(AudioManager.AudioType.S_Spray);
             wrongBloodMgr.ResetBloodParticle();
         }
     }
 
-    //no blood blob is left bleeding
     bool IsBleedingStopped()
     {
         for (int i = 0; i < wrongBloodMgr.transform.childCount; i++)

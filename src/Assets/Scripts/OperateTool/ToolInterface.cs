@@ -1,15 +1,10 @@
 using UnityEngine;
 
-// Base of every surgical tool script (KnifeFunc, Saw, ElecSaw, Hammer, Drill, LazerFunc, NeedleFunc, BandageFunc,
-// RetractorFunc, HeartTool, ChuChan, TweezersCutton, Adrenaline). ToolFunMgr calls ToolBegin once when the tool is
-// picked, then ToolFunction and ToolSelfFunction every frame; a tool judges its stroke with CheckOperate.
 public class ToolInterface : MonoBehaviour
 {
-    //layers the tool works on (raycast mask)
     protected LayerMask toolOperateLayer;
 
-    //"may lose health once": a tool that judges every frame while the finger is down (the saws) sets it in ToolBegin,
-    //then a right and a wrong operation each cost health only once for this tool; when false every judgement counts
+    //the saws: a right and a wrong operation each cost health once
     protected bool canLoseOnece;
 
     private bool hasLostOnRight;
@@ -45,7 +40,6 @@ public class ToolInterface : MonoBehaviour
     {
     }
 
-    //a right operation costs what RightOptPunish takes; otherwise a bad one costs what WrongOptPunish takes
     protected void CheckOperate()
     {
         if (IsRightOperate())
@@ -68,8 +62,7 @@ public class ToolInterface : MonoBehaviour
         }
     }
 
-    //a point of the tool model seen by the tool camera (cam1) -> the ray of the main camera (cam2) through the same
-    //screen point, so the tool works on what lies under its tip on the screen
+    //tool camera point -> main camera ray
     protected Ray ChangeRayFromCam1ToCam2(Camera cam1, Camera cam2, Vector3 pos)
     {
         Vector3 screenPos = cam1.WorldToScreenPoint(pos);

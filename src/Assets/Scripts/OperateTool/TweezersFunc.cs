@@ -1,16 +1,10 @@
 using UnityEngine;
 
-//取异物的镊子 (Tools/Tweezers): the forceps with plate take out the foreign bodies that KnifeFunc leaves in the
-//wounds of a foreign-body disease. Pressed on one, they lift it and drop it off into the throw container when
-//let go; a wound with no foreign body left can be sutured. Taking the last one out is the key step of the disease.
 public class TweezersFunc : ToolInterface
 {
-    //the plate tips
     public GameObject operatePos;
 
-    //how near the tips a foreign body is taken
     const float TakeDistance = 0.3f;
-    //how high it is held over the body
     const float HoldHeight = 0.2f;
 
     private Ray ray;
@@ -60,7 +54,6 @@ public class TweezersFunc : ToolInterface
         }
     }
 
-    //the foreign body nearest the tips, among those still in the wounds
     void TakeForeignBody(Vector3 pos)
     {
         float minDis = TakeDistance;

@@ -18,8 +18,18 @@ public class UIPlaying : UIPanelFunc
     {
         FORCEPS = 1, SCALPEL, RETRACTOR, LASER, NARCOSIS, STYPTIC, NEEDLE, GAUZE, HAMMER, AED, ADRENALIN, POWERSAW, POWERDRILL, SAW, Null
     }
-    public enum LevelType { Categology1, Categology2, Categology3, Emergency, Colonoscopy }
-    public enum AdviceType { CutOpen = 2 } // the scalpel step in toolAdviceList
+    public enum LevelType
+    {
+        Categology1,
+        Categology2,
+        Categology3,
+        Emergency,
+        Colonoscopy
+    }
+    public enum AdviceType
+    {
+        CutOpen = 2
+    }
     #endregion
 
     public bool CanToolUsed

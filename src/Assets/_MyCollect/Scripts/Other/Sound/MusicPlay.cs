@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// On the "Music" prefab that AudioManager instantiates: plays one music track at a time at AudioManager.MusicVolum.
 public class MusicPlay : MonoBehaviour
 {
     public AudioSource M_MainTable;

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// On the ambulance scene's camera rig (the OperationCamMov object): the events of its clips "Bump", "Brake",
-// "TurnRight", "TurnLeft", "Accelerate" (and a shake) call these methods, which tell the props (ThingAniCtl) to move along.
 public class CamAniCtl : MonoBehaviour
 {
     public delegate void AniDelegate();
