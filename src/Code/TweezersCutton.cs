@@ -158,7 +158,7 @@ public class TweezersCutton : ToolInterface
                 StopCoroutine("StartShowRightOptTimer");
                 if (Vector3.Distance(resultPos, Vector3.zero) > 0.2f)
                 {
-                    SelectTool.Instance.SetAnethesiaPos(resultPos);
+                    SelectTool.Instance.SetDisinfectionPos(resultPos);
                 }
 
                 hasStartCor = false;
@@ -194,7 +194,7 @@ public class TweezersCutton : ToolInterface
         Vector3 average = AveragePos;
         if (Vector3.Distance(hit.point, average) > 2.0f)
         {
-            SelectTool.Instance.SetAnethesiaPos(average);
+            SelectTool.Instance.SetDisinfectionPos(average);
             cnt = 0;
             averagePos = Vector3.zero;
         }

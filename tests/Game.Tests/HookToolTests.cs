@@ -49,16 +49,21 @@ public class HookToolTests : GameTest
     [Fact]
     public void J44_Narcosis_InjectionIsKeptForTheScalpel()
     {
+        ToolPrefabs.PutAll();
         UIPlaying p = StartLevel();
         Assert.IsType<SyringeFunc>(Pick("Syrine").GetComponent<ToolInterface>());
 
         Hold(Skin(Vector3.zero), 0.5f);
-        Assert.Empty(SelectTool.Instance.disinfectionPosList);
+        Assert.Empty(SelectTool.Instance.anesthesiaPosList);
 
         Hold(Skin(Vector3.zero), 1.2f);
-        Assert.Single(SelectTool.Instance.disinfectionPosList);
-        Assert.InRange(Vector3.Distance(SelectTool.Instance.disinfectionPosList[0], OperationScene.PatientPos + Vector3.up * 0.5f), 0f, 0.2f);
+        Assert.Empty(SelectTool.Instance.disinfectionPosList);
+        Vector3 at = SelectTool.Instance.anesthesiaPosList[0];
+        Assert.InRange(Vector3.Distance(at, OperationScene.PatientPos + Vector3.up * 0.5f), 0f, 0.2f);
         Assert.Equal("100%", p.completePercentLabel.text);
+
+        ToolPrefabs.Cut(at + Vector3.forward * 0.5f, at - Vector3.forward * 0.5f);
+        Assert.InRange(p.CurHalth, 3690f, 3700f);   // 500 less two fifths
     }
 
     [Fact]

@@ -121,11 +121,11 @@ public class SurgicalToolTests : GameTest
         Assert.Equal(1, marks.childCount);
         Assert.Equal("CombinedMesh", marks.GetChild(0).name);
         Assert.True(marks.GetChild(0).GetComponent<MeshFilter>().mesh.vertices.Length >= 4 * 8);
-        Assert.Single(SelectTool.Instance.anesthesiaPosList);   // the swab's list (X.7)
-        Assert.True(Vector3.Distance(c, SelectTool.Instance.anesthesiaPosList[0]) < 0.1f);
+        Assert.Empty(SelectTool.Instance.anesthesiaPosList);
+        Assert.True(Vector3.Distance(c, SelectTool.Instance.disinfectionPosList[0]) < 0.1f);
 
         Cut(c, 1f);
-        Assert.InRange(p.CurHalth, 3690f, 3700f);   // 500 less two fifths
+        Assert.InRange(p.CurHalth, 3590f, 3600f);   // 500 less a fifth
     }
 
     [Fact]

@@ -1,8 +1,6 @@
 using UnityEngine;
 
-//麻醉针 (Tools/Syrine): held still on the skin, it injects the narcosis there. The place is kept in
-//SelectTool's disinfection list (TweezersCutton keeps its swabs in the other one), which KnifeFunc reads
-//to lower the cost of a cut made there.
+//麻醉针 (Tools/Syrine): held still on the skin, it narcotizes the place for KnifeFunc
 public class SyringeFunc : ToolInterface
 {
     //the needle point
@@ -74,7 +72,7 @@ public class SyringeFunc : ToolInterface
 
     void OnInjected(Vector3 pos)
     {
-        SelectTool.Instance.SetDisinfectionPos(pos);
+        SelectTool.Instance.SetAnethesiaPos(pos);
 
         if (UIPlaying.Instance.needAdvice && UIPlaying.Instance.adviceIndex < UIPlaying.Instance.toolAdviceList.Count
             && UIPlaying.Instance.toolAdviceList[UIPlaying.Instance.adviceIndex] == ToolFunMgr.ToolType.Syringe)
