@@ -57,5 +57,7 @@ public class CTRoomTests : GameTest
         Assert.True(p.b_CTBedGameFail);
         Assert.Equal(0, DataManager.Instance.CTNumber);
         Assert.True(p.profile.active);
+        Assert.Equal("mohu_ct", p.ctBody.spriteName);
+        Assert.Equal("CT diagnosis has failed, can not make case analysis.", p.profile.GetComponent<SetPatientInfo>().operationLabel.text);
     }
 }

@@ -1386,7 +1386,7 @@ public class UIPlaying : UIPanelFunc
         
         profile.SetActiveRecursively(true);
 
-        DataManager.Instance.winCTGame = true;
+        if (!DataManager.Instance.finishCTGame) DataManager.Instance.winCTGame = true;
         DataManager.Instance.finishCTGame = true;
 
         if (!DataManager.Instance.finishCTGame && (DataManager.Instance.curLevelIndex > 20 || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.CTRoom || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.Normal))
