@@ -221,6 +221,9 @@ public class TutorialTests : GameTest
         ToolPrefabs.PutAll();
         HookToolPrefabs.Put();
         UIPlaying p = Level("OperationScence", 2, DiseaseMgr.DiseaseType.Appendix_Excise, LiesAsExported);
+        Assert.Equal("I hope you can do it well without too many advices.", SBText);
+        SBNext();
+        Assert.False(UISBTutorial.Instance.isShown);
         p.OnProfileCrossBtnClick();
         OpenBoxAndPick("TweezersCutton", false);
         Vector3 at = Marked();
@@ -248,6 +251,7 @@ public class TutorialTests : GameTest
         ToolPrefabs.Swipe(at - Vector3.forward * 0.6f, at + Vector3.forward * 0.6f, 8);
         Host.Run(0.5f);
         Assert.StartsWith("If you think you have done all right", SBText);
+        Assert.True(SB("RedArea").activeSelf);
         OperationScene.SignCase(p);
         Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
     }

@@ -281,7 +281,7 @@ public class UIPlaying : UIPanelFunc
 
     public void ShowSbTutorial()
     {
-        if (DataManager.Instance.curLevelIndex == 3 || DataManager.Instance.curLevelIndex == 4)
+        if (DataManager.Instance.curLevelIndex >= 2 && DataManager.Instance.curLevelIndex <= 4)
             sbTutorial.ShowAdvice(0, true, 0, false);
 
         if (sbTutorial == null || DataManager.Instance.curLevelIndex > 0)
