@@ -256,6 +256,28 @@ public class TutorialTests : GameTest
         Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
     }
 
+    // J35: a Yes to the nurse's "wrong step" gives the tool box back as it was before her highlight.
+    [Fact]
+    public void Advice_DeclinedOnLevel1_LeavesTheToolBoxOpenToTheRest()
+    {
+        ToolPrefabs.PutAll();
+        HookToolPrefabs.Put();
+        UIPlaying p = Level("Ambulance", 1, DiseaseMgr.DiseaseType.Appendix_Excise, LiesAsExported);
+        Assert.True(Host.RunUntil(() => p.arrowScript.gameObject.activeSelf, 5f));
+        OpenBoxAndPick("TweezersCutton");
+        Vector3 at = Marked();
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 3.2f);
+        OpenBoxAndPick("Syrine");
+        PowerToolPrefabs.Touch(ToolPrefabs.Screen(at), 1.2f);
+        OpenBoxAndPick("Knife");
+        ToolPrefabs.Cut(at + Vector3.forward * 2.5f, at + Vector3.forward * 1.5f);   // away from the marked place
+        Host.Run(0.5f);
+        OperationScene.Tap(MainUIScene.OpenPanel("SBConfirm").transform.GetChild(0).Find("YesBtn").gameObject);
+        Assert.False(p.needAdvice);
+        OpenBoxAndPick("Retractor", false);
+        Assert.NotNull(SelectTool.Instance.curTool.GetComponent<RetractorFunc>());
+    }
+
     [Fact]
     public void J66_NurseAdvice_Levels1To4_OpenWithTheirOwnLines()
     {

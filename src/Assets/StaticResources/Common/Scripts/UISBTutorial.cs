@@ -551,7 +551,8 @@ public class UISBTutorial : UIPanelFunc
 	private int[] toolStep;
 	public void SetToolHighLight(int index)
 	{
-		ResistToolState();
+		if(oldToolState == null || oldToolState.Count == 0)
+			ResistToolState();
 		int sortIndex = toolStep[index];
 		for(int i = 0; i < SelectTool.Instance.generateList.Count; i++)
 		{
