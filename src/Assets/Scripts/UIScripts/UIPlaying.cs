@@ -291,7 +291,7 @@ public class UIPlaying : UIPanelFunc
 
     public void ShowSbTutorial()
     {
-        if (DataManager.Instance.curLevelIndex == 3 || DataManager.Instance.curLevelIndex == 4)
+        if (DataManager.Instance.curLevelIndex >= 2 && DataManager.Instance.curLevelIndex <= 4)
             sbTutorial.ShowAdvice(0, true, 0, false);
 
         if (sbTutorial == null || DataManager.Instance.curLevelIndex > 0)
@@ -1396,7 +1396,7 @@ public class UIPlaying : UIPanelFunc
         
         profile.SetActiveRecursively(true);
 
-        DataManager.Instance.winCTGame = true;
+        if (!DataManager.Instance.finishCTGame) DataManager.Instance.winCTGame = true;
         DataManager.Instance.finishCTGame = true;
 
         if (!DataManager.Instance.finishCTGame && (DataManager.Instance.curLevelIndex > 20 || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.CTRoom || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.Normal))
