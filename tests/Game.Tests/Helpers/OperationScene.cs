@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The five gameplay scenes as they hold the common gameplay set (jobs.md Appendix S), what each adds, the Resources
-// they load, and what the player does in them. Tool tests put their prefab under "Tools/<name>" (and may add colliders
-// to "PatientPrefab/patient<N>") after Register, then Enter a scene: the main camera looks at the patient's skin.
+// The five gameplay scenes as they hold the common gameplay set, what each adds, the Resources they load, and what
+// the player does in them. Tool tests put their prefab under "Tools/<name>" (and may add colliders to
+// "PatientPrefab/patient<N>") after Register, then Enter a scene: the main camera looks at the patient's skin.
 public static class OperationScene
 {
     // The tool-box order of J28.
@@ -232,7 +232,7 @@ public static class OperationScene
         Clips(p.caseBtn);
         Tween<TweenScale>(p.caseBtn);
         Widget<UISprite>(go, "Hook");
-        Button(go, "Nurse");
+        Scenes.Button(go, "Nurse");
         Fields(p, Child(go, "SelectedTool"), "selectedTool");
         Fields(p, Child(go, "ToolCancel"), "toolCancelBtn");
         Fields(p, Child(go, "CTBar"), "bedSpeedSlider bedSpeedSprite CTGameTarArea");
@@ -252,8 +252,8 @@ public static class OperationScene
         p.toolGrid = Child(scroll, "Grid").AddComponent<UIGrid>();
         p.toolGrid.arrangement = UIGrid.Arrangement.Vertical;
         p.toolGrid.cellHeight = 90f;
-        Widget<UILabel>(Button(p.toolGrid.gameObject, "ToolBtn"), "Name");
-        GameObject arrow = Button(go, "Arrow");
+        Widget<UILabel>(Scenes.Button(p.toolGrid.gameObject, "ToolBtn"), "Name");
+        GameObject arrow = Scenes.Button(go, "Arrow");
         arrow.AddComponent<ButtonBase>();
         p.arrowScript = arrow.AddComponent<UIPlayingArrow>();
         p.arrowScript.toolBackUI = Child(go, "ToolBack");
@@ -291,7 +291,7 @@ public static class OperationScene
         foreach (string name in names.Split(' '))
         {
             System.Reflection.FieldInfo field = script.GetType().GetField(name);
-            field.SetValue(script, field.FieldType == typeof(GameObject) ? (object)Button(parent, name) : Child(parent, name).AddComponent(field.FieldType));
+            field.SetValue(script, field.FieldType == typeof(GameObject) ? (object)Scenes.Button(parent, name) : Child(parent, name).AddComponent(field.FieldType));
         }
     }
 
@@ -352,29 +352,18 @@ public static class OperationScene
         return go;
     }
 
-    // A child at that local position, unrotated and unscaled (a root when parent is null).
+    // The example's child (a root when parent is null) at that local position, unrotated.
     public static GameObject Child(GameObject parent, string name, Vector3 localPos = default(Vector3))
     {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-            go.transform.parent = parent.transform;
+        GameObject go = parent == null ? new GameObject(name) : Scenes.Child(parent, name);
         go.transform.localPosition = localPos;
         go.transform.localRotation = Quaternion.identity;
-        go.transform.localScale = Vector3.one;
         return go;
     }
 
     public static T Widget<T>(GameObject parent, string name) where T : UIWidget
     {
         return Child(parent, name).AddComponent<T>();
-    }
-
-    // A button as NGUI holds one: a sprite with a collider.
-    public static GameObject Button(GameObject parent, string name)
-    {
-        GameObject go = Widget<UISprite>(parent, name).gameObject;
-        go.AddComponent<BoxCollider>();
-        return go;
     }
 
     // A tween as the inspector leaves it: disabled until the code plays it.

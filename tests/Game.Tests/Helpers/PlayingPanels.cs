@@ -27,8 +27,8 @@ public static class PlayingPanels
         foreach (string type in new[] { "SBAdvice", "SBConfirm" })
         {
             if (type == "SBAdvice") Prefab<UISBAdvice>(type); else Prefab<UISBWarning>(type);
-            Button(Back(type), "YesBtn");
-            Button(Back(type), "NoBtn");
+            Scenes.Button(Back(type), "YesBtn");
+            Scenes.Button(Back(type), "NoBtn");
         }
 
         // the nurse's advice, with the children UISBTutorial.Init finds by name
@@ -36,7 +36,7 @@ public static class PlayingPanels
         GameObject go = sb.gameObject;
         sb.backSprite = Back("SBTutorial").AddComponent<UISprite>();
         foreach (string btn in new[] { "BackBtn", "CamBtn", "CaseBtn", "CancelBtn", "ProfileCrossBtn", "ShopBtn" })
-            Button(go, btn);
+            Scenes.Button(go, btn);
         sb.shopBtn = go.transform.Find("ShopBtn").gameObject;
         Tween<TweenPosition>(Widget<UISprite>(go, "Nurse").gameObject);
         GameObject text = Widget<UISprite>(go, "Sprite").gameObject;
