@@ -38,8 +38,12 @@ public class PrepareDisease : MonoBehaviour {
 			org.transform.parent = transform;
 			org.transform.localPosition = new Vector3(0,0,4);
 			break;
+		case DiseaseMgr.DiseaseType.Pelvis_Left_Change:
+		case DiseaseMgr.DiseaseType.Pelvis_Right_Change:
+		case DiseaseMgr.DiseaseType.Eyeball_Left_Change:
+		case DiseaseMgr.DiseaseType.Eyeball_Right_Change:
 		case DiseaseMgr.DiseaseType.Stomach_Change:
-			org = (GameObject)Instantiate(Resources.Load(prefsPath + "Stomach"));
+			org = (GameObject)Instantiate(Resources.Load(prefsPath + disease.ToString().Replace("_Change", "").Replace("_", "")));
 			org.transform.parent = transform;
 			org.transform.localPosition = new Vector3(0,0,4);
 			break;

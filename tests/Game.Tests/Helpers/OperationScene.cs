@@ -315,7 +315,7 @@ public static class OperationScene
         Prefab("LowEffectLazer", typeof(LineRenderer));
         Prefab("HammerWoundCenter");
         Prefab("ForeignBody/ring");
-        foreach (string organ in new[] { "Heart", "KidneyLeft", "KidneyRight", "Brain", "Liver", "Stomach" })
+        foreach (string organ in "Heart KidneyLeft KidneyRight Brain Liver Stomach PelvisLeft PelvisRight EyeballLeft EyeballRight".Split(' '))
             ToolBoxItem(Prefab("Tools/Organ/" + organ), organ == "Heart" ? "ZZHeart" : organ);
     }
 
