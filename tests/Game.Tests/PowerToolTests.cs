@@ -19,15 +19,6 @@ public class PowerToolTests : GameTest
         OperationScene.Tap(OperationScene.Enter("OperationScence", level, disease).profileCrossBtn);
     }
 
-    internal static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
-    {
-        GameObject go = OperationScene.Child(parent, name, localPos);
-        go.layer = layer;
-        go.AddComponent<BoxCollider>().size = size;
-        go.AddComponent<MeshRenderer>();
-        return go;
-    }
-
     static Transform PatientPart(string name)
     {
         return SelectTool.Instance.patientBody.transform.Find(name);
@@ -38,9 +29,9 @@ public class PowerToolTests : GameTest
     {
         Enter(5, DiseaseMgr.DiseaseType.Heart_Change, p =>
         {
-            BoneConnect joint = Part(p, "Rib", 20, new Vector3(0f, 0.7f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<BoneConnect>();
-            joint.connectedBones = new List<GameObject> { Part(p, "RibEnd", 20, new Vector3(-1.2f, 0.7f, 0f), Vector3.one) };
-            Part(p, "Lung", 21, new Vector3(1f, 0.7f, -2f), Vector3.one);
+            BoneConnect joint = OperationScene.Part(p, "Rib", 20, new Vector3(0f, 0.7f, 0f), new Vector3(1f, 0.4f, 1f)).AddComponent<BoneConnect>();
+            joint.connectedBones = new List<GameObject> { OperationScene.Part(p, "RibEnd", 20, new Vector3(-1.2f, 0.7f, 0f), Vector3.one) };
+            OperationScene.Part(p, "Lung", 21, new Vector3(1f, 0.7f, -2f), Vector3.one);
         });
         GameObject rib = PatientPart("Rib").gameObject, ribEnd = PatientPart("RibEnd").gameObject;
         PowerToolPrefabs.Pick("Hammer");
@@ -77,8 +68,8 @@ public class PowerToolTests : GameTest
     {
         Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p =>
         {
-            Part(p, "Appendix", 22, new Vector3(1f, 0.7f, 0f), new Vector3(0.6f, 0.4f, 0.6f));
-            Part(p, "Colon", 21, new Vector3(-1f, 0.7f, 0f), new Vector3(0.6f, 0.4f, 0.6f));
+            OperationScene.Part(p, "Appendix", 22, new Vector3(1f, 0.7f, 0f), new Vector3(0.6f, 0.4f, 0.6f));
+            OperationScene.Part(p, "Colon", 21, new Vector3(-1f, 0.7f, 0f), new Vector3(0.6f, 0.4f, 0.6f));
         });
         GameObject appendix = PatientPart("Appendix").gameObject;
         PowerToolPrefabs.Pick("jiguang");
@@ -130,39 +121,9 @@ public class PowerToolTests : GameTest
     }
 
     [Fact]
-    public void J51_NewHeart_WinsOnceTheBadHeartIsCutLooseAndThrownAway()
-    {
-        Enter(5, DiseaseMgr.DiseaseType.Heart_Change, p =>
-        {
-            GameObject bad = Part(p, "BadHeart", 21, new Vector3(0f, 0.7f, 0f), Vector3.one);
-            bad.AddComponent<BadOrgan>();
-            Part(bad, "CutPoint", 22, new Vector3(0f, 0.6f, 0f), new Vector3(0.4f, 0.2f, 0.4f));
-        });
-        Transform heart = PatientPart("BadHeart");
-        PowerToolPrefabs.GoInside();
-        PowerToolPrefabs.Pick("jiguang");
-        ToolPrefabs.UseArea(true);
-        PowerToolPrefabs.Touch(ToolPrefabs.Screen(heart.Find("CutPoint").position) + new Vector2(50f, 0f), 0.6f);
-        Assert.Same(SelectTool.Instance.throwContainer.transform, heart.parent);
-        Assert.Equal(14, heart.gameObject.layer);
-
-        // loose, it goes off the table (no table to stop it here) and is gone; only then may the new heart go in
-        PowerToolPrefabs.Pick("Heart(Clone)");
-        ToolPrefabs.UseArea(true);
-        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 0.2f);
-        Assert.False(DataManager.Instance.isKeyStepFinish);
-        Assert.True(Host.RunUntil(() => heart == null, 8f));
-        PowerToolPrefabs.Touch(new Vector2(240f, 400f), 0.2f);
-        Assert.True(DataManager.Instance.isKeyStepFinish);
-
-        OperationScene.SignCase(UIPlaying.Instance);
-        Assert.True(Host.RunUntil(() => MainUIScene.OpenPanel("GameWin") != null, 5f));
-    }
-
-    [Fact]
     public void J52_Drill_DetachesBoneAndPunishesSkinOnce()
     {
-        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p => Part(p, "Skull", 20, new Vector3(0f, 0.7f, 0f), Vector3.one),
+        Enter(5, DiseaseMgr.DiseaseType.Appendix_Excise, p => OperationScene.Part(p, "Skull", 20, new Vector3(0f, 0.7f, 0f), Vector3.one),
             DataManager.ShopToolType.Drill);
         GameObject skull = PatientPart("Skull").gameObject;
         Drill drill = PowerToolPrefabs.Pick("Drill").GetComponent<Drill>();

@@ -67,15 +67,26 @@ public class TutorialTests : GameTest
     }
 
     // An operation level as the level select starts it (the in-game panels with it), with the power tools' prefabs.
-    static UIPlaying Level(string scene, int level, DiseaseMgr.DiseaseType disease, System.Action<GameObject> patient = null)
+    static UIPlaying Level(string scene, int level, DiseaseMgr.DiseaseType disease)
     {
         OperationScene.Register();
         OperationScene.Managers();
         PowerToolPrefabs.Put();
-        if (patient != null)
-            patient((GameObject)Resources.Load("PatientPrefab/patient1"));
         OperationScene.Enter(scene, level, disease);
         return UIPlaying.Instance;
+    }
+
+    // A real level tapped in the level select, which draws its disease and patient (laid as exported).
+    static UIPlaying Drawn(int level)
+    {
+        OperationScene.Register();
+        ToolPrefabs.PutAll();
+        HookToolPrefabs.Put();
+        PowerToolPrefabs.Put();
+        LevelJobTests.OpenAt(level);
+        LevelJobTests.Tap(LevelSelectPanel.Shown(level));
+        LiesAsExported((GameObject)Resources.Load("PatientPrefab/patient" + DiseaseMgr.Instance.patientIndex));
+        return OperationScene.Up();
     }
 
     static GameObject SB(string child) { return UISBTutorial.Instance.transform.Find(child).gameObject; }
@@ -103,15 +114,13 @@ public class TutorialTests : GameTest
         return TweezersCutton.tarArea.transform.position + (v[0] + v[v.Length - 1]) / 2f;
     }
 
-    // The diseased organ in the chest, where the camera looks once inside, on the floor of the chest; returns its cut point.
-    static Transform BadOrganInView(string name)
+    // The cut point of the one organ the game picked as diseased (the others' are hidden).
+    static Transform PickedCutPoint(string organ)
     {
-        Transform cam = Camera.main.transform;
-        Transform organ = PowerToolTests.Part(SelectTool.Instance.comPatientBody, name, 21, Vector3.zero, Vector3.one).transform;
-        organ.position = cam.position + cam.forward * 10f;
-        organ.gameObject.AddComponent<BadOrgan>();
-        PowerToolTests.Part(SelectTool.Instance.comPatientBody, "ChestFloor", 21, Vector3.zero, new Vector3(8f, 1f, 8f)).transform.position = organ.position + cam.forward;
-        return PowerToolTests.Part(organ.gameObject, "CutPoint", 22, -cam.forward * 0.6f, Vector3.one * 0.4f).transform;
+        BadOrgan bad = Assert.Single(Object.FindObjectsOfType<BadOrgan>(), b => b.enabled);
+        Assert.Equal(organ, bad.name);
+        Assert.False(SelectTool.Instance.liver.transform.Find("CutPoint").gameObject.activeSelf);
+        return bad.transform.Find("CutPoint");
     }
 
     // The laser held on a cut point until the organ is loose and gone.
@@ -121,15 +130,14 @@ public class TutorialTests : GameTest
         ToolPrefabs.UseArea(true);
         PowerToolPrefabs.Touch(ToolPrefabs.Screen(cutPoint.position) + new Vector2(50f, 0f), 0.6f);
         ToolPrefabs.UseArea(false);
+        Assert.Same(SelectTool.Instance.throwContainer.transform, organ.parent);
         Assert.True(Host.RunUntil(() => organ == null, 8f));   // loose, it is gone off the table
     }
 
     [Fact]
     public void J66_NurseAdvice_Level0_LeadsFromTheCaseThroughEachToolToTheSignature()
     {
-        ToolPrefabs.PutAll();
-        HookToolPrefabs.Put();
-        UIPlaying p = Level("OperationScence", 0, DiseaseMgr.DiseaseType.Heart_Change, LiesAsExported);
+        UIPlaying p = Drawn(0);   // the heart replacement
         Host.Run(0.5f);
         Assert.True(p.profile.activeSelf);
         Assert.Equal("As a doctor, you must learn to read patient profile.", SBText);
@@ -179,7 +187,7 @@ public class TutorialTests : GameTest
         Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
         Host.Run(0.5f);
         Assert.StartsWith("Good, you can see the problematic heart now. Pick up a hammar", SBText);
-        Transform cut = BadOrganInView("BadHeart");
+        Transform cut = PickedCutPoint("heart");
 
         OpenBoxAndPick("Hammer");   // picking it up is the step (Hammer.ToolBegin)
         NGUIHost.Tap(p.toolCancelBtn);
@@ -218,9 +226,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void J66_NurseAdvice_Level2_LetsTheSurgeonOutOnceTheAppendixIsOut()
     {
-        ToolPrefabs.PutAll();
-        HookToolPrefabs.Put();
-        UIPlaying p = Level("OperationScence", 2, DiseaseMgr.DiseaseType.Appendix_Excise, LiesAsExported);
+        UIPlaying p = Drawn(2);   // the appendix excision, in the elevator
         p.OnProfileCrossBtnClick();
         OpenBoxAndPick("TweezersCutton", false);
         Vector3 at = Marked();
@@ -233,7 +239,7 @@ public class TutorialTests : GameTest
         Retract(wound);
         OperationScene.Tap(p.camMovBtn);
         Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
-        Transform cut = BadOrganInView("Appendix");
+        Transform cut = PickedCutPoint("appendix");
 
         OpenBoxAndPick("jiguang", false);
         LaserOut(cut);
@@ -388,9 +394,8 @@ public class TutorialTests : GameTest
     {
         UIPlaying p = Level("OperationScence", 5, DiseaseMgr.DiseaseType.AdrinalGlandRight_Excise);
         p.OnProfileCrossBtnClick();
-        OperationScene.Child(SelectTool.Instance.throwContainer, "shenshangxian_r").transform.position = OperationScene.PatientPos;
         p.LoseHealthVal = 100;
-        PowerToolPrefabs.GoInside();
+        PowerToolPrefabs.GoInside(SelectTool.Instance.throwContainer.transform.Find("shenshangxian_r").position);   // loose from the start
         Assert.True(Host.RunUntil(() => UITutorial.Instance != null, 1f));
         Host.Run(0.5f);
         Assert.Equal(Step.AdrenalExise, Tut.curTutorialStep);

@@ -1,18 +1,30 @@
 using UnityEngine;
+using System.Collections.Generic;
 
-// The diseased organ a level takes out, on the organ in the scene. Its laser targets are children named "CutPoint"
-// (layer 22, switched off by LazerFunc; SelectTool.SetLayerRecursively leaves them their layer). When none is left the
-// organ comes loose as a cut-off limb does (Saw.CutOff): a Rigidbody in the throw container on layer "Throw", for the
-// finger to throw away (CanBeMovedByFinger). Once thrown away (DestroyIfFar/DestroyIfInvisible) an excision's key step
-// is done, and a replacement may drop the new organ (DataManager.canDropNewOrgan, HeartTool).
-// getCurDarkCtl tells whether a bad organ has taken the darkening control in this level; UIPlaying clears it when a
-// level starts.
+// Cut at its "CutPoint"s, the level's bad organ comes loose; thrown away, it ends an excision or lets the new organ in.
 public class BadOrgan : MonoBehaviour
 {
     public static bool getCurDarkCtl;
 
+    public List<DiseaseMgr.DiseaseType> diseases;
+
     private bool isLoose;
     private bool isChange;
+
+    void Start()
+    {
+        if (diseases.Contains(DiseaseMgr.Instance.curDiseaseType))
+        {
+            getCurDarkCtl = true;
+            return;
+        }
+        enabled = false;
+        for (int i = 0; i < transform.childCount; ++i)
+        {
+            if (transform.GetChild(i).name == "CutPoint")
+                transform.GetChild(i).gameObject.active = false;
+        }
+    }
 
     void Update()
     {

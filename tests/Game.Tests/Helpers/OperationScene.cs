@@ -16,6 +16,20 @@ public static class OperationScene
     public static readonly Vector3 RigEuler = new Vector3(70f, 180f, 0f);
     public static readonly Vector3 PatientPos = RigPos + Quaternion.Euler(RigEuler) * Vector3.forward * 10f;
 
+    // The organs of the inner body and the diseases each stands for (BadOrgan). They lie together at the wound place
+    // the camera moves in over; all but the adrenal glands, dragged out whole, have a laser cut point.
+    static readonly string[] Organs =
+    {
+        "heart Heart_Change", "brain Brain_Change", "liver Liver_Change", "appendix Appendix_Excise",
+        "stomach Stomach_Change Stomach_Full_Excise Duodenum_Reconstruct", "pancreas Pancreas_Excise",
+        "kidneyLeft KidneyLeft_Change KidneyLeft_Excise", "kidneyRight KidneyRight_Change KidneyRight_Excise",
+        "spleen Spleen_Excise", "gallbladder GallBladder_Excise", "lungLeft LungLeftMin_Cut LungLeftMax_Cut",
+        "lungRight LungRightMin_Cut LungRightMax_Cut", "ovaryLeft Ovary_Left_Excise", "ovaryRight Ovary_Right_Excise",
+        "bladder Bladder_Cut Rug_Washing", "uterus Hysterectomy Gynecology_OutLine", "pelvisLeft Pelvis_Left_Change",
+        "pelvisRight Pelvis_Right_Change", "eyeballLeft Eyeball_Left_Change", "eyeballRight Eyeball_Right_Change",
+        "shenshangxian_l AdrinalGlandLeft_Excise", "shenshangxian_r AdrinalGlandRight_Excise"
+    };
+
     // The managers' object as MainUI holds it (the example's builder), when none has survived a scene load.
     public static GameObject Managers()
     {
@@ -68,9 +82,15 @@ public static class OperationScene
         DiseaseMgr.Instance.curDiseaseType = disease ?? (level <= 0 ? DiseaseMgr.DiseaseType.Heart_Change : DiseaseMgr.DiseaseType.Appendix_Excise);
         DiseaseMgr.Instance.patientIndex = patient;
         UIManager.Instance.LoadScence(scene);
+        return Up();
+    }
+
+    // Runs until the level being loaded has its Playing panel and tool box ready.
+    public static UIPlaying Up()
+    {
         if (!Host.RunUntil(() => UIPlaying.Instance != null && SelectTool.Instance != null
                 && SelectTool.Instance.generateList != null && SelectTool.Instance.generateList.Count > 0, 5f))
-            throw new InvalidOperationException(scene + " did not come up");
+            throw new InvalidOperationException("the level did not come up");
         Host.Step();
         return UIPlaying.Instance;
     }
@@ -143,10 +163,22 @@ public static class OperationScene
         st.lineMat = new Material((Shader)null);
         GameObject body = Child(null, "Body");
         st.throwContainer = Child(body, "ThrowContainer");
-        st.comPatientBody = Child(body, "ComPatientBody", new Vector3(0f, -300f, 0f));
+        // the inner body beside the room, its organs at height 0: loose, one falls for a while before DestroyIfFar
+        st.comPatientBody = Child(body, "ComPatientBody", new Vector3(100f, -38f, 0f));
         st.comPatientBody.AddComponent<MeshRenderer>();
-        foreach (string organ in new[] { "brain", "liver", "heart", "stomach", "kidneyLeft", "kidneyRight", "centerBone", "tutorialBone", "heartTutorialGo" })
+        foreach (string organ in new[] { "centerBone", "tutorialBone", "heartTutorialGo" })
             typeof(SelectTool).GetField(organ).SetValue(st, Child(body, organ));
+        foreach (string line in Organs)
+        {
+            List<string> words = new List<string>(line.Split(' '));
+            GameObject organ = Part(st.comPatientBody, words[0], 21, new Vector3(3.7f, 38f, 0.4f), Vector3.one);
+            if (typeof(SelectTool).GetField(words[0]) != null)
+                typeof(SelectTool).GetField(words[0]).SetValue(st, organ);
+            if (!words[0].StartsWith("shen"))
+                Part(organ, "CutPoint", 22, new Vector3(0f, 0.6f, 0f), new Vector3(0.4f, 0.2f, 0.4f));
+            organ.AddComponent<BadOrgan>().diseases = words.GetRange(1, words.Count - 1)
+                .ConvertAll(w => (DiseaseMgr.DiseaseType)Enum.Parse(typeof(DiseaseMgr.DiseaseType), w));
+        }
         st.CTBed = Child(null, "CTBed", PatientPos);
         if (kind == OperationCamMov.ScenceName.CTRoom)
             st.CTBed.AddComponent<CTBedCtl>();
@@ -358,6 +390,16 @@ public static class OperationScene
         GameObject go = parent == null ? new GameObject(name) : Scenes.Child(parent, name);
         go.transform.localPosition = localPos;
         go.transform.localRotation = Quaternion.identity;
+        return go;
+    }
+
+    // A part the tools hit: a child on that layer with a box of that size, drawn.
+    public static GameObject Part(GameObject parent, string name, int layer, Vector3 localPos, Vector3 size)
+    {
+        GameObject go = Child(parent, name, localPos);
+        go.layer = layer;
+        go.AddComponent<BoxCollider>().size = size;
+        go.AddComponent<MeshRenderer>();
         return go;
     }
 

@@ -150,12 +150,13 @@ public static class PowerToolPrefabs
         }
     }
 
-    // Into the body through the camera button, wired as the retractor wires it once the wound is open (J45).
-    public static void GoInside()
+    // Into the body through the camera button, wired as the retractor wires it once the wound is open (J45), over the
+    // patient unless told where.
+    public static void GoInside(Vector3? over = null)
     {
         UIPlaying p = UIPlaying.Instance;
         p.camStartPos = OperationCamMov.Instance.transform.position;
-        p.camTarPos = p.camMidPos = OperationScene.PatientPos + Vector3.up * 4f;
+        p.camTarPos = p.camMidPos = (over ?? OperationScene.PatientPos) + Vector3.up * 4f;
         p.OnMovInBtnClick += OperationCamMov.Instance.CanMoveIn;
         p.EnableCamMovBtn();
         OperationScene.Tap(p.camMovBtn);
