@@ -1,6 +1,5 @@
 // Stand-in for Unity 4's Camera: perspective and orthographic projection between world, viewport and screen space.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -10,13 +9,11 @@ namespace UnityEngine
     {
         float m_FieldOfView = 60f;
         float m_Near = 0.3f;
-        float m_Far = 1000f;
         bool m_Orthographic;
         float m_OrthographicSize = 5f;
         float m_Depth;
         int m_CullingMask = -1;
         Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
-        float m_Aspect = -1f;
 
         // The first enabled camera on an active live object tagged "MainCamera".
         public static Camera main
@@ -29,21 +26,9 @@ namespace UnityEngine
             }
         }
         [Obsolete("Unity 4: use Camera.main")] public static Camera mainCamera { get { return main; } }
-        // Enabled cameras on active live objects, lowest depth first.
-        public static Camera[] allCameras
-        {
-            get
-            {
-                List<Camera> list = new List<Camera>();
-                foreach (Camera c in Object.FindLive<Camera>()) if (c.enabled) list.Add(c);
-                list.Sort((a, b) => a.depth.CompareTo(b.depth));
-                return list.ToArray();
-            }
-        }
 
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public float nearClipPlane { get { return m_Near; } set { m_Near = value; } }
-        public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
@@ -53,17 +38,12 @@ namespace UnityEngine
         public Rect pixelRect
         {
             get { float w = Screen.width, h = Screen.height; return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h); }
-            set { float w = Screen.width, h = Screen.height; m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h); }
         }
-        public float pixelWidth { get { return pixelRect.width; } }
-        public float pixelHeight { get { return pixelRect.height; } }
-        // pixelWidth / pixelHeight unless set; ResetAspect goes back to that.
+        // pixelRect's width / height.
         public float aspect
         {
-            get { if (m_Aspect > 0f) return m_Aspect; Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; }
-            set { m_Aspect = value; }
+            get { Rect r = pixelRect; return r.height > 0f ? r.width / r.height : 1f; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         Vector3 ToView(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
         Vector3 FromView(Vector3 view) { return transform.position + transform.rotation * view; }

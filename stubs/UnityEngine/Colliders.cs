@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's colliders (Collider, BoxCollider, SphereCollider, MeshCollider): shapes that rays are tested against.
+// Stand-in for Unity 4's colliders (Collider, BoxCollider, MeshCollider): shapes that rays are tested against.
 using System;
 
 namespace UnityEngine
@@ -6,16 +6,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         bool m_Enabled = true;
-        bool m_IsTrigger;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        // Unity 4 raycasts hit triggers too ("Raycasts Hit Triggers" is on by default).
-        public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-
-        // Tests the ray against this collider alone (any layer, enabled or not); the nearest hit within maxDistance.
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Intersect(ray, out hitInfo) && hitInfo.distance <= maxDistance;
-        }
 
         // World-space hit of a ray with a unit direction. As in Unity, a ray starting inside the shape does not hit it.
         internal virtual bool Intersect(Ray ray, out RaycastHit hit) { hit = default(RaycastHit); return false; }
@@ -66,32 +57,6 @@ namespace UnityEngine
             Vector3 n = Vector3.zero;
             n[axis] = d[axis] > 0f ? -1f : 1f;
             hit = MakeHit(ray, tEnter, inv.transpose.MultiplyVector(n));
-            return true;
-        }
-    }
-
-    public sealed class SphereCollider : Collider
-    {
-        Vector3 m_Center = Vector3.zero;
-        float m_Radius = 0.5f;
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-        // A sphere in world space: radius scaled by the largest axis of lossyScale.
-        internal override bool Intersect(Ray ray, out RaycastHit hit)
-        {
-            hit = default(RaycastHit);
-            Vector3 s = transform.lossyScale;
-            float r = m_Radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            Vector3 c = transform.TransformPoint(m_Center);
-            Vector3 oc = ray.origin - c;
-            float b = Vector3.Dot(oc, ray.direction), cc = Vector3.Dot(oc, oc) - r * r;
-            if (cc < 0f) return false;
-            float disc = b * b - cc;
-            if (disc < 0f) return false;
-            float t = -b - (float)Math.Sqrt(disc);
-            if (t < 0f) return false;
-            hit = MakeHit(ray, t, ray.GetPoint(t) - c);
             return true;
         }
     }

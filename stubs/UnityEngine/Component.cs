@@ -1,6 +1,5 @@
 // Stand-in for Unity 4's Component and Behaviour: the link to the GameObject, the GetComponent family, the Unity 4
 // shortcuts, and the life cycle (Awake once the object is active, OnEnable/OnDisable as it is enabled and disabled).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,23 +13,10 @@ namespace UnityEngine
 
         public Transform transform { get { return m_GameObject != null ? m_GameObject.m_Transform : null; } }
         public GameObject gameObject { get { return m_GameObject; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public T GetComponent<T>() where T : Component { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() where T : Component { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
-        public Component GetComponentInChildren(Type t) { return m_GameObject.GetComponentInChildren(t); }
         public T[] GetComponentsInChildren<T>() where T : Component { return m_GameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t) { return m_GameObject.GetComponentsInChildren(t); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
-        public T GetComponentInParent<T>() where T : Component { return m_GameObject.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) where T : Component { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
         // Unity 4 shortcuts.
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -38,13 +24,6 @@ namespace UnityEngine
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.BroadcastMessage(methodName, value, options); }
 
         // ---- life cycle (driven by Engine) ----
         internal virtual bool IsEnabledFlag { get { return true; } }
@@ -87,7 +66,6 @@ namespace UnityEngine
             get { return m_Enabled; }
             set { if (m_Enabled == value) return; m_Enabled = value; Refresh(); }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && !m_GameObject.isAsset && m_GameObject.activeInHierarchy; } }
         internal override bool IsEnabledFlag { get { return m_Enabled; } }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity 4's coroutines and Invoke: yield null (next frame), WaitForSeconds (scaled time),
-// WaitForEndOfFrame, WaitForFixedUpdate, AsyncOperation, a Coroutine (waits for it) or a nested IEnumerator.
+// WaitForEndOfFrame, AsyncOperation, a Coroutine (waits for it) or a nested IEnumerator.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
@@ -27,7 +26,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -35,7 +33,6 @@ namespace UnityEngine
         internal float m_Progress;
         public bool isDone { get { return m_Done; } }
         public float progress { get { return m_Progress; } }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
     }
 
@@ -67,7 +64,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+            Coroutine co = new Coroutine { m_Owner = owner, m_MethodName = methodName };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Advance(co);
@@ -162,11 +159,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string name)
         {
             s_Invokes.RemoveAll(e => ReferenceEquals(e.owner, owner) && (name == null || e.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return s_Invokes.Exists(e => ReferenceEquals(e.owner, owner) && (name == null || e.name == name));
         }
 
         internal static void RunInvokes()

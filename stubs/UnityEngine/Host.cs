@@ -41,8 +41,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static void SetScreen(int width, int height, float dpi = 160f) { Screen.Set(width, height, dpi); }
-
         // The build settings' scene list (index = build index).
         public static void SetScenes(params string[] buildSceneNames) { Engine.scenes = new List<string>(buildSceneNames ?? new string[0]); }
         // What the host places when that scene loads (replaces an earlier placer for the same scene).
@@ -72,7 +70,6 @@ namespace UnityEngine
 
         // Input for the next Step only.
         public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
-        public static void MouseUp(int button) { Input.AddMouseUp(button); }
         public static void KeyUp(KeyCode key) { Input.AddKeyUp(key); }
 
         // OnApplicationFocus(bool) to every running script.
@@ -101,7 +98,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Action> placers = new Dictionary<string, Action>();
         internal static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
         internal static string loadedLevelName = "";
-        internal static int loadedLevel = -1;
         internal static bool quitRequested;
         internal static string persistentDataPath = DefaultDataPath();
 
@@ -275,8 +271,6 @@ namespace UnityEngine
         }
 
         // ---- levels ----
-        internal static int SceneIndex(string name) { return scenes.IndexOf(name); }
-
         internal static bool CanLoad(string name)
         {
             if (name != null && (scenes.Contains(name) || placers.ContainsKey(name))) return true;
@@ -313,8 +307,6 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (!go.m_Destroyed && !go.isAsset && go.transform.m_Parent == null && !go.m_KeepOnLoad) DestroyNow(go);
             loadedLevelName = name;
-            loadedLevel = SceneIndex(name);
-            Time.LevelLoaded();
             Action placer;
             if (placers.TryGetValue(name, out placer) && placer != null) Deferred(placer);
         }
@@ -346,9 +338,7 @@ namespace UnityEngine
             placers.Clear();
             pendingLoads.Clear();
             loadedLevelName = "";
-            loadedLevel = -1;
             quitRequested = false;
-            Application.lastOpenedURL = null;
             s_FixedAccumulator = 0f;
             s_InFrame = false;
             Resources.Reset();

@@ -24,34 +24,12 @@ namespace UnityEngine
             if (routine == null) throw new ArgumentNullException("routine");
             return Scheduler.Start(this, routine, null);
         }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Messages.Find(GetType(), methodName, value != null ? 1 : 0) ?? Messages.Find(GetType(), methodName, -1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-            IEnumerator routine = (IEnumerator)Messages.Invoke(m, this, args);
-            return Scheduler.Start(this, routine, methodName);
-        }
         // As Unity: only coroutines started by name are stopped by name.
         public void StopCoroutine(string methodName) { Scheduler.StopCoroutines(this, co => co.m_MethodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Scheduler.StopCoroutines(this, co => ReferenceEquals(co.m_Routine, routine)); }
-        public void StopCoroutine(Coroutine routine) { Scheduler.StopCoroutines(this, co => ReferenceEquals(co, routine)); }
-        public void StopAllCoroutines() { Scheduler.StopCoroutines(this, null); }
 
         // ---- Invoke (scaled time; keeps running while the object is inactive, stops when it is destroyed) ----
         public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Scheduler.CancelInvokes(this, null); }
-        public void CancelInvoke(string methodName) { Scheduler.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     // Finds and calls script methods by name; exceptions thrown by them propagate unchanged.

@@ -22,8 +22,6 @@ namespace UnityEngine
             set { Component c = this as Component; if (c != null && c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_InstanceId; }
-
         // Destroyed at the end of the current frame (Host.Step), or t seconds later.
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t)
@@ -31,8 +29,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         // The root of the target's hierarchy is kept when a level loads.
         public static void DontDestroyOnLoad(Object target)
@@ -48,7 +44,6 @@ namespace UnityEngine
         // Objects on active live GameObjects (components) or live non-component objects.
         public static Object FindObjectOfType(Type type) { Object[] all = FindObjectsOfType(type); return all.Length > 0 ? all[0] : null; }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> list = new List<Object>();
@@ -85,7 +80,6 @@ namespace UnityEngine
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
-        public static implicit operator bool(Object exists) { return !IsNull(exists); }
 
         public override bool Equals(object other)
         {
@@ -93,7 +87,6 @@ namespace UnityEngine
             return this == (Object)other;
         }
         public override int GetHashCode() { return m_InstanceId; }
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         // A copy of a non-GameObject object (Material, Mesh, ...); types with collections override it.
         internal virtual Object CloneObject()

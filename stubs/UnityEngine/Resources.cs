@@ -19,7 +19,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance ?? typeof(Object);
@@ -56,17 +55,6 @@ namespace UnityEngine
             if (loaded != null) s_Loaded[cacheKey] = loaded;
             return loaded;
         }
-
-        public static Object[] LoadAll(string path)
-        {
-            string prefix = Normalize(path) + "/";
-            List<Object> list = new List<Object>();
-            foreach (KeyValuePair<string, Object> kv in s_Put) if (kv.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && kv.Value != null) list.Add(kv.Value);
-            return list.ToArray();
-        }
-
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true, m_Progress = 1f }; }
-        public static void UnloadAsset(Object assetToUnload) { }
 
         static Object Placeholder(string key, Type type)
         {

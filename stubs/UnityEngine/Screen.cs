@@ -1,4 +1,4 @@
-// Stand-in for Unity 4's Screen: the size and dpi the host set (Host.SetScreen; 480x800 at 160 dpi by default).
+// Stand-in for Unity 4's Screen: 480x800 at 160 dpi.
 namespace UnityEngine
 {
     public sealed class Screen
@@ -9,7 +9,6 @@ namespace UnityEngine
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
         public static float dpi { get { return s_Dpi; } }
-        public static int sleepTimeout { get; set; }
 
         internal static void Set(int width, int height, float dpi) { s_Width = width; s_Height = height; s_Dpi = dpi; }
     }

@@ -3,29 +3,24 @@ namespace UnityEngine
 {
     public sealed class Time
     {
-        static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_LevelLoadTime, s_FixedTime;
-        static float s_FixedDeltaTime = 0.02f, s_TimeScale = 1f, s_MaximumDeltaTime = 1f / 3f;
+        static float s_Time, s_DeltaTime, s_UnscaledTime, s_UnscaledDeltaTime, s_FixedTime;
+        static float s_FixedDeltaTime = 0.02f, s_TimeScale = 1f;
         static int s_FrameCount;
         internal static bool inFixedStep;
 
         // Inside FixedUpdate, time and deltaTime are those of the physics step, as in Unity.
         public static float time { get { return inFixedStep ? s_FixedTime : s_Time; } }
         public static float deltaTime { get { return inFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
-        public static float maximumDeltaTime { get { return s_MaximumDeltaTime; } set { s_MaximumDeltaTime = value; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
         public static float timeScale
         {
             get { return s_TimeScale; }
             set { if (value < 0f) throw new System.ArgumentException("Time.timeScale can't be negative"); s_TimeScale = value; }
         }
         public static int frameCount { get { return s_FrameCount; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         // The host's clock: unscaled time since the last Host.Reset (deterministic).
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 
         internal static void BeginFrame(float unscaledDelta)
         {
@@ -37,14 +32,12 @@ namespace UnityEngine
         }
 
         internal static void FixedStep() { s_FixedTime += s_FixedDeltaTime; }
-        internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
 
         internal static void Reset()
         {
-            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_LevelLoadTime = s_FixedTime = 0f;
+            s_Time = s_DeltaTime = s_UnscaledTime = s_UnscaledDeltaTime = s_FixedTime = 0f;
             s_FixedDeltaTime = 0.02f;
             s_TimeScale = 1f;
-            s_MaximumDeltaTime = 1f / 3f;
             s_FrameCount = 0;
             inFixedStep = false;
         }
