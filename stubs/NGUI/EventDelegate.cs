@@ -13,7 +13,6 @@ public class EventDelegate
     public bool oneShot;
     Callback mCallback;
 
-    public EventDelegate() { }
     public EventDelegate(Callback call) { mCallback = call; }
     public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
@@ -84,20 +83,5 @@ public class EventDelegate
         EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
         list.Add(del);
         return del;
-    }
-
-    public static void Add(List<EventDelegate> list, EventDelegate ev)
-    {
-        foreach (EventDelegate ed in list) if (ed != null && ed.Equals(ev)) return;
-        list.Add(ev);
-    }
-
-    public static void Set(List<EventDelegate> list, Callback callback) { list.Clear(); list.Add(new EventDelegate(callback)); }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        for (int i = 0; i < list.Count; ++i)
-            if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-        return false;
     }
 }
