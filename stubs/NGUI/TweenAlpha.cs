@@ -1,5 +1,4 @@
 // Stand-in for NGUI 3's TweenAlpha: fades the alpha of the object's widget or panel from -> to.
-using UnityEngine;
 
 public class TweenAlpha : UITweener
 {

@@ -61,8 +61,6 @@ namespace UnityEngine
     }
 
     // ---------------- animation ----------------
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
     public sealed class AnimationEvent
     {
         public float time;
@@ -144,15 +142,13 @@ namespace UnityEngine
         public bool IsPlaying(string name) { AnimationState s = State(name, false); return s != null && s.m_Enabled; }
 
         // The default clip.
-        public bool Play() { return Play(PlayMode.StopSameLayer); }
-        public bool Play(PlayMode mode) { return m_Clip != null && Play(m_Clip.name, mode); }
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+        public bool Play() { return m_Clip != null && Play(m_Clip.name); }
         // Starts the clip from its current time; a clip already playing goes on.
-        public bool Play(string animation, PlayMode mode)
+        public bool Play(string animation)
         {
             AnimationState state = State(animation, true);
             foreach (AnimationState s in m_States)
-                if (!ReferenceEquals(s, state) && s.m_Enabled && (mode == PlayMode.StopAll || s.layer == state.layer)) { s.m_Enabled = false; s.m_Time = 0f; }
+                if (!ReferenceEquals(s, state) && s.m_Enabled && s.layer == state.layer) { s.m_Enabled = false; s.m_Time = 0f; }
             state.m_Enabled = true;
             state.weight = 1f;
             return true;
@@ -336,8 +332,6 @@ namespace UnityEngine
     }
 
     // ---------------- physics body ----------------
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
     // Moves its transform in the physics steps when not kinematic: gravity, forces, drag. No collisions.
     public sealed class Rigidbody : Component
     {
@@ -353,17 +347,7 @@ namespace UnityEngine
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: m_Acceleration += force / m_Mass; break;
-                case ForceMode.Acceleration: m_Acceleration += force; break;
-                case ForceMode.Impulse: m_Velocity += force / m_Mass; break;
-                case ForceMode.VelocityChange: m_Velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force) { m_Acceleration += force / m_Mass; }
 
         internal override void EngineFixedUpdate()
         {
@@ -481,7 +465,6 @@ namespace UnityEngine
         Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
         int m_RenderQueue = -1;
 
-        internal Material() : this(Shader.Find("Diffuse")) { }
         public Material(Shader shader) { m_Shader = shader; m_Name = ""; }
         public Material(Material source)
         {
@@ -516,8 +499,6 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { ARGB32 = 5 }
-
     public class Texture : Object
     {
         internal int m_Width, m_Height;
@@ -530,9 +511,7 @@ namespace UnityEngine
         Color[] m_Pixels;
         internal int m_ApplyCount;
 
-        internal Texture2D() : this(1, 1) { }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        public Texture2D(int width, int height)
         {
             m_Width = Math.Max(0, width);
             m_Height = Math.Max(0, height);
@@ -556,7 +535,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text { get { return m_Text; } }
     }

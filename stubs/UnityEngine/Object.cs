@@ -22,12 +22,11 @@ namespace UnityEngine
             set { Component c = this as Component; if (c != null && c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
 
-        // Destroyed at the end of the current frame (Host.Step), or t seconds later.
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t)
+        // Destroyed at the end of the current frame (Host.Step).
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            Engine.QueueDestroy(obj, t);
+            Engine.QueueDestroy(obj, 0f);
         }
 
         // The root of the target's hierarchy is kept when a level loads.

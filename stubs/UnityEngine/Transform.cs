@@ -67,12 +67,10 @@ namespace UnityEngine
         }
 
         // ---- moving ----
-        public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-        public void Rotate(Vector3 eulerAngles, Space relativeTo)
+        public void Rotate(Vector3 eulerAngles)
         {
             Quaternion q = Quaternion.Euler(eulerAngles.x, eulerAngles.y, eulerAngles.z);
-            if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
+            m_LocalRotation = m_LocalRotation * q;
         }
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
