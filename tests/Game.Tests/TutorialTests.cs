@@ -117,7 +117,7 @@ public class TutorialTests : GameTest
     // The cut point of the one organ the game picked as diseased (the others' are hidden).
     static Transform PickedCutPoint(string organ)
     {
-        BadOrgan bad = Assert.Single(Object.FindObjectsOfType<BadOrgan>(), b => b.enabled);
+        BadOrgan bad = (BadOrgan)Assert.Single(Object.FindObjectsOfType(typeof(BadOrgan)), b => ((BadOrgan)b).enabled);
         Assert.Equal(organ, bad.name);
         Assert.False(SelectTool.Instance.liver.transform.Find("CutPoint").gameObject.activeSelf);
         return bad.transform.Find("CutPoint");
