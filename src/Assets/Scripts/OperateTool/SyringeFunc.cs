@@ -1,12 +1,10 @@
 using UnityEngine;
 
-//麻醉针 (Tools/Syrine): held still on the skin, it narcotizes the place for KnifeFunc
+//麻醉针
 public class SyringeFunc : ToolInterface
 {
-    //the needle point
     public GameObject operatePos;
 
-    //seconds the needle stays on the skin for one injection
     const float InjectTime = 1f;
 
     private Ray ray;
@@ -65,7 +63,6 @@ public class SyringeFunc : ToolInterface
         }
         else
         {
-            //slid away or off the skin: the injection starts again
             injectCeof = 0;
         }
     }
