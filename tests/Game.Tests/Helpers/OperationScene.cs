@@ -172,8 +172,9 @@ public static class OperationScene
         {
             List<string> words = new List<string>(line.Split(' '));
             GameObject organ = Part(st.comPatientBody, words[0], 21, new Vector3(3.7f, 38f, 0.4f), Vector3.one);
-            if (typeof(SelectTool).GetField(words[0]) != null)
-                typeof(SelectTool).GetField(words[0]).SetValue(st, organ);
+            System.Reflection.FieldInfo field = typeof(SelectTool).GetField(words[0]);
+            if (field != null)
+                field.SetValue(st, organ);
             if (!words[0].StartsWith("shen"))
                 Part(organ, "CutPoint", 22, new Vector3(0f, 0.6f, 0f), new Vector3(0.4f, 0.2f, 0.4f));
             organ.AddComponent<BadOrgan>().diseases = words.GetRange(1, words.Count - 1)
