@@ -75,6 +75,25 @@ public class SurgicalToolTests : GameTest
     }
 
     [Fact]
+    public void ToolBox_EachGridRepositionKeepsOneButtonATool()
+    {
+        UIPlaying p = Start();
+        p.toolGrid.Reposition();   // as PrepareDisease does after adding the new organ
+        p.toolGrid.Reposition();
+        Assert.Equal(SelectTool.Instance.toolList.Count, p.btnSpriteList.Count);
+        Assert.Equal(p.btnLabelList.Count, p.btnSpriteList.Count);
+    }
+
+    [Fact]
+    public void TargetArea_OnAStripNarrowerThanTheArea_IsAnEmptyMesh()
+    {
+        OperationScene.Part(null, "Strip", 12, Vector3.zero, new Vector3(0.02f, 1f, 2f));
+        MeshFilter area = new GameObject("Area").AddComponent<MeshFilter>();
+        Mesh mesh = UIPlaying.DrawMesh(area, new Vector3(0f, 0.5f, -0.8f), new Vector3(0f, 0.5f, 0.8f), 0.2f, false);
+        Assert.Empty(mesh.vertices);
+    }
+
+    [Fact]
     public void J42_Scalpel_CutBecomesAWoundThatCostsHealthAndBleeds()
     {
         UIPlaying p = Start();

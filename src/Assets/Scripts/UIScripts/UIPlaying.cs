@@ -189,6 +189,8 @@ public class UIPlaying : UIPanelFunc
             toolNameLabelList = new List<UILabel>();
         else
             toolNameLabelList.Clear();
+        btnSpriteList.Clear();
+        btnFuncList.Clear();
         UILabel firstChildLabel;
         firstChildLabel = toolGrid.transform.GetChild(0).GetChild(0).GetComponent<UILabel>();
         firstChildLabel.gameObject.active = false;
@@ -2030,6 +2032,10 @@ public class UIPlaying : UIPanelFunc
             }
         }
         int realVertexCount = Mathf.Min(leftArea.Count, rightArea.Count);
+        if (realVertexCount < 2) // too few rows hit on both sides: nothing to draw
+        {
+            return mesh;
+        }
         Vector3[] vertices = new Vector3[realVertexCount * 3];
         Vector3[] normals = new Vector3[realVertexCount * 3];
         Vector2[] uvs = new Vector2[realVertexCount * 3];
