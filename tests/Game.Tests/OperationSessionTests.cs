@@ -102,7 +102,13 @@ public class OperationSessionTests : GameTest
     {
         UIPlaying p = Enter("CTRoom", 5);
         Assert.False(p.profile.activeSelf);
-        Tap(p.caseBtn);
+        Tap(p.caseBtn);   // before the scan: no CT picture, no diagnosis, and closing stays in the CT room
+        Assert.Equal("null", p.ctBlack.spriteName);
+        Assert.StartsWith("Lack of CT", p.profile.GetComponent<SetPatientInfo>().operationLabel.text);
+        Tap(p.profileCrossBtn);
+        Host.Run(0.5f);
+        Assert.Equal("CTRoom", Application.loadedLevelName);
+        CTRoomTests.PushBed(d => 1.5f);
         Tap(p.profileCrossBtn);
         Assert.True(Host.RunUntil(() => Application.loadedLevelName == "OperationScence" && UIPlaying.Instance != null, 3f));
     }

@@ -1398,8 +1398,11 @@ public class UIPlaying : UIPanelFunc
         
         profile.SetActiveRecursively(true);
 
-        if (!DataManager.Instance.finishCTGame) DataManager.Instance.winCTGame = true;
-        DataManager.Instance.finishCTGame = true;
+        if (OperationCamMov.Instance.curScence != OperationCamMov.ScenceName.CTRoom) // in the CT room only the bed game gives a result
+        {
+            if (!DataManager.Instance.finishCTGame) DataManager.Instance.winCTGame = true;
+            DataManager.Instance.finishCTGame = true;
+        }
 
         if (!DataManager.Instance.finishCTGame && (DataManager.Instance.curLevelIndex > 20 || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.CTRoom || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.Normal))
         {
