@@ -1173,11 +1173,11 @@ public class UIPlaying : UIPanelFunc
         {
             UIManager.Instance.OnGeneratePanel -= PauseTimer;
             UIManager.Instance.OnDisablePanel -= StartTimer;
-            DataManager.Instance.OnCashChange -= OnCashChange;
-            DataManager.Instance.OnEnergyChange -= OnEnergyChange;
-            UIManager.Instance.OnGeneratePanel -= OnGeneratePanel;
-            UIManager.Instance.OnDisablePanel -= OnDisablePanel;
         }
+        DataManager.Instance.OnCashChange -= OnCashChange;
+        DataManager.Instance.OnEnergyChange -= OnEnergyChange;
+        UIManager.Instance.OnGeneratePanel -= OnGeneratePanel;
+        UIManager.Instance.OnDisablePanel -= OnDisablePanel;
         Instance = null;
     }
 
@@ -1724,7 +1724,7 @@ public class UIPlaying : UIPanelFunc
         int minutes = (int)(milliSecFromStart / (1000 * 60));
         int seconds = (int)(milliSecFromStart % (1000 * 60) / 1000);
         int milliSec = (int)(milliSecFromStart % 1000);
-        if (minutes > 99 && seconds > 59 && milliSec > 999)
+        if (minutes > 99)
         {
             minutes = 99;
             seconds = 59;
@@ -1760,7 +1760,7 @@ public class UIPlaying : UIPanelFunc
         if (giveEnergyNum > 0)
         {
             DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + giveEnergyNum, MaxEnergy);
-            DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
+            DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - subSec % EnergyTime;
             energyNumLabel.text = DataManager.Instance.EnergyNum.ToString() + "/" + MaxEnergy.ToString();
         }
         int minute = remainSec / 60;
