@@ -152,8 +152,8 @@ public class UIFinish : UIPanelFunc
             }
             else
             {
-                winTimes = PlayerPrefs.GetInt("WinTime");
-                PlayerPrefs.SetInt("WinTime", winTimes + 1);
+                winTimes = PlayerPrefs.GetInt("WinTime") + 1;
+                PlayerPrefs.SetInt("WinTime", winTimes);
             }
 
             if (winTimes % 5 == 0)
@@ -217,7 +217,7 @@ public class UIFinish : UIPanelFunc
 		int currentReward = (int)Mathf.Lerp(0,rewardNum,ceof);
 		
 		lifeRemainLabel.text = ( currentLifeRemain * 1.0f / 4000.0f * 100.0f).ToString("0.0") + "%";
-		errorLabel.text = errorVal.ToString();
+		errorLabel.text = currentErrorVal.ToString();
 		timeCostLabel.text = (currentTimeCostVal / 60).ToString("00") + ":" + (currentTimeCostVal % 60).ToString("00");
 		rewardValLabel.text = "+" + currentReward.ToString();
 	}
@@ -550,7 +550,7 @@ public class UIFinish : UIPanelFunc
 
     private DiseaseMgr.DiseaseType SelectAmputationType()
     {
-        switch (Random.Range(0, 5))
+        switch (Random.Range(0, 4))
         {
             case 0:
                 return DiseaseMgr.DiseaseType.ArmLeft_Amputation;
