@@ -171,6 +171,6 @@ public class CTResult : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
         InitState();
-        SetDisease();
+        Start(); // the disease shows only as Start allows it
     }
 }
