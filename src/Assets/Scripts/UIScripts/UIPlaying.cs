@@ -189,6 +189,8 @@ public class UIPlaying : UIPanelFunc
             toolNameLabelList = new List<UILabel>();
         else
             toolNameLabelList.Clear();
+        btnSpriteList.Clear();
+        btnFuncList.Clear();
         UILabel firstChildLabel;
         firstChildLabel = toolGrid.transform.GetChild(0).GetChild(0).GetComponent<UILabel>();
         firstChildLabel.gameObject.active = false;
@@ -1171,11 +1173,11 @@ public class UIPlaying : UIPanelFunc
         {
             UIManager.Instance.OnGeneratePanel -= PauseTimer;
             UIManager.Instance.OnDisablePanel -= StartTimer;
-            DataManager.Instance.OnCashChange -= OnCashChange;
-            DataManager.Instance.OnEnergyChange -= OnEnergyChange;
-            UIManager.Instance.OnGeneratePanel -= OnGeneratePanel;
-            UIManager.Instance.OnDisablePanel -= OnDisablePanel;
         }
+        DataManager.Instance.OnCashChange -= OnCashChange;
+        DataManager.Instance.OnEnergyChange -= OnEnergyChange;
+        UIManager.Instance.OnGeneratePanel -= OnGeneratePanel;
+        UIManager.Instance.OnDisablePanel -= OnDisablePanel;
         Instance = null;
     }
 
@@ -1396,8 +1398,11 @@ public class UIPlaying : UIPanelFunc
         
         profile.SetActiveRecursively(true);
 
-        if (!DataManager.Instance.finishCTGame) DataManager.Instance.winCTGame = true;
-        DataManager.Instance.finishCTGame = true;
+        if (OperationCamMov.Instance.curScence != OperationCamMov.ScenceName.CTRoom) // in the CT room only the bed game gives a result
+        {
+            if (!DataManager.Instance.finishCTGame) DataManager.Instance.winCTGame = true;
+            DataManager.Instance.finishCTGame = true;
+        }
 
         if (!DataManager.Instance.finishCTGame && (DataManager.Instance.curLevelIndex > 20 || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.CTRoom || OperationCamMov.Instance.curScence == OperationCamMov.ScenceName.Normal))
         {
@@ -1719,7 +1724,7 @@ public class UIPlaying : UIPanelFunc
         int minutes = (int)(milliSecFromStart / (1000 * 60));
         int seconds = (int)(milliSecFromStart % (1000 * 60) / 1000);
         int milliSec = (int)(milliSecFromStart % 1000);
-        if (minutes > 99 && seconds > 59 && milliSec > 999)
+        if (minutes > 99)
         {
             minutes = 99;
             seconds = 59;
@@ -1755,7 +1760,7 @@ public class UIPlaying : UIPanelFunc
         if (giveEnergyNum > 0)
         {
             DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + giveEnergyNum, MaxEnergy);
-            DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
+            DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - subSec % EnergyTime;
             energyNumLabel.text = DataManager.Instance.EnergyNum.ToString() + "/" + MaxEnergy.ToString();
         }
         int minute = remainSec / 60;
@@ -2030,6 +2035,10 @@ public class UIPlaying : UIPanelFunc
             }
         }
         int realVertexCount = Mathf.Min(leftArea.Count, rightArea.Count);
+        if (realVertexCount < 2) // too few rows hit on both sides: nothing to draw
+        {
+            return mesh;
+        }
         Vector3[] vertices = new Vector3[realVertexCount * 3];
         Vector3[] normals = new Vector3[realVertexCount * 3];
         Vector2[] uvs = new Vector2[realVertexCount * 3];
