@@ -128,14 +128,10 @@ public class SurgicalToolTests : GameTest
         Assert.InRange(p.CurHalth, 3590f, 3600f);   // 500 less a fifth
     }
 
-    [Fact]
-    public void J45_Retractor_SpreadsTheWoundAndOpensTheWayIn()
+    // The retractor picked and set in the wound by a finger on its centre.
+    static void SetRetractor(GameObject wound)
     {
-        UIPlaying p = Start();
-        GameObject wound = Cut(ToolPrefabs.Skin(), 1f);
-        float health = p.CurHalth;
         ToolPrefabs.Pick("Retractor");
-
         Vector3[] v = wound.GetComponent<MeshFilter>().mesh.vertices;
         Vector2 centre = ToolPrefabs.Screen(v[v.Length / 6 * 3] + wound.transform.position);
         Host.SetTouches(new Touch(centre, TouchPhase.Began));
@@ -145,6 +141,15 @@ public class SurgicalToolTests : GameTest
             Host.SetTouches(new Touch(centre, TouchPhase.Stationary));
         }
         Host.Step();
+    }
+
+    [Fact]
+    public void J45_Retractor_SpreadsTheWoundAndOpensTheWayIn()
+    {
+        UIPlaying p = Start();
+        GameObject wound = Cut(ToolPrefabs.Skin(), 1f);
+        float health = p.CurHalth;
+        SetRetractor(wound);
         Assert.InRange(health - p.CurHalth, 10f, 15f);   // 10, and the wound bleeding meanwhile
         Assert.Equal(21, p.LoseHealthVal);
         Assert.False(p.camMovBtn.GetComponent<ButtonBase>().isActive);
@@ -164,6 +169,19 @@ public class SurgicalToolTests : GameTest
         NGUIHost.Tap(p.camMovBtn);
         Host.Step();
         Assert.True(OperationCamMov.Instance.isMoving);   // on the way in
+    }
+
+    [Fact]
+    public void Retractor_TwoFingersHeldOneAboveTheOther_SpreadNothing()
+    {
+        Start();
+        GameObject wound = Cut(ToolPrefabs.Skin(), 1f);
+        SetRetractor(wound);
+        Host.SetTouches(new Touch(new Vector2(240, 200), TouchPhase.Began), new Touch(new Vector2(240, 400), TouchPhase.Began));
+        Host.Step();
+        Host.SetTouches(new Touch(new Vector2(240, 200), TouchPhase.Moved), new Touch(new Vector2(240, 400), TouchPhase.Moved));
+        Host.Run(0.1f);
+        Assert.Equal(0.15f, wound.GetComponent<MeshFilter>().mesh.uv[1].x, 3);
     }
 
     [Fact]

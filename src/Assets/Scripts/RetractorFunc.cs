@@ -99,12 +99,15 @@ public class RetractorFunc : ToolInterface
             OperationCamMov.Instance.OnMovInFinishListener -= OnMoveInFinish;
         }
 
-        if (!OperationCamMov.Instance.isIn && UIPlaying.Instance != null)
+        if (OperationCamMov.Instance != null && !OperationCamMov.Instance.isIn && UIPlaying.Instance != null)
         {
             UIPlaying.Instance.DisableCamMovBtn();
         }
 
-        OperationCamMov.Instance.UnlockTwoFinger();
+        if (OperationCamMov.Instance != null)
+        {
+            OperationCamMov.Instance.UnlockTwoFinger();
+        }
         if (woundMesh != null)
         {
             Vector2[] uvs = woundMesh.mesh.uv;
@@ -349,7 +352,10 @@ public class RetractorFunc : ToolInterface
                     TutorialOnDragFinish();
                 }
 
-                UIPlaying.Instance.SetCompletePercentLabel(t);
+                if (UIPlaying.Instance != null)
+                {
+                    UIPlaying.Instance.SetCompletePercentLabel(t);
+                }
                 RetractWound(t);
             }
 
@@ -441,7 +447,7 @@ public class RetractorFunc : ToolInterface
             {
                 if (Input.touches[0].phase == TouchPhase.Began || Input.touches[1].phase == TouchPhase.Began)
                 {
-                    startDis = Mathf.Abs(Input.touches[0].position.x - Input.touches[1].position.x);
+                    startDis = Vector3.Distance(Input.touches[0].position, Input.touches[1].position);
                 }
 
                 if (Input.touches[0].phase == TouchPhase.Moved || Input.touches[1].phase == TouchPhase.Moved)
