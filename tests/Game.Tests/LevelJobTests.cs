@@ -111,6 +111,16 @@ public class LevelJobTests : GameTest
     }
 
     [Fact]
+    public void Patient_WithNoHead_IsStillLaidOnTheTable()
+    {
+        OperationScene.Register();
+        OperationScene.Managers();
+        ((GameObject)Resources.Load("PatientPrefab/patient1")).transform.Find("Head").name = "Face";
+        OperationScene.Enter("OperationScence", 5);
+        Assert.Equal(OperationScene.PatientPos, SelectTool.Instance.patientBody.transform.position);
+    }
+
+    [Fact]
     public void J08_Stars_UnlockLevelsAndRaiseTheMedal()
     {
         PlayerPrefs.SetInt("Unlock0", 0);

@@ -39,7 +39,8 @@ public class SetPatientPos : MonoBehaviour
         sickBody = null;
         sickBodyPart = null;
 
-        GameObject headGo = transform.Find("Head").gameObject;
+        Transform headTrans = transform.Find("Head");
+        GameObject headGo = headTrans != null ? headTrans.gameObject : null;
         if (headGo != null)
         {
             winkMeshRenderer = headGo.GetComponent<MeshRenderer>();
