@@ -59,7 +59,7 @@ public class XRayCamMov : MonoBehaviour
         camMoveClass.TwoFingerMove();
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         camMoveClass = null;
     }

@@ -76,6 +76,26 @@ public class OperationSessionTests : GameTest
     }
 
     [Fact]
+    public void XRayCamera_SwitchedOffAndOn_StillShowsTheXRay()
+    {
+        XRayCamMov xRay = null;
+        Host.Deferred(() =>
+        {
+            xRay = Child(null, "XRayCamera").AddComponent<XRayCamMov>();
+            xRay.camPosLimit = new float[6];
+            xRay.scenceMask = Child(xRay.gameObject, "ScenceMask");
+            xRay.xRayMask = Child(xRay.gameObject, "XRayMask");
+        });
+        Host.Step();
+        xRay.gameObject.SetActive(false);
+        xRay.gameObject.SetActive(true);
+        Host.Step();
+        xRay.OnShowXRayFinish();
+        Assert.Equal(new Vector3(-11, 26, 3.5f), xRay.transform.position);
+        Assert.True(xRay.xRayMask.activeSelf);
+    }
+
+    [Fact]
     public void J29_Case_ShowsThePatientAndTheSickOrgan()
     {
         UIPlaying p = Enter("OperationScence", 5, DiseaseMgr.DiseaseType.Appendix_Excise);
