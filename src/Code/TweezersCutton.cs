@@ -140,7 +140,7 @@ public class TweezersCutton : ToolInterface
                     if (IsMedcineInTarArea(hit.point))
                     {
                         hasStartCor = true;
-                        StartCoroutine(StartShowRightOptTimer());
+                        StartCoroutine("StartShowRightOptTimer");
                     }
                     oldPos = hit.point;
                     tmpGameObject.transform.GetChild(0).parent = medicineContainer.transform;

@@ -132,6 +132,7 @@ public class Saw : ToolInterface
 			startTime = -1;
 			
 			sawAni.animation.Stop ();
+			AudioManager.Instance.StopSound (AudioManager.AudioType.S_Saw);
 		}
 
 		oldHitGo = curHitGo;

@@ -121,6 +121,7 @@ public class LazerFunc : ToolInterface
                         if (Time.time - curCutTime > cutTimeInterval)
                         {
                             hit.transform.gameObject.active = false;
+                            findTarget = false;
                             if (DataManager.Instance.curLevelIndex < 0 && UITutorial.Instance.curTutorialStep == UITutorial.TutorialStep.SelectLazer)
                             {
                                 UITutorial.Instance.ShowNurseLabel(UITutorial.LabelTextType.StopBleeding);
@@ -128,6 +129,10 @@ public class LazerFunc : ToolInterface
                             }
                         }
                     }
+                }
+                else
+                {
+                    findTarget = false;
                 }
 
                 if (Time.time - curTime > effectTimeInterval)
@@ -293,6 +298,14 @@ public class LazerFunc : ToolInterface
         }
 
         lazerBlack = null;
+    }
+
+    void OnDestroy()
+    {
+        if (lowEffectLineRenderer != null)
+        {
+            Destroy(lowEffectLineRenderer.gameObject);
+        }
     }
 
 

@@ -131,6 +131,7 @@ public class Drill : ToolInterface {
 						curHitGo.AddComponent<Rigidbody>();
 						curHitGo.AddComponent<DestroyIfFar>();
 						curHitGo.AddComponent<DestroyIfInvisible>();
+					findNewGo=false;
 					}
 					
 				}
