@@ -354,14 +354,14 @@ public class CameraMoveInterface  {
 		//record cam forward direction.
 		if (lockDownMov)//向下锁定
 		{
-			if (finalForward.y < 0)
+			if (finalForward.z < 0)
 			{
 				finalForward.z = 0;
 			}
 		}
 		if (lockUpMov)//向上锁定
 		{
-			if (finalForward.y > 0)
+			if (finalForward.z > 0)
 			{
 				finalForward.z = 0;
 			}

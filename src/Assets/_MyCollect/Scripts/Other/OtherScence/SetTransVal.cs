@@ -13,6 +13,7 @@ public class SetTransVal : MonoBehaviour
 		if(meshFilter == null)
 		{
 			Destroy(this);
+			enabled = false;
 		}
 
         ceof = 0;

@@ -91,7 +91,7 @@ public class ThingAniCtl : MonoBehaviour
         PlayTurnAni();
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         if (CamAniCtl.Instance == null)
         {

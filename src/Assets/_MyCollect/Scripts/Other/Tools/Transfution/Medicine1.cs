@@ -27,7 +27,7 @@ public class Adrenaline : ToolInterface
 
             if (value > 1)
             {
-                medicineCeof = 1;
+                value = 1;
                 injectFinish = true;
                 UIPlaying.Instance.CurHalth += 3000f;
                 DataManager.Instance.HasUsedAdrenaline = true;
