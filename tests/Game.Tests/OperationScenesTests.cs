@@ -17,6 +17,23 @@ public class OperationScenesTests : GameTest
     }
 
     [Fact]
+    public void OperationRoom_ReadsTheWoundPlacesAlikeOnACommaDecimalDevice()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Enter("OperationScence", 0);
+            Transform patient = SelectTool.Instance.patientBody.transform;   // the first place of the data: 4,76.5,1.5
+            Assert.Equal(patient.TransformPoint(new Vector3(4f, 76.5f, 1.5f)), SelectTool.Instance.operatePosList[0]);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void J38_Elevator_WallsStopTheCameraAndTheCaseGivesTheAdvice()
     {
         UIPlaying p = Enter("ElevatorScence", 8);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 public class WriteData : MonoBehaviour {
@@ -29,7 +30,7 @@ public class WriteData : MonoBehaviour {
         {
             var pos = list[i].transform.position;
             pos = patient.transform.InverseTransformPoint(pos);
-            str += pos.x.ToString() + "," + pos.y.ToString() + "," + pos.z.ToString();
+            str += pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture) + "," + pos.z.ToString(CultureInfo.InvariantCulture);
             if (i < list.Count - 1)
             {
                 str += " ";

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class SelectTool : MonoBehaviour {
     public static SelectTool Instance;
@@ -690,7 +691,7 @@ public class SelectTool : MonoBehaviour {
         for (int i = 0; i < patientPosText.Length; ++i)
         {
             string[] posText = patientPosText[i].Split(',');
-            Vector3 pos = new Vector3(float.Parse(posText[0]), float.Parse(posText[1]), float.Parse(posText[2]));
+            Vector3 pos = new Vector3(float.Parse(posText[0], CultureInfo.InvariantCulture), float.Parse(posText[1], CultureInfo.InvariantCulture), float.Parse(posText[2], CultureInfo.InvariantCulture));
             if (i < patientPosText.Length - 8)
             {
                 comPatientPosList.Add(comPatientBody.transform.TransformPoint(pos));
@@ -706,7 +707,7 @@ public class SelectTool : MonoBehaviour {
         for (int i = 0; i < patientPosText.Length; ++i)
         {
             string[] posText = patientPosText[i].Split(',');
-            Vector3 pos = new Vector3(float.Parse(posText[0]), float.Parse(posText[1]), float.Parse(posText[2]));
+            Vector3 pos = new Vector3(float.Parse(posText[0], CultureInfo.InvariantCulture), float.Parse(posText[1], CultureInfo.InvariantCulture), float.Parse(posText[2], CultureInfo.InvariantCulture));
             if (i < patientPosText.Length - 8)
             {
                 operatePosList.Add(patientBody.transform.TransformPoint(pos));
