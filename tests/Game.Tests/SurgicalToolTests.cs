@@ -109,6 +109,26 @@ public class SurgicalToolTests : GameTest
     }
 
     [Fact]
+    public void Scalpel_AFingerDownWithoutABeganCutsNothing()
+    {
+        Start();
+        Vector3 c = ToolPrefabs.Skin();
+        ToolPrefabs.Pick("Knife");
+        MeshFilter prefab = ((GameObject)Resources.Load("Assistant/Wound")).GetComponent<MeshFilter>();
+        Mesh prefabMesh = prefab.sharedMesh;
+        Host.SetTouches(new Touch(ToolPrefabs.Screen(c), TouchPhase.Stationary));   // the finger that picked the tool
+        Host.Step();
+        Assert.True(prefab.sharedMesh == prefabMesh);
+
+        GameObject wound = Cut(c, 1f);
+        Vector3[] cut = wound.GetComponent<MeshFilter>().mesh.vertices;
+        Host.SetTouches(new Touch(ToolPrefabs.Screen(c + Along), TouchPhase.Moved));   // one of two fingers lifted
+        Host.Step();
+        Assert.Equal(cut, wound.GetComponent<MeshFilter>().mesh.vertices);
+        Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
+    }
+
+    [Fact]
     public void J43_Swab_MarksTheSkinAndSoftensTheCutThere()
     {
         UIPlaying p = Start();

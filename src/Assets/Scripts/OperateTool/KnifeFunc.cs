@@ -183,7 +183,7 @@ public class KnifeFunc : ToolInterface
                             DataManager.Instance.knifeTimesValid = false;
                             Platform.Flurry_SpecialKnife(DataManager.Instance.curLevelIndex);
                         }
-                        else if (DataManager.Instance.knifeTimes > 1)
+                        else if (DataManager.Instance.curLevelIndex != 1 && DataManager.Instance.knifeTimes > 1)
                         {
                             DataManager.Instance.knifeTimesValid = false;
                             Platform.Flurry_SpecialKnife(DataManager.Instance.curLevelIndex);
@@ -250,7 +250,7 @@ public class KnifeFunc : ToolInterface
 
 
 
-        if (!isTouching)
+        if (!isTouching || woundMgrScript == null)
         {
             AudioManager.Instance.StopSound(AudioManager.AudioType.S_Open);
             return;
