@@ -74,6 +74,7 @@ public class CombineMesh : MonoBehaviour
             GameObject stampGo = stamps[i].gameObject;
             stampGo.SetActive(false);
             stampGo.transform.parent = null;
+            Destroy(stamps[i].mesh);
             Destroy(stampGo);
         }
 
@@ -89,6 +90,7 @@ public class CombineMesh : MonoBehaviour
         }
         mesh.triangles = triangles.ToArray();
         strokeFilter.mesh = mesh;
+        Destroy(oldMesh);
     }
 
     static void AddMesh(Mesh src, Transform from, Transform to, List<Vector3> vertices, List<Vector3> normals,

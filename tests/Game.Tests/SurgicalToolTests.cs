@@ -128,6 +128,31 @@ public class SurgicalToolTests : GameTest
         Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
     }
 
+    // The scalpel's wound and the swab's mark are drawn anew each frame of a stroke; the meshes they replace are freed.
+    [Fact]
+    public void Strokes_FreeTheMeshesTheyReplace()
+    {
+        Start();
+        Vector3 c = ToolPrefabs.Skin();
+        foreach (string tool in new[] { "Knife", "TweezersCutton" })
+        {
+            ToolPrefabs.Pick(tool);
+            Transform drawn = tool == "Knife" ? SelectTool.Instance.knifeWoundContainer.transform : null;
+            Mesh[] meshes = new Mesh[4];
+            for (int i = 0; i < meshes.Length; i++)
+            {
+                Host.SetTouches(new Touch(ToolPrefabs.Screen(c + Along * (0.3f * i - 0.5f)), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+                Host.Step();
+                drawn = drawn ?? GameObject.Find("MedcineContainer").transform;
+                meshes[i] = drawn.GetChild(0).GetComponent<MeshFilter>().sharedMesh;
+            }
+            Assert.True(meshes[1] == null && meshes[2] == null, tool);
+            Assert.True(meshes[3].vertices.Length > 12);
+            Host.SetTouches(new Touch(ToolPrefabs.Screen(c + Along), TouchPhase.Ended));
+            Host.Step();
+        }
+    }
+
     [Fact]
     public void J43_Swab_MarksTheSkinAndSoftensTheCutThere()
     {

@@ -257,7 +257,12 @@ public class KnifeFunc : ToolInterface
         }
 
         //生成伤口
+        Mesh oldMesh = woundMeshFilter.mesh;
         woundMeshFilter.mesh = DrawWoundMesh(woundScreenStartPos, woundScreenEndPos);
+        if (woundMeshFilter.mesh != oldMesh)
+        {
+            Destroy(oldMesh);
+        }
     }
 
 
@@ -593,6 +598,7 @@ public class KnifeFunc : ToolInterface
 
         if (woundMeshFilter.mesh != null && mesh.vertices.Length < (int)(woundMeshFilter.mesh.vertices.Length * 0.8f))
         {
+            Destroy(mesh);
             mesh = null;
             return woundMeshFilter.mesh;
         }
