@@ -109,7 +109,7 @@ public class SurgicalToolTests : GameTest
     }
 
     [Fact]
-    public void Scalpel_AFingerDownWithoutABeganCutsNothing()
+    public void ScalpelAndGauze_AFingerDownWithoutABeganDrawsNothing()
     {
         Start();
         Vector3 c = ToolPrefabs.Skin();
@@ -126,6 +126,16 @@ public class SurgicalToolTests : GameTest
         Host.Step();
         Assert.Equal(cut, wound.GetComponent<MeshFilter>().mesh.vertices);
         Assert.Equal(1, SelectTool.Instance.knifeWoundContainer.transform.childCount);
+
+        ToolPrefabs.Pick("Bandage");   // the gauze alike, before its first strip and after one
+        Host.SetTouches(new Touch(ToolPrefabs.Screen(c), TouchPhase.Moved));
+        Host.Step();
+        ToolPrefabs.Swipe(c + Along * 2.4f, c + Along * 1.6f);
+        MeshFilter strip = SelectTool.Instance.bandageContainer.transform.GetChild(0).GetComponent<MeshFilter>();
+        Vector3[] laid = strip.mesh.vertices;
+        Host.SetTouches(new Touch(ToolPrefabs.Screen(c + Along * 3f), TouchPhase.Moved));
+        Host.Step();
+        Assert.Equal(laid, strip.mesh.vertices);
     }
 
     // The scalpel's wound and the swab's mark are drawn anew each frame of a stroke; the meshes they replace are freed.
@@ -247,6 +257,27 @@ public class SurgicalToolTests : GameTest
         Assert.Equal(0, SelectTool.Instance.cureWoundContainer.transform.childCount);
         Assert.Equal(0, SelectTool.Instance.bandageContainer.transform.childCount);
         Assert.Equal(40, p.LoseHealthVal);   // the plain gauze takes a fifth of the wound's 20
+    }
+
+    [Fact]
+    public void Gauze_EachRowOfTheStripLiesAcrossItsOwnPoint()
+    {
+        Start();
+        Vector3 c = ToolPrefabs.Skin() + Vector3.right * 1.95f;   // along the skin's side edge
+        Host.Deferred(() =>
+        {
+            for (int i = -1; i <= 1; i += 2)   // skin beside the edge, with a gap where the strip's right side finds none
+                OperationScene.Part(SelectTool.Instance.patientBody, "Side", 12, Vector3.zero, new Vector3(0.5f, 0.02f, 0.5f))
+                    .transform.position = c + new Vector3(0.3f, -0.01f, 0.35f * i);
+        });
+        Host.Step();
+        ToolPrefabs.Pick("Bandage");
+        ToolPrefabs.Swipe(c - Along * 0.55f, c + Along * 0.55f);
+
+        Vector3[] v = SelectTool.Instance.bandageContainer.transform.GetChild(0).GetComponent<MeshFilter>().mesh.vertices;
+        Assert.True(v.Length >= 9);
+        for (int i = 0; i < v.Length; i += 3)   // centre, right, left
+            Assert.True(Mathf.Abs(Vector3.Dot(v[i + 1] - v[i], Along)) < 0.02f && Mathf.Abs(Vector3.Dot(v[i + 2] - v[i], Along)) < 0.02f, "row " + i / 3);
     }
 
     [Fact]

@@ -121,6 +121,7 @@ public class BandageFunc : ToolInterface {
 				CheckBandageMeshAvailable();
 				//检测伤口
 				CheckCureWound();
+				woundMeshFilter=null;
 				return;
 			}
 			
@@ -134,6 +135,8 @@ public class BandageFunc : ToolInterface {
 			transform.rotation=startRotation*skyRotation;
 		
 			//绘制纸带样式
+			if(woundMeshFilter==null){return;}
+			Destroy(woundMeshFilter.mesh);
 			woundMeshFilter.mesh=DrawWoundMesh(touchStartPos,touchEndPos);
 			
 		}
@@ -386,6 +389,7 @@ public class BandageFunc : ToolInterface {
 			//左侧端点不符合要求 退出射线之旅
 			if(!leftMove){break;}
 			//右侧端点一样移动射线
+			leftMove=false;
 			ray.origin=Camera.mainCamera.transform.position;
 			for(int j=0;j<8;j++){
 				panelVex_Right=woundPos[i]+(1-.1f*j)*woundFromNormal*woundWidth;
