@@ -141,6 +141,8 @@ public class KnifeWoundMgr : MonoBehaviour
         int pointNum = (int)(lineDistance / linePointDistance);
         if (pointNum < 3)
         {
+            surtureLineList.Remove(goItem);
+            Destroy(goItem);
             return;
         }
         Vector3 checkDir = (endPos-startPos).normalized;
@@ -176,6 +178,10 @@ public class KnifeWoundMgr : MonoBehaviour
             {
                 leftVerts.Add(hit.point);
             }
+            else
+            {
+                break;
+            }
         }
         for (int i = 0; i < verteices.Count; i++)
         {
@@ -184,10 +190,18 @@ public class KnifeWoundMgr : MonoBehaviour
             {
                 rightVerts.Add(hit.point);
             }
+            else
+            {
+                break;
+            }
         }
         pointNum = Mathf.Min(Mathf.Min(leftVerts.Count, rightVerts.Count), verteices.Count);
         if (pointNum < 3)
+        {
+            surtureLineList.Remove(goItem);
+            Destroy(goItem);
             return;
+        }
 
         Vector3 normal = Vector3.zero;
 
