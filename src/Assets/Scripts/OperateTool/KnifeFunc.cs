@@ -183,7 +183,7 @@ public class KnifeFunc : ToolInterface
                             DataManager.Instance.knifeTimesValid = false;
                             Platform.Flurry_SpecialKnife(DataManager.Instance.curLevelIndex);
                         }
-                        else if (DataManager.Instance.knifeTimes > 1)
+                        else if (DataManager.Instance.curLevelIndex != 1 && DataManager.Instance.knifeTimes > 1)
                         {
                             DataManager.Instance.knifeTimesValid = false;
                             Platform.Flurry_SpecialKnife(DataManager.Instance.curLevelIndex);
@@ -250,14 +250,19 @@ public class KnifeFunc : ToolInterface
 
 
 
-        if (!isTouching)
+        if (!isTouching || woundMgrScript == null)
         {
             AudioManager.Instance.StopSound(AudioManager.AudioType.S_Open);
             return;
         }
 
         //生成伤口
+        Mesh oldMesh = woundMeshFilter.mesh;
         woundMeshFilter.mesh = DrawWoundMesh(woundScreenStartPos, woundScreenEndPos);
+        if (woundMeshFilter.mesh != oldMesh)
+        {
+            Destroy(oldMesh);
+        }
     }
 
 
@@ -593,6 +598,7 @@ public class KnifeFunc : ToolInterface
 
         if (woundMeshFilter.mesh != null && mesh.vertices.Length < (int)(woundMeshFilter.mesh.vertices.Length * 0.8f))
         {
+            Destroy(mesh);
             mesh = null;
             return woundMeshFilter.mesh;
         }
