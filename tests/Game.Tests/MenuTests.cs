@@ -66,6 +66,10 @@ public class MenuTests : GameTest
         Assert.Equal("Equipped", BuyLabel(cells[0]));
         Assert.Equal("Equip", BuyLabel(cells[1]));
         Assert.Equal(1 << 1, PlayerPrefs.GetInt("EquippedTool") & (1 << 1 | 1 << 6));
+        DataManager.Instance.isShopToolNumDirty = true;   // the counts change (a purchase) while the bag shows
+        Frames();
+        Assert.Equal("Equipped", BuyLabel(cells[0]));
+        Assert.Equal("Equip", BuyLabel(cells[1]));
 
         NGUIHost.Tap(shop.crossBtn);
         Frames();

@@ -19,6 +19,7 @@ public class ShopLabelManager : MonoBehaviour {
 	private List<string> toolNameList;
 	private List<string> toolDescriptionList;
 	private List<int> toolPriceList;
+	private LabelType curLabelType;
 	
 	// Use this for initialization
 	void Start () {		
@@ -72,6 +73,7 @@ public class ShopLabelManager : MonoBehaviour {
 	
 	public void OnLabelChange(LabelType type)
 	{
+		curLabelType = type;
 		if(type == LabelType.Bag)
 		{
 			SetBagState();
@@ -137,7 +139,7 @@ public class ShopLabelManager : MonoBehaviour {
 	{
 		for(int i=0;i < shopCellList.Length;i++)
 		{
-			shopCellList[i].UpdateRemainNum();
+			shopCellList[i].UpdateRemainNum(curLabelType == LabelType.Bag);
 		}
 	}
 	
