@@ -551,6 +551,7 @@ public class TutorialTests : GameTest
         Assert.Equal(Step.CameraMov, Tut.curTutorialStep);
         Assert.False(Highlighted(p.healthSlider.gameObject));
         Assert.True(Highlighted(p.toolUsedBtn));
+        Assert.Equal(new Vector3(0f, -100f, 0f), Tut.rightAndLeftGesture.from);   // the hint swings from where it is put
         NGUIHost.Drag(p.toolUsedBtn, new Vector2(20f, 0f));   // the view is dragged
         Host.Run(1f);
         Assert.Equal(Step.OpenBoxTweezers, Tut.curTutorialStep);

@@ -1046,8 +1046,8 @@ public class UITutorial : UIPanelFunc
 		rightAndLeftGesture.transform.right=dir;
 		
 		rightAndLeftGesture.style=UITweener.Style.PingPong;
-		rightAndLeftGesture.from=rightDragGesture.transform.localPosition;
-		rightAndLeftGesture.to=rightDragGesture.transform.localPosition+dis*dir.normalized;
+		rightAndLeftGesture.from=rightAndLeftGesture.transform.localPosition;
+		rightAndLeftGesture.to=rightAndLeftGesture.transform.localPosition+dis*dir.normalized;
 		rightAndLeftGesture.duration=1.0f;
 		rightAndLeftGesture.ResetToBeginning();
 		rightAndLeftGesture.PlayForward();
