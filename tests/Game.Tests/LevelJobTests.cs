@@ -233,6 +233,28 @@ public class LevelJobTests : GameTest
         Assert.True(PlayerPrefs.HasKey("FirstPlay0"));
     }
 
+    // The CT tutorial's cell (its index set in the inspector) and the nurse's restart there load the CT room, free.
+    [Fact]
+    public void StartLevel_TheCTTutorialStartsAndRestartsInTheCTRoomWithoutEnergy()
+    {
+        OperationScene.Register();
+        PlayerPrefs.SetInt("Unlock-2", 0);
+        MainMenu.OpenLevelSelect(MainMenu.Open());
+        SingleLevel ct = LevelSelectPanel.Shown(-4);
+        ct.Index = -2;
+        Tap(ct);
+        UIPlaying p = OperationScene.Up();
+        Assert.Equal("CTRoom", Application.loadedLevelName);
+
+        UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.SBAdvice);   // as the nurse button does
+        Frames();
+        NGUIHost.Tap(MainUIScene.OpenPanel("SBAdvice").transform.GetChild(0).Find("YesBtn").gameObject);
+        Assert.True(Host.RunUntil(() => UIPlaying.Instance != null && UIPlaying.Instance != p, 5f));
+        Assert.Equal("CTRoom", Application.loadedLevelName);
+        Assert.Equal(DataManager.MaxEnergyNum, DataManager.Instance.EnergyNum);
+        Assert.Equal(0, DataManager.Instance.TotalOperationNum);
+    }
+
     [Fact]
     public void StartLevel_WithoutEnergy_OpensTheEnergyPanelAndStays()
     {

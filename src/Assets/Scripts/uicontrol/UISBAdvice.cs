@@ -24,7 +24,7 @@ public class UISBAdvice : UIPanelFunc
 		private void OnYesBtnClick ( ButtonBase btnBase )
 		{
 				DataManager.Instance.milliSecPast = 0;
-				if ( DataManager.Instance.curLevelIndex < -2 ) {
+				if ( DataManager.Instance.curLevelIndex <= -2 ) {
 						if ( DataManager.Instance.curLevelIndex < -2 ) {
 								UIManager.Instance.LoadScence ( "OperationScence" );
 						}

@@ -319,7 +319,7 @@ public class SingleLevel : MonoBehaviour
 
         SelectDiseaseAndPatient();
 
-        if (index < -2)
+        if (index <= -2)
         {
             GeneratePatientInfo();
             switch (index)
