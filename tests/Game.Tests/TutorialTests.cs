@@ -187,6 +187,7 @@ public class TutorialTests : GameTest
         Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
         Host.Run(0.5f);
         Assert.StartsWith("Good, you can see the problematic heart now. Pick up a hammar", SBText);
+        Assert.False(SelectTool.Instance.generateList[SelectTool.Instance.toolList.FindIndex(t => t.name == "jiguang")].IsEnabled);   // the hammer's step
         Transform cut = PickedCutPoint("heart");
 
         OpenBoxAndPick("Hammer");   // picking it up is the step (Hammer.ToolBegin)

@@ -440,7 +440,7 @@ public class UISBTutorial : UIPanelFunc
 				backBtn.active = false;
 				SetToolHighLight(curIndex-5);
 			}
-			else if(curIndex > 10 && curIndex <12)
+			else if(curIndex > 9 && curIndex <12)
 			{
 				backBtn.active = false;
 				SetToolHighLight(curIndex-6);
