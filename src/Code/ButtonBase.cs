@@ -27,6 +27,7 @@ public class ButtonBase : MonoBehaviour
     public Color m_TweenToColor;
     public float m_TweenDuration;
     bool m_TweenPlayForward;
+    bool m_ColorPlayForward;
     bool m_CanTweenScale;
 
     public bool m_ButtonIsPressed;
@@ -58,6 +59,7 @@ public class ButtonBase : MonoBehaviour
         m_TweenToColor = Color.white * 0.7f;
 
         m_TweenPlayForward = false;
+        m_ColorPlayForward = false;
 
         m_TweenDuration = 0.15f;
 
@@ -165,13 +167,13 @@ public class ButtonBase : MonoBehaviour
 
         if (m_CanTweenColor)
         {
-            if (m_TweenPlayForward)
+            if (m_ColorPlayForward)
             {
                 tweenColor.from = m_TweenToColor;
                 tweenColor.to = m_TweenFromColor;
                 tweenColor.duration = m_TweenDuration;
                 tweenColor.PlayForward();
-                m_TweenPlayForward = false;
+                m_ColorPlayForward = false;
             }
         }
         if (OnLeave != null)
@@ -250,13 +252,13 @@ public class ButtonBase : MonoBehaviour
             }
             if (m_CanTweenColor)
             {
-                if (!m_TweenPlayForward)
+                if (!m_ColorPlayForward)
                 {
                     tweenColor.from = m_TweenFromColor;
                     tweenColor.to = m_TweenToColor;
                     tweenColor.duration = m_TweenDuration;
                     tweenColor.PlayForward();
-                    m_TweenPlayForward = true;
+                    m_ColorPlayForward = true;
                 }
             }
         }
