@@ -208,7 +208,7 @@ public class SoundPlay : MonoBehaviour
     {
         for (int i = 0; i < loopSoundSource.Count; i++)
         {
-            loopSoundSource[i].volume = AudioManager.Instance.SoundVolum;
+            loopSoundSource[i].volume = AudioManager.Instance.SoundVolum * (loopSoundSource[i] == S_Car ? 0.2f : 1f);
         }
     }
 }
