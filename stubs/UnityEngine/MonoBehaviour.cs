@@ -24,6 +24,10 @@ namespace UnityEngine
             if (routine == null) throw new ArgumentNullException("routine");
             return Scheduler.Start(this, routine, null);
         }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return Scheduler.Start(this, (IEnumerator)Messages.Invoke(Messages.Find(GetType(), methodName, 0), this, null), methodName);
+        }
         // As Unity: only coroutines started by name are stopped by name.
         public void StopCoroutine(string methodName) { Scheduler.StopCoroutines(this, co => co.m_MethodName == methodName); }
 

@@ -463,7 +463,7 @@ public class UITutorial : UIPanelFunc
 			nurseTweenPos.duration=ShowNurseDuration;
 			nurseTweenPos.ResetToBeginning();
 			nurseTweenPos.PlayForward();
-			StartCoroutine(ShowTextLabel());
+			StartCoroutine("ShowTextLabel");
 		}
 	}
 	
@@ -525,7 +525,7 @@ public class UITutorial : UIPanelFunc
 		if(changeLabel)
 		{
 			SetTutorialLabel(curLabelType);
-			StartCoroutine(ShowTextLabel());
+			StartCoroutine("ShowTextLabel");
 		}
 		yield return new WaitForSeconds(0.4f);
 		backBtnResponse=true;
