@@ -14,6 +14,7 @@ public static class Program
 
         UIMainTable table = UnityEngine.Object.FindObjectOfType(typeof(UIMainTable)) as UIMainTable;
         Console.WriteLine("Scene: " + Application.loadedLevelName);
+        if (table == null) return 1;
         Console.Write("Open panels:");
         foreach (Transform child in UIRoot.list[0].transform)
         {
