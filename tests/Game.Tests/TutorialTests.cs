@@ -187,6 +187,7 @@ public class TutorialTests : GameTest
         Assert.True(Host.RunUntil(() => OperationCamMov.Instance.isIn, 6f));
         Host.Run(0.5f);
         Assert.StartsWith("Good, you can see the problematic heart now. Pick up a hammar", SBText);
+        Assert.False(SelectTool.Instance.generateList[SelectTool.Instance.toolList.FindIndex(t => t.name == "jiguang")].IsEnabled);   // the hammer's step
         Transform cut = PickedCutPoint("heart");
 
         OpenBoxAndPick("Hammer");   // picking it up is the step (Hammer.ToolBegin)
@@ -551,6 +552,7 @@ public class TutorialTests : GameTest
         Assert.Equal(Step.CameraMov, Tut.curTutorialStep);
         Assert.False(Highlighted(p.healthSlider.gameObject));
         Assert.True(Highlighted(p.toolUsedBtn));
+        Assert.Equal(new Vector3(0f, -100f, 0f), Tut.rightAndLeftGesture.from);   // the hint swings from where it is put
         NGUIHost.Drag(p.toolUsedBtn, new Vector2(20f, 0f));   // the view is dragged
         Host.Run(1f);
         Assert.Equal(Step.OpenBoxTweezers, Tut.curTutorialStep);

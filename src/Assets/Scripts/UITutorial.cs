@@ -463,7 +463,7 @@ public class UITutorial : UIPanelFunc
 			nurseTweenPos.duration=ShowNurseDuration;
 			nurseTweenPos.ResetToBeginning();
 			nurseTweenPos.PlayForward();
-			StartCoroutine(ShowTextLabel());
+			StartCoroutine("ShowTextLabel");
 		}
 	}
 	
@@ -525,7 +525,7 @@ public class UITutorial : UIPanelFunc
 		if(changeLabel)
 		{
 			SetTutorialLabel(curLabelType);
-			StartCoroutine(ShowTextLabel());
+			StartCoroutine("ShowTextLabel");
 		}
 		yield return new WaitForSeconds(0.4f);
 		backBtnResponse=true;
@@ -1046,8 +1046,8 @@ public class UITutorial : UIPanelFunc
 		rightAndLeftGesture.transform.right=dir;
 		
 		rightAndLeftGesture.style=UITweener.Style.PingPong;
-		rightAndLeftGesture.from=rightDragGesture.transform.localPosition;
-		rightAndLeftGesture.to=rightDragGesture.transform.localPosition+dis*dir.normalized;
+		rightAndLeftGesture.from=rightAndLeftGesture.transform.localPosition;
+		rightAndLeftGesture.to=rightAndLeftGesture.transform.localPosition+dis*dir.normalized;
 		rightAndLeftGesture.duration=1.0f;
 		rightAndLeftGesture.ResetToBeginning();
 		rightAndLeftGesture.PlayForward();
