@@ -263,6 +263,14 @@ public class LevelJobTests : GameTest
         Assert.Equal("CTRoom", Application.loadedLevelName);
         Assert.Equal(DataManager.MaxEnergyNum, DataManager.Instance.EnergyNum);
         Assert.Equal(0, DataManager.Instance.TotalOperationNum);
+
+        p = UIPlaying.Instance;   // and "Try again" on its finish panel
+        UIManager.Instance.EnableUIPanel(UIManager.UIPanelType.GameFail);
+        Frames();
+        NGUIHost.Tap(MainUIScene.OpenPanel("GameFail").GetComponent<UIFinish>().tryAgainBtn);
+        Assert.True(Host.RunUntil(() => UIPlaying.Instance != null && UIPlaying.Instance != p, 5f));
+        Assert.Equal("CTRoom", Application.loadedLevelName);
+        Assert.Equal(DataManager.MaxEnergyNum, DataManager.Instance.EnergyNum);
     }
 
     [Fact]

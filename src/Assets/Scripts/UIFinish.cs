@@ -704,9 +704,9 @@ public class UIFinish : UIPanelFunc
 	void OnTryAgainBtnClick(ButtonBase btnBase)
 	{
         DataManager.Instance.milliSecPast = 0;
-        if(DataManager.Instance.curLevelIndex < -2)
+        if(DataManager.Instance.curLevelIndex <= -2)
         {
-            UIManager.Instance.LoadScence("OperationScence");
+            UIManager.Instance.LoadScence(DataManager.Instance.curLevelIndex == -2 ? "CTRoom" : "OperationScence");
 
             Platform.Flurry_LevelStart(DataManager.Instance.curLevelIndex);
             return;

@@ -256,7 +256,7 @@ public class SingleLevel : MonoBehaviour
 
     DiseaseMgr.DiseaseType SelectAmputationType()
     {
-        int rannum = UnityEngine.Random.Range(0, 5);
+        int rannum = UnityEngine.Random.Range(0, 4);
         switch (rannum)
         {
             case 0:
