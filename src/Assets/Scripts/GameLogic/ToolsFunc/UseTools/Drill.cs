@@ -131,7 +131,7 @@ public class Drill : ToolInterface {
 						curHitGo.AddComponent<Rigidbody>();
 						curHitGo.AddComponent<DestroyIfFar>();
 						curHitGo.AddComponent<DestroyIfInvisible>();
-					findNewGo=false;
+						findNewGo=false;
 					}
 					
 				}
