@@ -13,7 +13,7 @@ public class DataManager : MonoBehaviour {
 		
 		public static long LocalTime
 		{
-			get{ return (System.DateTime.Now.Ticks / 10000000); }
+			get{ return (System.DateTime.Now.Ticks / System.TimeSpan.TicksPerSecond); }
 		}
 		
 		public static long ServerTimeSpan
@@ -483,7 +483,7 @@ public class DataManager : MonoBehaviour {
 	public void SetToolEquipped(ShopToolType type)
 	{
 		int typeInt = (int) type;
-		if (typeInt > 5 && typeInt <= 8)
+		if (typeInt > (int) ShopToolType.Bandage && typeInt <= (int) ShopToolType.Drill)
 		{
 			return;
 		}

@@ -32,11 +32,11 @@ public class NeedleFunc : ToolInterface
 
         if (DataManager.Instance.curLevelIndex < 0)
         {
-            Vector3 firstWoundPos = SelectTool.Instance.knifeWoundContainer.transform.GetChild(0).transform.position;
+            Vector3 firstWoundPos = SelectTool.Instance.knifeWoundContainer.transform.GetChild(0).position;
             firstWoundPos += Vector3.right * 0.5f;
             Vector3 startPos = Camera.mainCamera.WorldToScreenPoint(firstWoundPos);
             startPos.z = 0;
-            UITutorial.Instance.SetMovStraightGesture(startPos, startPos + Vector3.right * (float)Screen.width / 7, UITweener.Style.Loop);
+            UITutorial.Instance.SetMovStraightGesture(startPos, startPos + Vector3.right * Screen.width / 7, UITweener.Style.Loop);
         }
     }
 

@@ -13,7 +13,7 @@ public class ProfileCell : MonoBehaviour {
 	public AchievementMgr.AchievementType AchievementType
 	{
 		get{ return achievementType;}
-		set{ achievementType = value; achievementLogo.height = (int)70; achievementLogo.width = (int)70;	
+		set{ achievementType = value; achievementLogo.height = 70; achievementLogo.width = 70;	
 				achievementLogo.spriteName = "Achieve" + (int)achievementType;
 		}
 	}

@@ -49,8 +49,6 @@ public class ProfileHornorManager : MonoBehaviour {
 	
 	private static int Compare(int a, int b)
 	{
-		int val = 0;
-		
 		AchievementMgr.AchievementInfo aInfo = AchievementMgr.Instance.infoList[a - 1];
 		AchievementMgr.AchievementInfo bInfo = AchievementMgr.Instance.infoList[b - 1];
 		
@@ -59,7 +57,7 @@ public class ProfileHornorManager : MonoBehaviour {
 		
 		//both received
 		if(aReceived && bReceived)
-			return val;
+			return 0;
 		
 		if(aReceived && !bReceived)	
 			return 1;
@@ -75,6 +73,6 @@ public class ProfileHornorManager : MonoBehaviour {
 		if(aProgress < bProgress)
 			return 1;
 		
-		return val;
+		return 0;
 	}
 }

@@ -210,7 +210,7 @@ public class KnifeFunc : ToolInterface
 
 
             //判断手指下是否有物体
-            if (Physics.Raycast(ray, out hit, 100, 539103232))
+            if (Physics.Raycast(ray, out hit, 100, (1 << 12) | (1 << 17) | (1 << 21) | (1 << 29)))
             {
                 //位置移动
                 if (!lockWoundDir)
@@ -317,7 +317,7 @@ public class KnifeFunc : ToolInterface
 
         float height = 0.025f;
 
-        Vector3 prioritize = (woundMesh.mesh.vertices[woundMesh.mesh.vertices.Length - 3] - woundMesh.mesh.vertices[0]).normalized;
+        Vector3 cutDir = (woundMesh.mesh.vertices[woundMesh.mesh.vertices.Length - 3] - woundMesh.mesh.vertices[0]).normalized;
         int curPrcessing = len / 4;
         for (int j = 0; j < curPrcessing; j++)
         {
@@ -327,8 +327,8 @@ public class KnifeFunc : ToolInterface
             pos[posOffset] = woundMesh.mesh.vertices[curIndex + 1] + tempWidth;
             pos[posOffset + 1] = woundMesh.mesh.vertices[curIndex + 2] - tempWidth;
 
-            pos[posOffset + 2] = pos[posOffset] + prioritize * height;
-            pos[posOffset + 3] = pos[posOffset + 1] + prioritize * height;
+            pos[posOffset + 2] = pos[posOffset] + cutDir * height;
+            pos[posOffset + 3] = pos[posOffset + 1] + cutDir * height;
 
             nor[posOffset] = woundMesh.mesh.normals[curIndex + 1];
             nor[posOffset + 1] = woundMesh.mesh.normals[curIndex + 2];
@@ -395,8 +395,7 @@ public class KnifeFunc : ToolInterface
         float threshold = 0.2f;
 
         //初始表面伤口的长度
-        Vector3 startPos, endPos, dir;
-        dir = Vector3.zero;
+        Vector3 dir;
         if (!lockWoundDir)
         {
             dir = (screenEnd - screenStart).normalized;
@@ -448,7 +447,7 @@ public class KnifeFunc : ToolInterface
             return mesh;
         }
 
-        Vector3 prioritize = (woundPos[woundPos.Count - 1] - woundPos[0]).normalized;
+        Vector3 cutDir = (woundPos[woundPos.Count - 1] - woundPos[0]).normalized;
         woundLen = Vector3.Distance(woundPos[0], woundPos[woundPos.Count - 1]);
 
 
@@ -472,7 +471,7 @@ public class KnifeFunc : ToolInterface
         for (int i = 0; i < rayCount; i++)
         {
             ray.origin = Camera.mainCamera.transform.position;
-            ray.direction = endWoundPos + prioritize * rayPerThreshold * i - ray.origin;
+            ray.direction = endWoundPos + cutDir * rayPerThreshold * i - ray.origin;
             if(Physics.Raycast(ray, out hit, 100, mask))
             {
                 if (hit.transform.gameObject.layer == 12
@@ -493,7 +492,7 @@ public class KnifeFunc : ToolInterface
             normal /= (i + 1);//取平均，防止大幅度抖动
             woundNor[i] = normal;
 
-            Vector3 widthHalf = Vector3.Cross(normal, prioritize);
+            Vector3 widthHalf = Vector3.Cross(normal, cutDir);
             Vector3 tempStartPos = woundPos[i] - widthHalf * threshold;
             Vector3 tempEndPos = woundPos[i] + widthHalf * threshold;
 
@@ -533,7 +532,7 @@ public class KnifeFunc : ToolInterface
         int usingLen = Mathf.Min(rightWoundPos.Count, leftWoundPos.Count);
         if (usingLen < 3)
         {
-            this.woundMeshFilter.transform.position = Vector3.zero; ;
+            this.woundMeshFilter.transform.position = Vector3.zero;
             return mesh;
         }
 
@@ -560,7 +559,7 @@ public class KnifeFunc : ToolInterface
             nor[i + 1] = nor[i];
             nor[i + 2] = nor[i];
 
-            float curprogress = 1 - (float)(i / 3) / (float)(usingLen - 1);
+            float curprogress = 1 - (float)(i / 3) / (usingLen - 1);
             uvs[i] = new Vector2(0.5f, curprogress);
             uvs[i + 1] = new Vector2(-0.8f, curprogress);
             uvs[i + 2] = new Vector2(1.8f, curprogress);
@@ -593,7 +592,7 @@ public class KnifeFunc : ToolInterface
         if (lockWoundDir)
         {
             transform.position = pos[pos.Length - 6] + curWound.transform.position;
-            transform.right = -prioritize;
+            transform.right = -cutDir;
         }
 
         if (woundMeshFilter.mesh != null && mesh.vertices.Length < (int)(woundMeshFilter.mesh.vertices.Length * 0.8f))

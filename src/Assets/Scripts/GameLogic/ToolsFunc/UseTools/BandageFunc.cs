@@ -91,7 +91,7 @@ public class BandageFunc : ToolInterface {
 		}
 	}
 		
-	//生成绘制busgo 纸带
+	//生成绘制bandageGo 纸带
 	void GenerateBandageMeshGo(){
 		var bandageGo=Instantiate(bandageMesh)as GameObject;
 		bandageGo.transform.parent=SelectTool.Instance.bandageContainer.transform;
@@ -128,11 +128,11 @@ public class BandageFunc : ToolInterface {
 			//绘制过程中不断获得结束位置
 			touchEndPos=Input.touches[0].position;
 
-			//计算生成绘制sky 工具g 旋转
-			Quaternion skyRotation=Quaternion.FromToRotation(Vector3.up,touchEndPos-touchStartPos);
-			skyRotation.y=-skyRotation.z;
-			skyRotation.z=0;
-			transform.rotation=startRotation*skyRotation;
+			//计算生成绘制纸带 工具旋转
+			Quaternion bandageRotation=Quaternion.FromToRotation(Vector3.up,touchEndPos-touchStartPos);
+			bandageRotation.y=-bandageRotation.z;
+			bandageRotation.z=0;
+			transform.rotation=startRotation*bandageRotation;
 		
 			//绘制纸带样式
 			if(woundMeshFilter==null){return;}
@@ -165,25 +165,25 @@ public class BandageFunc : ToolInterface {
 			if(cutMesh==null){continue;}
 			
 			//找出cutMesh四个顶点
-			int cutTriNum=cutMesh.mesh.vertices.Length;
-			int skyTriNum=woundMeshFilter.mesh.vertices.Length;
+			int cutVertNum=cutMesh.mesh.vertices.Length;
+			int bandageVertNum=woundMeshFilter.mesh.vertices.Length;
 			Vector3[] cutMeshVer=cutMesh.mesh.vertices;//cutwoundmesh顶点列表
-			Vector3[] skyMeshVer=woundMeshFilter.mesh.vertices;//skymesh顶点列表
+			Vector3[] bandageMeshVer=woundMeshFilter.mesh.vertices;//bandagemesh顶点列表
 
 			//cut四角顶点
 			Vector3 vex_1=cutMeshVer[1]-cutMeshVer[0];		//左角顶点 与第二个点的向量
 			Vector3 vex_2=cutMeshVer[2]-cutMeshVer[0];		//左角顶点 与第三个点的向量
-			Vector3 vex_3=cutMeshVer[cutTriNum-2]-cutMeshVer[cutTriNum-3];	//右角顶点 与第三个(逆数)点的向量
-			Vector3 vex_4=cutMeshVer[cutTriNum-1]-cutMeshVer[cutTriNum-3];	//右角顶点 与最末尾端点的向量
+			Vector3 vex_3=cutMeshVer[cutVertNum-2]-cutMeshVer[cutVertNum-3];	//右角顶点 与第三个(逆数)点的向量
+			Vector3 vex_4=cutMeshVer[cutVertNum-1]-cutMeshVer[cutVertNum-3];	//右角顶点 与最末尾端点的向量
 			//bandage四角顶点
-			Vector3 meshVex_1=skyMeshVer[1]+woundMeshFilter.transform.position-cutMeshVer[0]-cutMesh.transform.position;		//左角顶点 与第二个点的向量
-			Vector3 meshVex_2=skyMeshVer[2]+woundMeshFilter.transform.position-cutMeshVer[0]-cutMesh.transform.position;		//左角顶点 与第三个点的向量
-			Vector3 meshVex_3=skyMeshVer[skyTriNum-2]+woundMeshFilter.transform.position-cutMeshVer[cutTriNum-3]-cutMesh.transform.position;	//右角顶点 与第三个(逆数)点的向量
-			Vector3 meshVex_4=skyMeshVer[skyTriNum-1]+woundMeshFilter.transform.position-cutMeshVer[cutTriNum-3]-cutMesh.transform.position;	//右角顶点 与最末尾端点的向量
+			Vector3 meshVex_1=bandageMeshVer[1]+woundMeshFilter.transform.position-cutMeshVer[0]-cutMesh.transform.position;		//左角顶点 与第二个点的向量
+			Vector3 meshVex_2=bandageMeshVer[2]+woundMeshFilter.transform.position-cutMeshVer[0]-cutMesh.transform.position;		//左角顶点 与第三个点的向量
+			Vector3 meshVex_3=bandageMeshVer[bandageVertNum-2]+woundMeshFilter.transform.position-cutMeshVer[cutVertNum-3]-cutMesh.transform.position;	//右角顶点 与第三个(逆数)点的向量
+			Vector3 meshVex_4=bandageMeshVer[bandageVertNum-1]+woundMeshFilter.transform.position-cutMeshVer[cutVertNum-3]-cutMesh.transform.position;	//右角顶点 与最末尾端点的向量
 			//cut长边
-			Vector3 cutVec=cutMeshVer[cutTriNum-3]-cutMeshVer[0];
+			Vector3 cutVec=cutMeshVer[cutVertNum-3]-cutMeshVer[0];
 			//bandagemesh长方向
-			Vector3 skyVecLength=skyMeshVer[skyTriNum-3]-skyMeshVer[0];
+			Vector3 bandageVec=bandageMeshVer[bandageVertNum-3]-bandageMeshVer[0];
 			cutVec.y=0;
 			
 			vex_1.y=0;
@@ -196,9 +196,9 @@ public class BandageFunc : ToolInterface {
 			meshVex_3.y=0;
 			meshVex_4.y=0;
 			
-			skyVecLength.y=0;
+			bandageVec.y=0;
 			//cutmesh方向和属性meshfilter方向
-			if(Vector3.Dot(skyVecLength,cutVec)<0){
+			if(Vector3.Dot(bandageVec,cutVec)<0){
 				//meshVex&Vex
 				//1&3吻合
 				//2&4吻合
@@ -304,8 +304,7 @@ public class BandageFunc : ToolInterface {
 		rightWoundPos.Clear();
 		
 		//计算初始化方向
-		Vector3 woundDir=Vector3.zero;
-		woundDir=(screenEnd-screenStart).normalized;
+		Vector3 woundDir=(screenEnd-screenStart).normalized;
 	
 		//计算从开始碰撞到结束点总体长度
 		maxWoundLen=Vector3.Distance(screenStart,screenEnd);
@@ -338,7 +337,7 @@ public class BandageFunc : ToolInterface {
 		}
 		
 		//获得投射到皮肤上多个线段点的次方向 用于计算伤口宽度与高度修饰
-		Vector3 skyDir=(woundPos[woundPos.Count-1]-woundPos[0]).normalized;
+		Vector3 bandageDir=(woundPos[woundPos.Count-1]-woundPos[0]).normalized;
 		
 		//根据所得的碰撞到的最远两个点 求出绘制长度
 		woundLen=Vector3.Distance(woundPos[0],woundPos[woundPos.Count-1]);
@@ -352,7 +351,7 @@ public class BandageFunc : ToolInterface {
 		rayCount=(int)(woundLen/dis);
 		for(int i=0;i<rayCount;i++){
 			ray.origin=Camera.mainCamera.transform.position;
-			ray.direction=startWoundPos+skyDir*dis*i-ray.origin;
+			ray.direction=startWoundPos+bandageDir*dis*i-ray.origin;
 			if(Physics.Raycast(ray,out hit,100,layerMask)){
 				woundPos.Add(hit.point);
 				woundNor.Add(hit.normal);
@@ -367,7 +366,7 @@ public class BandageFunc : ToolInterface {
 			woundNor[i]=storeNormal;	
 			
 			//先根据法线与纸带方向 得出方向垂直于纸带方向 在与法线相同方向的向量
-			Vector3 woundFromNormal=Vector3.Cross(storeNormal,skyDir);
+			Vector3 woundFromNormal=Vector3.Cross(storeNormal,bandageDir);
 			//绘制单元左右端点
 			Vector3 panelVex_Left=woundPos[i]-woundFromNormal*woundWidth;
 			Vector3 panelVex_Right=woundPos[i]+woundFromNormal*woundWidth;

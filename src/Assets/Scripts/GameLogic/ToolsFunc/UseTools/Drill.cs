@@ -107,7 +107,7 @@ public class Drill : ToolInterface {
 			if(OperationCamMov.Instance.isIn){
 				transform.localScale=Vector3.one*2f;
 			}
-			if(Physics.Raycast(ray,out hit,100,271585280)){
+			if(Physics.Raycast(ray,out hit,100,(1<<12)|(1<<20)|(1<<21)|(1<<28))){
 				CheckCurrentOperate();
 				AudioManager.Instance.PlaySound(AudioManager.AudioType.S_Drill);
 				//打到骨头层
