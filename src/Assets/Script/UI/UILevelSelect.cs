@@ -60,10 +60,9 @@ public class UILevelSelect : UIPanelFunc
 
     private int GetFirstPlayLevelIndex()
     {
-        string unlockAndFirstPlay = "FirstPlay";
         for (int index = 0; index < 64; index++)
         {
-            if (PlayerPrefs.HasKey("Unlock" + index) && !PlayerPrefs.HasKey(unlockAndFirstPlay + index))
+            if (PlayerPrefs.HasKey("Unlock" + index) && !PlayerPrefs.HasKey("FirstPlay" + index))
             {
                 return index;
             }

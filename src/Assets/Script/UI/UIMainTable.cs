@@ -69,7 +69,7 @@ public class UIMainTable : UIPanelFunc
 			return;
 		}
 
-		long serverDay = DataManager.TimeSec.ServerTime / 86400L;
+		long serverDay = DataManager.TimeSec.ServerTime / DataManager.SecOfOneDay;
 		int timeSpan = (int)(serverDay - DataManager.Instance.LastGetBonusDay);
 		Debug.Log("Span:" + timeSpan);
 		if (timeSpan != 0)
@@ -214,8 +214,8 @@ public class UIMainTable : UIPanelFunc
 		else
 		{
 			DataManager.Instance.leftSaleTime = (int)(DataManager.Instance.SaleTime - DataManager.TimeSec.LocalTimeSpan);
-			DataManager.Instance.curSaleIndex = DataManager.Instance.leftSaleTime / 172800;
-			int tmp = DataManager.Instance.leftSaleTime % 172800;
+			DataManager.Instance.curSaleIndex = DataManager.Instance.leftSaleTime / DataManager.SingleSaleTime;
+			int tmp = DataManager.Instance.leftSaleTime % DataManager.SingleSaleTime;
 			int hour = tmp / 3600;
 			int minute = (tmp % 3600) / 60;
 			int second = tmp % 60;
@@ -233,7 +233,7 @@ public class UIMainTable : UIPanelFunc
 		SetSaleTime();
 
 	
-		if (DataManager.Instance.EnergyNum >= 10)
+		if (DataManager.Instance.EnergyNum >= DataManager.MaxEnergyNum)
 		{
 			energyTimeLabel.text = 10.ToString("00") + ":" + 0.ToString("00");
 			DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
@@ -255,12 +255,12 @@ public class UIMainTable : UIPanelFunc
 			DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime;
 			oldTime = 0;
 		}
-		int energySpan = (int)(oldTime / 600L);
-		int leftTime = 600 - (int)(oldTime % 600L);
+		int energySpan = (int)(oldTime / DataManager.EnergyInterval);
+		int leftTime = DataManager.EnergyInterval - (int)(oldTime % DataManager.EnergyInterval);
 		if (energySpan > 0)
 		{
-			DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + energySpan, 10);
-			DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - (int)(oldTime % 600L);
+			DataManager.Instance.EnergyNum = Mathf.Min(DataManager.Instance.EnergyNum + energySpan, DataManager.MaxEnergyNum);
+			DataManager.Instance.LastGiveEnergyTime = DataManager.TimeSec.LocalTime - (int)(oldTime % DataManager.EnergyInterval);
 		}
 
 		int minu = leftTime / 60;
@@ -316,8 +316,8 @@ public class UIMainTable : UIPanelFunc
 		}
 
 		
-		cashNum.text = ((int)DataManager.Instance.CashNum).ToString();
-		energyNumLabel.text = ((int)DataManager.Instance.EnergyNum).ToString() + "/" + 10.ToString();
+		cashNum.text = DataManager.Instance.CashNum.ToString();
+		energyNumLabel.text = DataManager.Instance.EnergyNum.ToString() + "/" + DataManager.MaxEnergyNum.ToString();
 
 		DataManager.Instance.OnCashChange += this.OnCashChange;
 		DataManager.Instance.OnEnergyChange += this.OnEnergyChange;
@@ -342,7 +342,7 @@ public class UIMainTable : UIPanelFunc
         int medalLevel = Mathf.Min( DataManager.Instance.TotalStarNum / 24, 7);
         if (medalLevel == 0)
         {
-            medalSprite.gameObject.active = false; ;
+            medalSprite.gameObject.active = false;
             return;
         }
 
@@ -438,7 +438,7 @@ public class UIMainTable : UIPanelFunc
 			}
 
 			energyNumLabel.text = ((int)Mathf.Lerp(startEnergy, DataManager.Instance.EnergyNum, energyCeof)).ToString() 
-					+ "/" + 10.ToString();
+					+ "/" + DataManager.MaxEnergyNum.ToString();
 		}
 	}
 

@@ -92,7 +92,7 @@ public class Rocker : MonoBehaviour
         touchPos = new Vector3(-1f, -1f, 0f);
 
         // 摇杆背景高度的0.4倍
-        posLimit = (float)backGroundUISprite.height * 0.4f;
+        posLimit = backGroundUISprite.height * 0.4f;
         
         // 设置摇杆控件盒子碰撞器的大小
         BoxCollider boxCollider = rocker.GetComponent<BoxCollider>();

@@ -88,7 +88,7 @@ public class KnifeWoundMgr : MonoBehaviour
         //There is forign body in wound, so we can not suture it.
         if (forignBodyNum != 0)
             return;
-        int mArg1 = 0, mArg2 = 0,num=0;
+        int startAreaIndex = 0, endAreaIndex = 0,num=0;
         
         if (hitAreaList == null || hitAreaList.Count < 2)
             return;
@@ -96,20 +96,20 @@ public class KnifeWoundMgr : MonoBehaviour
         {
             if (hitAreaList[i] == sGo)
             {
-                mArg1 = i;
+                startAreaIndex = i;
                 num++;
             }
             else if (hitAreaList[i] == eGo)
             {
-                mArg2 = i;
+                endAreaIndex = i;
                 num++;
             }
             if (num == 2)
                 break;
         }
-        if ((mArg1 + mArg2) % 2 == 0)
+        if ((startAreaIndex + endAreaIndex) % 2 == 0)
             return;
-        SutureWound(((mArg1 + mArg2) >> 2) * 1f / (hitAreaList.Count >> 1) + 1f / hitAreaList.Count);
+        SutureWound(((startAreaIndex + endAreaIndex) >> 2) * 1f / (hitAreaList.Count >> 1) + 1f / hitAreaList.Count);
         DrawSurturedLine(lineS, lineE);
  
         AudioManager.Instance.PlaySound(AudioManager.AudioType.S_DropMeat);
@@ -125,12 +125,11 @@ public class KnifeWoundMgr : MonoBehaviour
         surtureLineList.Add(goItem);
         
         int lm= 1 << 12 | 1 << 17 | 1 << 29;
-        MeshFilter meshFilter = goItem.GetComponent<MeshFilter>();
+        MeshFilter lineMeshFilter = goItem.GetComponent<MeshFilter>();
 
         List<Vector3> verteices=new List<Vector3>();
         List<Vector3> leftVerts = new List<Vector3>();
         List<Vector3> rightVerts = new List<Vector3>();
-        List<Vector3> normals = new List<Vector3>();
         List<Vector3> verNormals = new List<Vector3>();
 
         float linePointDistance = 0.05f;
@@ -170,7 +169,6 @@ public class KnifeWoundMgr : MonoBehaviour
 
         float pointOffset = 0.01f;
 
-        float percent = Mathf.Min(0.8f, verteices.Count * 0.2f);
         for (int i = 0; i < verteices.Count; i++)
         {
             ray.direction = verteices[i] - perpendicular * pointOffset - ray.origin;
@@ -223,7 +221,6 @@ public class KnifeWoundMgr : MonoBehaviour
             normalArr[i + 1] = curNormal;
             normalArr[i + 2] = curNormal;
 
-            float curValue = 1f - index * 1f / (pointNum - 1);
             if (i == 0)
             {
                 uvs[i] = new Vector2(0f, 0.5f);
@@ -279,10 +276,10 @@ public class KnifeWoundMgr : MonoBehaviour
 
         }
 
-        meshFilter.mesh.vertices = verts;
-        meshFilter.mesh.normals = normalArr;
-        meshFilter.mesh.uv = uvs;
-        meshFilter.mesh.triangles = triangles;
+        lineMeshFilter.mesh.vertices = verts;
+        lineMeshFilter.mesh.normals = normalArr;
+        lineMeshFilter.mesh.uv = uvs;
+        lineMeshFilter.mesh.triangles = triangles;
 
         {
             Vector3 pos = (startPos + endPos) / 2f;
@@ -351,8 +348,6 @@ public class KnifeWoundMgr : MonoBehaviour
 
         meshFilter.mesh.uv = uv;
         
-        int curValue = hitAreaList.Count / 4;
-        curValue = (int)( num * 0.8f);
         
         surturePercent =1f- curSurtureNum * 1f / num;
 
@@ -457,7 +452,7 @@ public class KnifeWoundMgr : MonoBehaviour
 
         Vector3[] verts = (Vector3[])meshFilter.mesh.vertices.Clone();
         Vector3[] normals = (Vector3[])meshFilter.mesh.normals.Clone();
-        int[] dacos = (int[])meshFilter.mesh.triangles.Clone();
+        int[] triangles = (int[])meshFilter.mesh.triangles.Clone();
 
         Vector2[] uvs = new Vector2[meshFilter.mesh.uv.Length];
 
@@ -508,7 +503,7 @@ public class KnifeWoundMgr : MonoBehaviour
 
         curMesh.mesh.vertices = verts;
         curMesh.mesh.normals = normals;
-        curMesh.mesh.triangles = dacos;
+        curMesh.mesh.triangles = triangles;
         curMesh.mesh.uv = uvs;
 
         curMesh.renderer.material = sutureLineMat;
@@ -588,7 +583,7 @@ public class KnifeWoundMgr : MonoBehaviour
         else
         {
             int meshChildNum = meshFilter.mesh.vertices.Length / (3*chilrenNumber);
-            Vector3 aaa;
+            Vector3 dir;
             for (int i = 0; i < chilrenNumber; i++)
             {
                 GameObject go = new GameObject(i.ToString());
@@ -599,10 +594,10 @@ public class KnifeWoundMgr : MonoBehaviour
 
                 int z = i % 2 == 0 ? 1 : 2;
 
-                aaa =   (meshFilter.mesh.vertices[meshChildNum * 3*(i/2*2+1) + z] - meshFilter.mesh.vertices[
+                dir =   (meshFilter.mesh.vertices[meshChildNum * 3*(i/2*2+1) + z] - meshFilter.mesh.vertices[
                                     meshChildNum * 3 * (i / 2 * 2 + 1)]).normalized * (width / 2);
 
-                go.transform.position = transform.position + meshFilter.mesh.vertices[meshChildNum * 3 * (i / 2 * 2+1)] + aaa;
+                go.transform.position = transform.position + meshFilter.mesh.vertices[meshChildNum * 3 * (i / 2 * 2+1)] + dir;
 
                 go.transform.up = meshFilter.mesh.normals[meshChildNum * 3 * (i / 2 * 2 + 1) + z];
                 go.transform.parent = transform;
