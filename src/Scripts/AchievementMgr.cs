@@ -75,19 +75,19 @@ public class AchievementMgr : MonoBehaviour {
 
 	public bool IsReceived(AchievementType type)
 	{
-		return (RewardReceived & ((int)(1 << (int)type))) != 0;
+		return (RewardReceived & ((1 << (int)type))) != 0;
 	}
 
 	public void SetReceived(AchievementType type)
 	{
-		rewardReceived |= (int)(1 << (int)type);
+		rewardReceived |= (1 << (int)type);
 		RewardReceived = rewardReceived;
 	}
 
 	//测试用
 	public void SetUnReceived(AchievementType type)
 	{
-		rewardReceived &= ~(int)(1 << (int)type);
+		rewardReceived &= ~(1 << (int)type);
 		RewardReceived = rewardReceived;
 	}
 	#endregion
@@ -143,7 +143,7 @@ public class AchievementMgr : MonoBehaviour {
 			info.tarAchieveVal=int.Parse(SplitLines[1]);
 			info.description = description[0] + info.tarAchieveVal.ToString() + description[1];
 			info.rewardVal=int.Parse(SplitLines[3]);
-			info.isRefresh = (int.Parse(SplitLines[4]) == 1)? true: false;
+			info.isRefresh = int.Parse(SplitLines[4]) == 1;
 			info.rewardType=(AchievementRewardType)(int.Parse(SplitLines[2]));
 			
 			infoList.Add(info);
@@ -296,7 +296,7 @@ public class AchievementMgr : MonoBehaviour {
 			if(infoList[i].isRefresh)
 			{
 				infoList[i].achieveVal = 0;
-				rewardReceived &=  ~(int)(1 << (int)infoList[i].achieveType);
+				rewardReceived &=  ~(1 << (int)infoList[i].achieveType);
 			}
 		}
 		DataManager.Instance.TotalOnlineTime += (int)(OnlineTime/60);
@@ -305,7 +305,7 @@ public class AchievementMgr : MonoBehaviour {
 		RewardReceived = rewardReceived;
 		AchieveStartDay = DataManager.TimeSec.Today;
 		
-		long dayStartTime = AchieveStartDay * 86400;
+		long dayStartTime = AchieveStartDay * DataManager.SecOfOneDay;
 
 		onlineStartTime = onlineStartTime > dayStartTime? onlineStartTime: dayStartTime;
 		OnlineTime = onlineStartTime > 0? (DataManager.TimeSec.LocalTime - onlineStartTime): 0;
@@ -314,7 +314,7 @@ public class AchievementMgr : MonoBehaviour {
 
 	private bool IsAchievementGot(AchievementType type)
 	{
-		return (achievementGot & ((int)(1 << (int)type))) != 0;
+		return (achievementGot & ((1 << (int)type))) != 0;
 	}
 
 	int achievementGot;
@@ -324,7 +324,7 @@ public class AchievementMgr : MonoBehaviour {
 		if (IsAchievementGot (type))
 			return;
 
-		achievementGot |= (int)(1 << (int)type);
+		achievementGot |= (1 << (int)type);
 
 		Platform.Flurry_Achievement (type);
 

@@ -34,8 +34,8 @@ public class SetScrollViewPos : MonoBehaviour {
 		
 		if(Input.touchCount == 1)
 		{
-		   int t = (int)Input.touches[0].phase;
-		   if(t == (int)TouchPhase.Ended)
+		   TouchPhase phase = Input.touches[0].phase;
+		   if(phase == TouchPhase.Ended)
 			{
 				curPos = (int)scrollView.clipOffset.x;
 				tarPos = CalculateTarPos(curPos, containerWidth, scrollviewOffset, 16);
@@ -46,7 +46,7 @@ public class SetScrollViewPos : MonoBehaviour {
 				//PlayAudio() should after ReplaceCellInfoOnTouchEnd();
 				PlayAudio();
 			}
-			else if(t == (int)TouchPhase.Began)
+			else if(phase == TouchPhase.Began)
 			{
 				canMovAuto = false;
 				

@@ -216,7 +216,7 @@ public class UIFinish : UIPanelFunc
 		int currentTimeCostVal = (int)Mathf.Lerp(0,timeCostVal,ceof);
 		int currentReward = (int)Mathf.Lerp(0,rewardNum,ceof);
 		
-		lifeRemainLabel.text = ( currentLifeRemain * 1.0f / 4000.0f * 100.0f).ToString("0.0") + "%";
+		lifeRemainLabel.text = ( currentLifeRemain * 1.0f / DataManager.totalHealth * 100.0f).ToString("0.0") + "%";
 		errorLabel.text = currentErrorVal.ToString();
 		timeCostLabel.text = (currentTimeCostVal / 60).ToString("00") + ":" + (currentTimeCostVal % 60).ToString("00");
 		rewardValLabel.text = "+" + currentReward.ToString();
@@ -369,7 +369,6 @@ public class UIFinish : UIPanelFunc
         DataManager.Instance.patientName = GeneratePatientName(isMale);
 
 
-        int tIndex = Mathf.Max(0, index);
         int strIndex = 0;
         if (index < 0)
         {
@@ -380,10 +379,10 @@ public class UIFinish : UIPanelFunc
         }
         else
         {
-            if (tIndex % 4 == 3)
-                strIndex = 48 + tIndex / 4;
+            if (index % 4 == 3)
+                strIndex = 48 + index / 4;
             else
-                strIndex = tIndex / 4 * 3 + tIndex % 4;
+                strIndex = index / 4 * 3 + index % 4;
         }
 
         DataManager.Instance.descriptionStr = GetDiseaseDescription(strIndex);
@@ -398,21 +397,21 @@ public class UIFinish : UIPanelFunc
 		
 		string familyName = familyNameList[Random.Range(0,familyNameList.Length)];
 		
-		TextAsset manAsset;
+		TextAsset givenNameAsset;
 		if(isMale)
-			manAsset = Resources.Load("ManName") as TextAsset;
+			givenNameAsset = Resources.Load("ManName") as TextAsset;
 		else
-			manAsset = Resources.Load("WomanName") as TextAsset;
-		string[] manNameList;
-		manNameList = manAsset.text.Split('\n');
-		string manName = manNameList[Random.Range(0,manNameList.Length)];
+			givenNameAsset = Resources.Load("WomanName") as TextAsset;
+		string[] givenNameList;
+		givenNameList = givenNameAsset.text.Split('\n');
+		string givenName = givenNameList[Random.Range(0,givenNameList.Length)];
 		
-		manNameList = null;
+		givenNameList = null;
 		familyNameList = null;
-		manAsset = null;
+		givenNameAsset = null;
 		familyAsset = null;
 		
-		return manName + " " + familyName;
+		return givenName + " " + familyName;
 	}
 	
 	string GetDiseaseDescription(int strIndex)
@@ -692,11 +691,11 @@ public class UIFinish : UIPanelFunc
             return;
 		Platform.Flurry_LevelStart(DataManager.Instance.curLevelIndex);
 		//统计关卡第一次玩的数据
-		string PlayTime = "FirstPlay" + DataManager.Instance.curLevelIndex.ToString();
-		if(!PlayerPrefs.HasKey(PlayTime))
+		string firstPlayKey = "FirstPlay" + DataManager.Instance.curLevelIndex.ToString();
+		if(!PlayerPrefs.HasKey(firstPlayKey))
 		{
 			Platform.Flurry_LevelFirstPlay(DataManager.Instance.curLevelIndex);
-			PlayerPrefs.SetInt(PlayTime,0);
+			PlayerPrefs.SetInt(firstPlayKey,0);
 			PlayerPrefs.Save();
 		}
 	}

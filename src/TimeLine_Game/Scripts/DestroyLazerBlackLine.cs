@@ -6,15 +6,15 @@ public class DestroyLazerBlackLine : MonoBehaviour {
 	public MeshFilter meshFilter;
 	float startTime;
 	float curTimeInterval;
-	Color blackColor;
+	Color lineColor;
 	// Use this for initialization
 	void Start () {	
 		destroyTime = 2f;
 		startTime = Time.time;
 		if (isMedicine)
-			blackColor = Color.white;
+			lineColor = Color.white;
 		else
-			blackColor = Color.black;
+			lineColor = Color.black;
 	}
 	// Update is called once per frame
 	void Update(){
@@ -26,8 +26,8 @@ public class DestroyLazerBlackLine : MonoBehaviour {
 		}
 		else
 		{
-			blackColor.a =1.0f-curTimeInterval/destroyTime;
-			meshFilter.renderer.material.SetColor("_MainColor",blackColor);
+			lineColor.a =1.0f-curTimeInterval/destroyTime;
+			meshFilter.renderer.material.SetColor("_MainColor",lineColor);
 			return;
 		}
 	}

@@ -49,12 +49,12 @@ public class UIPlayingArrow : MonoBehaviour
 
 		//修改为关闭状态
         Vector3 toolBackPos = toolBackUI.transform.localPosition;
-        toolBackPos.x = -326;
+        toolBackPos.x = leftLimit;
         toolBackUI.transform.localPosition = toolBackPos;
 
         offset = transform.localPosition.x - toolBackUI.transform.localPosition.x;
-        arrowLeftLimit = -326 + offset;
-        arrowRightLimit = -156 + offset;
+        arrowLeftLimit = leftLimit + offset;
+        arrowRightLimit = rightLimit + offset;
 		
         toolContainer = GameObject.FindGameObjectWithTag("Tools");
 		
@@ -516,7 +516,7 @@ public class UIPlayingArrow : MonoBehaviour
 
 		//取得箭头的位置
         Vector3 arrowLocalPos = transform.localPosition;
-        float percent = tempMousePos.x / (float)Screen.width;
+        float percent = tempMousePos.x / Screen.width;
 		
         arrowLocalPos.x = percent * 480 - 240;
 		

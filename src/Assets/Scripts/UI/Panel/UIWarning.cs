@@ -66,8 +66,8 @@ public class UIWarning : UIPanelFunc
         }
         else
         {
-            int tempVar = DataManager.Instance.curLevelIndex / 4 * 3 + DataManager.Instance.curLevelIndex % 4;/*当前level数*/
-            switch (DataManager.Instance.levelTypeList[tempVar])
+            int levelIndex = DataManager.Instance.curLevelIndex / 4 * 3 + DataManager.Instance.curLevelIndex % 4;/*当前level数*/
+            switch (DataManager.Instance.levelTypeList[levelIndex])
             {
                 case 1:
                     UIManager.Instance.LoadScence("CTRoom");
