@@ -11,9 +11,9 @@ public class DPI : MonoBehaviour {
 
 		if (Screen.dpi > 0.01f)
 		{
-			float width = Screen.width * Screen.width + Screen.height * Screen.height;
-			width = Mathf.Sqrt(width);
-			inch = width / Screen.dpi;
+			float diagonal = Screen.width * Screen.width + Screen.height * Screen.height;
+			diagonal = Mathf.Sqrt(diagonal);
+			inch = diagonal / Screen.dpi;
 
 			label.text = inch.ToString("f2");
 		}

@@ -38,7 +38,7 @@ public class ButtonBase : MonoBehaviour
 
     private bool isOpenNewPage;
 
-    private bool m_canSetColor;
+    private bool m_canEnableCollider;
 
     //初始化，如果该按钮有缩放，颜色效果，在这里设置参数
     public void Init(bool newPage = false, bool canPlay=true,bool canTweenScale = true)
@@ -69,7 +69,7 @@ public class ButtonBase : MonoBehaviour
         UIEventListener.Get(gameObject).onClick = OnClickBtn;
         UIEventListener.Get(gameObject).onDrag = OnDragBtn;
 
-        m_canSetColor = false;
+        m_canEnableCollider = false;
 
         isActive = true;
         canPlayAudio = canPlay;
@@ -265,16 +265,16 @@ public class ButtonBase : MonoBehaviour
 
         if (isActive)
         {
-            if (m_canSetColor)
+            if (m_canEnableCollider)
             {
                 BoxCollider tmpCollider = gameObject.GetComponent<BoxCollider>();
                 tmpCollider.enabled = true;
-                m_canSetColor = false;
+                m_canEnableCollider = false;
             }
         }
         else
         {
-            m_canSetColor = true;
+            m_canEnableCollider = true;
         }
     }
 }

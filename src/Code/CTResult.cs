@@ -42,13 +42,13 @@ public class CTResult : MonoBehaviour
 
     void SetDisease()
     {
-        var tmpChangliev = transform.Find("ForeignBody/Chang").gameObject;
-        var tmpStomach = transform.Find("ForeignBody/Stomach").gameObject;//子弹 异物
+        var changForeignBody = transform.Find("ForeignBody/Chang").gameObject;
+        var stomachForeignBody = transform.Find("ForeignBody/Stomach").gameObject;//子弹 异物
 
         stomachSprite = transform.FindChild("Stomach").GetComponent<UISprite>();
 
-        tmpChangliev.SetActiveRecursively(false);
-        tmpStomach.SetActiveRecursively(false);
+        changForeignBody.SetActiveRecursively(false);
+        stomachForeignBody.SetActiveRecursively(false);
         switch (DiseaseMgr.Instance.curDiseaseType)
         {
             case DiseaseMgr.DiseaseType.Heart_Change:
@@ -136,11 +136,11 @@ public class CTResult : MonoBehaviour
                 break;
 
             case DiseaseMgr.DiseaseType.ForeignBody:
-                tmpStomach.SetActiveRecursively(true);
+                stomachForeignBody.SetActiveRecursively(true);
                 break;
 
             case DiseaseMgr.DiseaseType.Dachang_ForeignBody:
-                tmpChangliev.SetActiveRecursively(true);
+                changForeignBody.SetActiveRecursively(true);
                 break;
 
             case DiseaseMgr.DiseaseType.Stomach_Change:

@@ -176,8 +176,7 @@ public class TweezersCutton : ToolInterface
             return;
         }
         medicineCnt++;
-        float tmpDis = 1000;
-        tmpDis = Vector3.Distance(SelectTool.Instance.tutorialPos, AveragePos);
+        float tmpDis = Vector3.Distance(SelectTool.Instance.tutorialPos, AveragePos);
 
         if (medicineCnt > 30 && tmpDis < 1)
         {

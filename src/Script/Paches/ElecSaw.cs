@@ -6,7 +6,7 @@ public class ElecSaw : ToolInterface
     private Vector3 amputationPos;
     private Camera toolCam;
     private Camera mainCam;
-    private GameObject throwFinger;
+    private GameObject throwContainer;
     private Ray ray;
     private RaycastHit hit;
     private GameObject curHitBody;
@@ -28,7 +28,7 @@ public class ElecSaw : ToolInterface
     {
         toolCam = SelectTool.Instance.toolCamera;
         mainCam = SelectTool.Instance.mainCamera;
-        throwFinger = SelectTool.Instance.throwContainer; ;
+        throwContainer = SelectTool.Instance.throwContainer;
 
         tarPos = Vector3.forward * -1;
         canLoseOnece = true;
@@ -37,10 +37,10 @@ public class ElecSaw : ToolInterface
         turnScript.enabled = true;
         isCutOff = false;
 
-        transform.localEulerAngles = new Vector3(358, 012.37f, 123.15f);
+        transform.localEulerAngles = new Vector3(358, 12.37f, 123.15f);
 
         curHitBody = null;
-        layerMask = 3166208; //batter 12,20,28, ignore 29
+        layerMask = (1 << 12) | (1 << 14) | (1 << 20) | (1 << 21); //batter 12,20,28, ignore 29
 
         GetArmAndLegInfo();
 
@@ -195,19 +195,19 @@ public class ElecSaw : ToolInterface
     protected override bool IsBadOperate()
     {
         ray = Camera.mainCamera.ScreenPointToRay(Input.touches[0].position);
-        Physics.Raycast(ray, out hit, 100, 4096);
+        Physics.Raycast(ray, out hit, 100, 1 << 12);
         return (Vector3.Distance(hit.point, SelectTool.Instance.amputationPos) > 1.5f);
     }
     
     protected override void RightOptPunish()
     {
-        UIPlaying.Instance.CurHalth -= (int)200f;
+        UIPlaying.Instance.CurHalth -= 200f;
         UIPlaying.Instance.LoseHealthVal += 5;
     }
 
     protected override void WrongOptPunish()
     {
-        UIPlaying.Instance.CurHalth -= (int)200f;
+        UIPlaying.Instance.CurHalth -= 200f;
         UIPlaying.Instance.LoseHealthVal += 10;
     }
 

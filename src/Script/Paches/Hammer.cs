@@ -6,7 +6,7 @@ public class Hammer : ToolInterface
     public GameObject hammerGO;
     public GameObject operatPos;
     private Camera toolCam;
-    private GameObject throwFinger;
+    private GameObject throwContainer;
     private Ray ray;
     private RaycastHit hit;
     private GameObject curHitGo;
@@ -21,12 +21,12 @@ public class Hammer : ToolInterface
         hitBoneCnt = 0;
 
         toolCam = SelectTool.Instance.toolCamera;
-        throwFinger = SelectTool.Instance.throwContainer;
+        throwContainer = SelectTool.Instance.throwContainer;
         hitOrganList = new List<GameObject>();
 
         transform.localEulerAngles = new Vector3(51.16f, 254.66f, 2.43f);
         hammerWound = Resources.Load("HammerWoundCenter") as GameObject;
-        toolOperateLayer.value = 271585280; //Utility可操作优先级，要想方便切换层来实现不同道具的可操作对象切换
+        toolOperateLayer.value = (1 << 12) | (1 << 20) | (1 << 21) | (1 << 28); //Utility可操作优先级，要想方便切换层来实现不同道具的可操作对象切换
 
         hammerGO.renderer.material.shader = Shader.Find("Unlit/Texture");
 
@@ -60,7 +60,7 @@ public class Hammer : ToolInterface
                 }
                 curHitGo.AddComponent<Rigidbody>();
                 curHitGo.AddComponent<DestroyIfFar>();
-                curHitGo.transform.parent = throwFinger.transform;
+                curHitGo.transform.parent = throwContainer.transform;
                 curHitGo.layer = 28;
                 curHitGo.AddComponent<DestroyIfInvisible>();
 
@@ -174,13 +174,13 @@ public class Hammer : ToolInterface
     protected override void RightOptPunish()
     {
         UIPlaying.Instance.LoseHealthVal += 10;
-        UIPlaying.Instance.CurHalth -= (int)50f; 
+        UIPlaying.Instance.CurHalth -= 50f; 
     }
 
     protected override void WrongOptPunish()
     {
         UIPlaying.Instance.LoseHealthVal += 15;
-        UIPlaying.Instance.CurHalth -= (int)200f;
+        UIPlaying.Instance.CurHalth -= 200f;
     }
 
     private void GenerateWrongBlood(RaycastHit tempHit, float num)
@@ -194,13 +194,13 @@ public class Hammer : ToolInterface
         go.transform.particleSystem.enableEmission = !DataManager.Instance.IsLowPerformance;
         go.transform.position = hit.point;
         go.transform.forward = hit.normal;
-        MarkNum man = go.transform.GetComponent<MarkNum>();
-        if (man == null)
+        MarkNum markNum = go.transform.GetComponent<MarkNum>();
+        if (markNum == null)
         {
-            man = go.AddComponent<MarkNum>();
+            markNum = go.AddComponent<MarkNum>();
         }
-        man.num = num;
-        man.isHammer = true;
+        markNum.num = num;
+        markNum.isHammer = true;
     }
 
     private void GenerateParticle(bool isHittingBone)

@@ -35,12 +35,12 @@ public class HeartTool : ToolInterface
                 transform.position = Vector3.one * 100;
 
                 Ray ray = Camera.mainCamera.ScreenPointToRay(Input.GetTouch(0).position);
-                float num = 4;
+                float dropDistance = 4;
                 if (OperationCamMov.Instance.isIn)
                 {
-                    num = 10;
+                    dropDistance = 10;
                 }
-                heartGO.transform.position = Camera.mainCamera.transform.position + ray.direction * num;
+                heartGO.transform.position = Camera.mainCamera.transform.position + ray.direction * dropDistance;
                 heartGO.transform.forward = Vector3.up;
                 heartGO.rigidbody.velocity = Vector3.zero;
                 heartGO.rigidbody.useGravity = true;

@@ -15,92 +15,92 @@ public class GenerateToolByName : MonoBehaviour
 
     void Awake()
     {
-        this.isEnabled = true;
+        isEnabled = true;
     }
 
     void Start()
     {
-        this.index = -1;
+        index = -1;
         SetIfNeedChange();
     }
 
     public void UpdateEquipState()
     {
-        switch (this.toolName)
+        switch (toolName)
         {
             case "Knife":
-                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Knife) == true && 
-                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Knife) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Knife)) == true)
+                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Knife) && 
+                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Knife) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Knife)))
                 {
-                    this.transform.Find("shoushudao_jin").gameObject.SetActiveRecursively(true);
-                    this.transform.Find("shoushudao_bai").gameObject.SetActiveRecursively(false);
+                    transform.Find("shoushudao_jin").gameObject.SetActiveRecursively(true);
+                    transform.Find("shoushudao_bai").gameObject.SetActiveRecursively(false);
                 }
                 else
                 {
                     DataManager.Instance.SetToolEquipped(DataManager.ShopToolType.LowKnife);
-                    this.transform.Find("shoushudao_jin").gameObject.SetActiveRecursively(false);
-                    this.transform.Find("shoushudao_bai").gameObject.SetActiveRecursively(true);
+                    transform.Find("shoushudao_jin").gameObject.SetActiveRecursively(false);
+                    transform.Find("shoushudao_bai").gameObject.SetActiveRecursively(true);
                 }
                 break;
             case "TweezersCutton":
-                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Tweezers) == true &&
-                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Tweezers) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Tweezers)) == true)
+                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Tweezers) &&
+                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Tweezers) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Tweezers)))
                 {
-                    this.transform.Find("niezi_lan").gameObject.SetActiveRecursively(true);
-                    this.transform.Find("niezi_zhi").gameObject.SetActiveRecursively(false);
+                    transform.Find("niezi_lan").gameObject.SetActiveRecursively(true);
+                    transform.Find("niezi_zhi").gameObject.SetActiveRecursively(false);
                 }
                 else
                 {
                     DataManager.Instance.SetToolEquipped(DataManager.ShopToolType.LowTweezers);
-                    this.transform.Find("niezi_lan").gameObject.SetActiveRecursively(false);
-                    this.transform.Find("niezi_zhi").gameObject.SetActiveRecursively(true);
+                    transform.Find("niezi_lan").gameObject.SetActiveRecursively(false);
+                    transform.Find("niezi_zhi").gameObject.SetActiveRecursively(true);
                 }
                 break;
             case "Bandage":
-                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Bandage) == true &&
-                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Bandage) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Bandage)) == true)
+                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Bandage) &&
+                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Bandage) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Bandage)))
                 {
-                    this.transform.Find("blue").gameObject.SetActiveRecursively(true);
-                    this.transform.Find("white").gameObject.SetActiveRecursively(false);
+                    transform.Find("blue").gameObject.SetActiveRecursively(true);
+                    transform.Find("white").gameObject.SetActiveRecursively(false);
                 }
                 else
                 {
                     DataManager.Instance.SetToolEquipped(DataManager.ShopToolType.LowBandage);
-                    this.transform.Find("blue").gameObject.SetActiveRecursively(false);
-                    this.transform.Find("white").gameObject.SetActiveRecursively(true);
+                    transform.Find("blue").gameObject.SetActiveRecursively(false);
+                    transform.Find("white").gameObject.SetActiveRecursively(true);
                 }
                 break;
             case "Spray":
-                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Spray) == true &&
-                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Spray) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Spray)) == true)
+                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.Spray) &&
+                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.Spray) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.Spray)))
                 {
-                    this.transform.Find("Blue").gameObject.SetActiveRecursively(true);
-                    this.transform.Find("Gray").gameObject.SetActiveRecursively(false);
+                    transform.Find("Blue").gameObject.SetActiveRecursively(true);
+                    transform.Find("Gray").gameObject.SetActiveRecursively(false);
                 }
                 else
                 {
                     DataManager.Instance.SetToolEquipped(DataManager.ShopToolType.LowSpray);
-                    this.transform.Find("Blue").gameObject.SetActiveRecursively(false);
-                    this.transform.Find("Gray").gameObject.SetActiveRecursively(true);
+                    transform.Find("Blue").gameObject.SetActiveRecursively(false);
+                    transform.Find("Gray").gameObject.SetActiveRecursively(true);
                 }
                 break;
             case "Syrine":
-                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.NeedleA) == true &&
-                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleA) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.NeedleA)) == true)
+                if (DataManager.Instance.IsToolEquipped(DataManager.ShopToolType.NeedleA) &&
+                    (DataManager.Instance.GetToolNum(DataManager.ShopToolType.NeedleA) > 0 || DataManager.Instance.IsToolUsed(DataManager.ShopToolType.NeedleA)))
                 {
-                    if (DataManager.Instance.IsLowPerformance == false)
+                    if (!DataManager.Instance.IsLowPerformance)
                     {
-                        this.transform.GetChild(0).Find("blue").gameObject.SetActiveRecursively(true);
-                        this.transform.GetChild(0).Find("gray").gameObject.SetActiveRecursively(false);
+                        transform.GetChild(0).Find("blue").gameObject.SetActiveRecursively(true);
+                        transform.GetChild(0).Find("gray").gameObject.SetActiveRecursively(false);
                     }
                 }
                 else
                 {
                     DataManager.Instance.SetToolEquipped(DataManager.ShopToolType.LowSyrine);
-                    if (DataManager.Instance.IsLowPerformance == false)
+                    if (!DataManager.Instance.IsLowPerformance)
                     {
-                        this.transform.GetChild(0).Find("blue").gameObject.SetActiveRecursively(false);
-                        this.transform.GetChild(0).Find("gray").gameObject.SetActiveRecursively(true);
+                        transform.GetChild(0).Find("blue").gameObject.SetActiveRecursively(false);
+                        transform.GetChild(0).Find("gray").gameObject.SetActiveRecursively(true);
                     }
                 }
                 break;
@@ -111,7 +111,7 @@ public class GenerateToolByName : MonoBehaviour
 
     public void SetIfNeedChange()
     {
-        switch (this.toolName)
+        switch (toolName)
         {
             case "Retractor":
             case "Tweezers":
@@ -124,8 +124,8 @@ public class GenerateToolByName : MonoBehaviour
             case "Liver":
             case "Brain":
             case "Stomach":
-                SelectTool.Instance.SetStateIfIn += new SelectTool.ToolDelegate(this.SetCurToolStateIfIn);
-                SelectTool.Instance.SetStateIfOut += new SelectTool.ToolDelegate(this.SetCurToolStateIfOut);
+                SelectTool.Instance.SetStateIfIn += new SelectTool.ToolDelegate(SetCurToolStateIfIn);
+                SelectTool.Instance.SetStateIfOut += new SelectTool.ToolDelegate(SetCurToolStateIfOut);
                 break;
             default:
                 break;
@@ -134,16 +134,16 @@ public class GenerateToolByName : MonoBehaviour
 
     private void FindIndexInToolList()
     {
-        if (this.index > 0 || SelectTool.Instance == null)
+        if (index > 0 || SelectTool.Instance == null)
         {
             return;
         }
 
         for (int i = 0; i < SelectTool.Instance.toolList.Count; i++)
         {
-            if (SelectTool.Instance.toolList[i] == this.gameObject)
+            if (SelectTool.Instance.toolList[i] == gameObject)
             {
-                this.index = i;
+                index = i;
                 break;
             }
         }
@@ -151,23 +151,23 @@ public class GenerateToolByName : MonoBehaviour
 
     private void SetToolRenderAlpha(float alpha)
     {
-        if (this.renderGos == null)
+        if (renderGos == null)
         {
             return;
         }
 
-        for (int i = 0; i < this.renderGos.Length; i++)
+        for (int i = 0; i < renderGos.Length; i++)
         {
-            if (this.renderGos[i].materials.Length > 1)
+            if (renderGos[i].materials.Length > 1)
             {
-                for (int j = 0; j < this.renderGos[i].materials.Length; j++)
+                for (int j = 0; j < renderGos[i].materials.Length; j++)
                 {
-                    this.renderGos[i].materials[j].SetFloat("_Alpha", alpha);
+                    renderGos[i].materials[j].SetFloat("_Alpha", alpha);
                 }
             }
             else
             {
-                this.renderGos[i].material.SetFloat("_Alpha", alpha);
+                renderGos[i].material.SetFloat("_Alpha", alpha);
             }
         }
     }
@@ -175,12 +175,12 @@ public class GenerateToolByName : MonoBehaviour
     private void SetCurToolStateIfIn()
     {
         FindIndexInToolList();
-        if (this.index < 0)
+        if (index < 0)
         {
             return;
         }
 
-        switch (this.toolName)
+        switch (toolName)
         {
             case "Retractor":
             case "ChuChan":
@@ -205,28 +205,28 @@ public class GenerateToolByName : MonoBehaviour
     {
         FindIndexInToolList();
 
-        if (enabled == true)
+        if (enabled)
         {
             SetToolRenderAlpha(1.0f);
-            UIPlaying.Instance.EnableSelectToolBtn(this.index);
+            UIPlaying.Instance.EnableSelectToolBtn(index);
         }
         else
         {
             SetToolRenderAlpha(0.3f);
-            UIPlaying.Instance.DisableSelectToolBtn(this.index);
+            UIPlaying.Instance.DisableSelectToolBtn(index);
         }
-        this.isEnabled = enabled;
+        isEnabled = enabled;
     }
 
     private void SetCurToolStateIfOut()
     {
         FindIndexInToolList();
-        if (this.index < 0)
+        if (index < 0)
         {
             return;
         }
 
-        switch (this.toolName)
+        switch (toolName)
         {
             case "Retractor":
                 SetToolState(true); 
