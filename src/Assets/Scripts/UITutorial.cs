@@ -1131,21 +1131,21 @@ public class UITutorial : UIPanelFunc
 		surturePromptGo.transform.position=woundMesh.transform.position;
 		surturePromptGo.transform.rotation=woundMesh.transform.rotation;
 		surturePromptGo.layer=9;
-		MeshFilter mesh=surturePromptGo.AddComponent<MeshFilter>();
+		MeshFilter promptMeshFilter=surturePromptGo.AddComponent<MeshFilter>();
 		MeshRenderer renderer=surturePromptGo.AddComponent<MeshRenderer>();
-		mesh.renderer.material=Resources.Load("SurturePrompt") as Material;
+		promptMeshFilter.renderer.material=Resources.Load("SurturePrompt") as Material;
 		
 		int perNum=30;
-		int triNum=woundMesh.mesh.vertices.Length/3/perNum;
-		triNum=triNum*4;
-		Vector3[] vertexs=new Vector3[triNum];
-		Vector3[] normals=new Vector3[triNum];
-		Vector2[] uvs=new Vector2[triNum];
-		int[] indexs=new int[(triNum/4)*6];
+		int vertexNum=woundMesh.mesh.vertices.Length/3/perNum;
+		vertexNum=vertexNum*4;
+		Vector3[] vertexs=new Vector3[vertexNum];
+		Vector3[] normals=new Vector3[vertexNum];
+		Vector2[] uvs=new Vector2[vertexNum];
+		int[] indexs=new int[(vertexNum/4)*6];
 		float leftDis=0.025f;
 		
 		Vector3 dir2Cen=(woundMesh.mesh.vertices[woundMesh.mesh.vertices.Length-3]-woundMesh.mesh.vertices[0]).normalized;
-		for(int i=0;i<triNum/4;i++)
+		for(int i=0;i<vertexNum/4;i++)
 		{
 			int vertIndex=(i*perNum+perNum/2)*3;
 			int surIndex=i*4;
@@ -1177,10 +1177,10 @@ public class UITutorial : UIPanelFunc
 			indexs[i+5]=surIndex+3;
 		}
 		
-		mesh.mesh.vertices=vertexs;
-		mesh.mesh.normals=normals;
-		mesh.mesh.uv=uvs;
-		mesh.mesh.triangles=indexs;
+		promptMeshFilter.mesh.vertices=vertexs;
+		promptMeshFilter.mesh.normals=normals;
+		promptMeshFilter.mesh.uv=uvs;
+		promptMeshFilter.mesh.triangles=indexs;
 		surturePromptGo.active=false;
 	}
 }

@@ -439,11 +439,11 @@ public class UIPlaying : UIPanelFunc
 
         BadOrgan.getCurDarkCtl = false;
         uiCamera = transform.parent.Find("Camera").GetComponent<Camera>();
-        startHealth = 4000;
+        startHealth = DataManager.totalHealth;
         curHealth = startHealth;
         CurHalth = startHealth;
         LoseHealthVal = 0;
-        healthSlider.fillAmount = startHealth / 4000f;
+        healthSlider.fillAmount = startHealth / DataManager.totalHealth;
         isOperationFinish = false;
         DataManager.Instance.isKeyStepFinish = false;
         isIn = false;
@@ -642,7 +642,7 @@ public class UIPlaying : UIPanelFunc
             loseHPCtlFloat = 1;
         }
 
-        float tmpVal = Mathf.Lerp(oldLoseHealthVal * 1f, loseHeathVal * 1f, loseHPCtlFloat);
+        float tmpVal = Mathf.Lerp(oldLoseHealthVal, loseHeathVal, loseHPCtlFloat);
 
         loseHealth.text = ((int)tmpVal).ToString();
     }
@@ -1601,11 +1601,9 @@ public class UIPlaying : UIPanelFunc
     void CheckChuChanState()
     {
 
-        bool needAdrenaline = false;
+        bool tapped = Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began;
 
-        needAdrenaline = Input.touchCount == 1 && Input.touches[0].phase == TouchPhase.Began;
-
-        if (needAdrenaline && CanToolUsed)
+        if (tapped && CanToolUsed)
         {
             AudioManager.Instance.StopSound(AudioManager.AudioType.S_Electric2);
             AudioManager.Instance.PlaySound(AudioManager.AudioType.S_Electric);
@@ -1797,7 +1795,7 @@ public class UIPlaying : UIPanelFunc
     private Color transparent = new Color(0, 0, 0, 0);
     private bool signSomething = false;
     private float scale = 1f;
-    private Vector2 lastPos = (Vector2)Vector3.one * -1f;
+    private Vector2 lastPos = Vector2.one * -1f;
 
     private void DrawSignTexture()
     {
@@ -1948,10 +1946,9 @@ public class UIPlaying : UIPanelFunc
         stomachTarArea = stomachTarAreaObj;
 
     }
-    public static Mesh DrawMesh(MeshFilter woundMeshFilter, Vector3 startWolrdPos, Vector3 endWorldPos, float woundWidth = 0.2f, bool isWound = true, int layer = (1 << 29) | (1 << 12))
+    public static Mesh DrawMesh(MeshFilter woundMeshFilter, Vector3 startWolrdPos, Vector3 endWorldPos, float woundWidth = 0.2f, bool isWound = true, int layerMask = (1 << 29) | (1 << 12))
     {
         Mesh mesh = new Mesh();
-        int layerMask = layer;
         List<Vector3> detectVertices = new List<Vector3>(); // 检测受伤区域去除多余体积的点
         List<Vector3> setedNormals = new List<Vector3>();
         List<Vector3> rightArea = new List<Vector3>();
@@ -2097,13 +2094,13 @@ public class UIPlaying : UIPanelFunc
     {
         if (DataManager.Instance.curLevelIndex > 0 && DataManager.Instance.curLevelIndex < 3)
         {
-            TweenScale profileTween = caseBtn.GetComponent<TweenScale>();
-            profileTween.from = Vector3.one * 0.9f;
-            profileTween.to = Vector3.one * 1.1f;
-            profileTween.duration = 0.3f;
-            profileTween.style = UITweener.Style.PingPong;
-            profileTween.ResetToBeginning();
-            profileTween.PlayForward();
+            TweenScale caseBtnTween = caseBtn.GetComponent<TweenScale>();
+            caseBtnTween.from = Vector3.one * 0.9f;
+            caseBtnTween.to = Vector3.one * 1.1f;
+            caseBtnTween.duration = 0.3f;
+            caseBtnTween.style = UITweener.Style.PingPong;
+            caseBtnTween.ResetToBeginning();
+            caseBtnTween.PlayForward();
         }
     }
 
@@ -2111,10 +2108,10 @@ public class UIPlaying : UIPanelFunc
     {
         if (DataManager.Instance.curLevelIndex > 0 && DataManager.Instance.curLevelIndex < 3)
         {
-            TweenScale profileTween = caseBtn.GetComponent<TweenScale>();
-            profileTween.style = UITweener.Style.Once;
-            profileTween.ResetToBeginning();
-            profileTween.transform.localScale = Vector3.one;
+            TweenScale caseBtnTween = caseBtn.GetComponent<TweenScale>();
+            caseBtnTween.style = UITweener.Style.Once;
+            caseBtnTween.ResetToBeginning();
+            caseBtnTween.transform.localScale = Vector3.one;
 
         }
     }

@@ -326,14 +326,14 @@ public class UISBTutorial : UIPanelFunc
 		Vector3 nurseShow	= new Vector3((nurse.width/2 - 240), nurse.height/2  + curLabelshopOffset - 400, 0);
 		Vector3 labelShow	= new Vector3(27, labelBack.height + curLabelshopOffset-400, 0);
 		
-		Vector3 labelFrom 	= new Vector3(-nurse.width/2 - 240, nurse.height/2 + curLabelshopOffset-400, 0);
-		Vector3 nurseFrom 	= new Vector3(27, -400, 0);	
+		Vector3 nurseFrom 	= new Vector3(-nurse.width/2 - 240, nurse.height/2 + curLabelshopOffset-400, 0);
+		Vector3 labelFrom 	= new Vector3(27, -400, 0);	
 		
-		nurseTweenPos.from 	= labelFrom;
+		nurseTweenPos.from 	= nurseFrom;
 		nurseTweenPos.to 	= nurseShow;
 		nurseTweenPos.duration = duration;
 		
-		labelTweenPos.from = nurseFrom;
+		labelTweenPos.from = labelFrom;
 		labelTweenPos.to = labelShow;
 		labelTweenPos.duration = duration;
 		nurseTweenPos.PlayForward();
@@ -377,18 +377,18 @@ public class UISBTutorial : UIPanelFunc
 		Vector3 nurseShow	= new Vector3((nurse.width/2 - 240), nurse.height/2  + height - 400, 0);
 		Vector3 labelShow	= new Vector3(27, labelBack.height + height-400, 0);
 
-		Vector3 labelFrom 	= new Vector3(-nurse.width/2 - 240, nurse.height/2 + height-400, 0);
-		Vector3 nurseFrom 	= new Vector3(27, -400, 0);	
+		Vector3 nurseFrom 	= new Vector3(-nurse.width/2 - 240, nurse.height/2 + height-400, 0);
+		Vector3 labelFrom 	= new Vector3(27, -400, 0);	
 		if(!fromBottom)
 		{
-			nurseFrom = new Vector3(-labelBack.width/2 - 240, labelBack.height + height-400, 0);
+			labelFrom = new Vector3(-labelBack.width/2 - 240, labelBack.height + height-400, 0);
 		}
 
-		nurseTweenPos.from 	= labelFrom;
+		nurseTweenPos.from 	= nurseFrom;
 		nurseTweenPos.to 	= nurseShow;
 		nurseTweenPos.duration = duration;
 		
-		labelTweenPos.from = nurseFrom;
+		labelTweenPos.from = labelFrom;
 		labelTweenPos.to = labelShow;
 		labelTweenPos.duration = duration;
 		nurseTweenPos.PlayForward();

@@ -5,7 +5,7 @@ public class SetTransVal : MonoBehaviour
 	MeshFilter meshFilter;
 
     float ceof;
-    int t = 1;
+    int direction = 1;
 	// Use this for initialization
 	void Start () 
 	{
@@ -22,16 +22,16 @@ public class SetTransVal : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-        ceof += Time.deltaTime * t;  
+        ceof += Time.deltaTime * direction;  
         if (ceof > 1)
         {
             ceof = 1;
-            t = -1;
+            direction = -1;
         }
         else if(ceof < 0)
         {
             ceof = 0;
-            t = 1;
+            direction = 1;
         }
 			meshFilter.renderer.material.SetFloat("_TransVal", Mathf.Lerp(0.1f, 0.4f, ceof));
 	}

@@ -48,14 +48,13 @@ public class WoundDehisce : MonoBehaviour
         Vector2 tempUv;
         if (uvList.Length > startTimeList.Count * 3)
         {
-            int xx = uvList.Length / 3 - startTimeList.Count;
-            for (int i = 0; i < xx; i++)
+            int missingCount = uvList.Length / 3 - startTimeList.Count;
+            for (int i = 0; i < missingCount; i++)
             {
                 startTimeList.Add(Time.time);
             }
         }
 
-        int middleIndex = uvList.Length / 9 * 2;
         if (uvList.Length < 9)
         {
             isChangeOver = false;

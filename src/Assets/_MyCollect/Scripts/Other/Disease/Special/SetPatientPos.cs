@@ -156,13 +156,13 @@ public class SetPatientPos : MonoBehaviour
         string matPath = "PatientPrefab/Materials/";
         if (DiseaseMgr.Instance.patientIndex == 11)
         {
-            badMat = Resources.Load(matPath + "Bad" + "Man") as Material;
-            cutMat = Resources.Load(matPath + "Cut" + "Man") as Material;
+            badMat = Resources.Load(matPath + "BadMan") as Material;
+            cutMat = Resources.Load(matPath + "CutMan") as Material;
         }
         else
         {
-            badMat = Resources.Load(matPath + "Bad" + "Woman") as Material;
-            cutMat = Resources.Load(matPath + "Cut" + "Woman") as Material;
+            badMat = Resources.Load(matPath + "BadWoman") as Material;
+            cutMat = Resources.Load(matPath + "CutWoman") as Material;
         }
 
         if (sickBody != null)

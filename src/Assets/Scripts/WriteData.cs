@@ -17,14 +17,14 @@ public class WriteData : MonoBehaviour {
         string path = Application.dataPath + "/Resources/test.txt";
 
         FileInfo fi = new FileInfo(path);
-        StreamWriter sr;
+        StreamWriter writer;
         if (fi.Exists)
         {
-            sr = fi.AppendText();
+            writer = fi.AppendText();
         }
         else
         {
-            sr = fi.CreateText();
+            writer = fi.CreateText();
         }
         for (int i = 0; i < list.Count; ++i)
         {
@@ -36,8 +36,8 @@ public class WriteData : MonoBehaviour {
                 str += " ";
             }
         }
-        sr.WriteLine(str);
-        sr.Close();
-        sr.Dispose();
+        writer.WriteLine(str);
+        writer.Close();
+        writer.Dispose();
 	}
 }

@@ -76,8 +76,8 @@ public class Adrenaline : ToolInterface
             OperationCamMov.Instance.transform.position = posUp + Vector3.up * 7.4f;
             OperationCamMov.Instance.transform.eulerAngles = new Vector3(90, 180, 0);
 
-            float ceof = Vector3.Angle(OperationCamMov.Instance.transform.up, SelectTool.Instance.patientBody.transform.up);
-            OperationCamMov.Instance.transform.Rotate(Vector3.forward, ceof, Space.World);
+            float angle = Vector3.Angle(OperationCamMov.Instance.transform.up, SelectTool.Instance.patientBody.transform.up);
+            OperationCamMov.Instance.transform.Rotate(Vector3.forward, angle, Space.World);
 
             transform.localScale = Vector3.one * 1.5f;
             UIPlaying.Instance.toolCancelBoxCollider.enabled = false;
