@@ -214,8 +214,8 @@ public class UIMainTable : UIPanelFunc
 		else
 		{
 			DataManager.Instance.leftSaleTime = (int)(DataManager.Instance.SaleTime - DataManager.TimeSec.LocalTimeSpan);
-			DataManager.Instance.curSaleIndex = DataManager.Instance.leftSaleTime / DataManager.SingleSaleTime;
-			int tmp = DataManager.Instance.leftSaleTime % DataManager.SingleSaleTime;
+			DataManager.Instance.curSaleIndex = DataManager.Instance.leftSaleTime / 172800;
+			int tmp = DataManager.Instance.leftSaleTime % 172800;
 			int hour = tmp / 3600;
 			int minute = (tmp % 3600) / 60;
 			int second = tmp % 60;

@@ -62,7 +62,7 @@ public class UISale : UIPanelFunc {
 			oldSaleIndex = DataManager.Instance.curSaleIndex;
 			SetCurSaleTool();
 		}
-		int time = DataManager.Instance.leftSaleTime%DataManager.SingleSaleTime;
+		int time = DataManager.Instance.leftSaleTime%172800;
 		int hour = time/3600;
 		int minute = time%3600/60;
 		int second = time%60;
