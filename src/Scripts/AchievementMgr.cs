@@ -75,7 +75,7 @@ public class AchievementMgr : MonoBehaviour {
 
 	public bool IsReceived(AchievementType type)
 	{
-		return (RewardReceived & ((1 << (int)type))) != 0;
+		return (RewardReceived & (1 << (int)type)) != 0;
 	}
 
 	public void SetReceived(AchievementType type)
@@ -314,7 +314,7 @@ public class AchievementMgr : MonoBehaviour {
 
 	private bool IsAchievementGot(AchievementType type)
 	{
-		return (achievementGot & ((1 << (int)type))) != 0;
+		return (achievementGot & (1 << (int)type)) != 0;
 	}
 
 	int achievementGot;

@@ -1118,7 +1118,7 @@ public class UITutorial : UIPanelFunc
 		//generate wound
 		Vector3 posStart=SelectTool.Instance.tutorialPos-Vector3.forward; //leftPos
 		Vector3 posEnd=SelectTool.Instance.tutorialPos+Vector3.forward;   //rightPos
-		meshFilter.mesh=UIPlaying.DrawMesh(meshFilter,posStart,posEnd,0.2f,true,(1<<29)|(1<<12));
+		meshFilter.mesh=UIPlaying.DrawMesh(meshFilter,posStart,posEnd);
 		woundMgr.GenerateTargetArea();
 		
 		GenerateSurturePromptArea(meshFilter);

@@ -535,7 +535,7 @@ public class SelectTool : MonoBehaviour {
         go.layer = 9;
         MeshFilter mf = go.AddComponent<MeshFilter>();
         mf.renderer.material = Resources.Load("BandageTarArea") as Material;
-        mf.mesh = UIPlaying.DrawMesh(mf, sPos, ePos, 0.4f,false, (1 << 29) | (1 << 12));//do not use shader effect
+        mf.mesh = UIPlaying.DrawMesh(mf, sPos, ePos, 0.4f,false);//do not use shader effect
         go.AddComponent<SetTransVal>();
         if (DataManager.Instance.curLevelIndex < 0)
         {
@@ -559,7 +559,7 @@ public class SelectTool : MonoBehaviour {
         go.layer = 9;
         MeshFilter mf = go.AddComponent<MeshFilter>();
         mf.renderer.material = Resources.Load("KnifeTarArea") as Material;
-        mf.mesh = UIPlaying.DrawMesh(mf, sPos, ePos, 0.2f,false, (1 << 29) | (1 << 12));
+        mf.mesh = UIPlaying.DrawMesh(mf, sPos, ePos, 0.2f,false);
         if (DataManager.Instance.curLevelIndex < 0)
         {
             go.transform.position = tutorialPos;
